@@ -1,0 +1,7 @@
+create database if not exists pss; use pss;
+
+-- Narratives.cs (SpecMark.LoadAll)
+create table if not exists specialmarks (
+  id int unsigned auto_increment primary key,
+  name varchar(255)
+);
