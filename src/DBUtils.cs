@@ -10,6 +10,7 @@ public static class DBUtils
     public static string ConnectionString { get; set; }
 
     static MySqlConnection connection_ = null;
+    static string opened_ = null;
 
     /// <summary>
     /// One shared open connection, reopened when it was closed; callers do not dispose it.
@@ -18,10 +19,11 @@ public static class DBUtils
     {
         get
         {
-            if (connection_ == null || connection_.ConnectionString != ConnectionString)
+            if (connection_ == null || opened_ != ConnectionString)
             {
                 if (connection_ != null) connection_.Dispose();
                 connection_ = new MySqlConnection(ConnectionString);
+                opened_ = ConnectionString;
             }
             if (connection_.State != ConnectionState.Open)
             {
