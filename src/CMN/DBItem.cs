@@ -22,9 +22,9 @@ namespace CMN
                 case "SField": return "sv_visits_s";
                 case "MedProfile": return "client_medication";
                 case "MedicationRecord": return "client_medication_records";
-                case "SPlan": return "client_splans";
-                case "TBTest": return "client_tbtests";
-                case "EmergencyRoom": return "client_er_visits";
+                case "SPlan": return "client_sp";
+                case "TBTest": return "tb_tests";
+                case "EmergencyRoom": return "emergency_rooms";
                 case "SpecMark": return "specialmarks";
                 case "DailyEmployee": return "daily_employees";
                 case "Operation": return "operations";
