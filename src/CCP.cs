@@ -72,7 +72,7 @@ public class CCP : Sql.IdObject<CCP>
         // dictionary loads only those care plans.
         if (result.ContainsKey(m.OperId))
         {
-          m.DFrom = m.getDate("date");
+          m.DFrom = result[m.OperId].getDate("date");
           result[m.OperId].CCP = m;
         }
       }

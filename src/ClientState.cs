@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CMN;
 using Operation = CMN.Operation;
+using LoC = LevelOfCare;
 using Billing;
 using TELBELIA.DomainModel.Common;
 using TELBELIA.Persistence.Common;
@@ -30,7 +31,7 @@ public class ClientState
     MedicaidProvider program_ = null;
     uint evneniaLevel_ = 0;
 	LoC level_ = null;
-	Common.CCP ccp_ = null;
+	global::CCP ccp_ = null;
     DayCareWeekSchedule schedule_ = null;
     bool partDay_ = false;
     bool hold_ = false;
@@ -53,7 +54,7 @@ public class ClientState
     public MedicaidProvider Program { get { return program_; } }
     public uint EVNENIALevel { get { return evneniaLevel_; } }
     public LoC Level { get { return level_; } }
-    public Common.CCP CCP { get { return ccp_; } }
+    public global::CCP CCP { get { return ccp_; } }
     public DayCareWeekSchedule Schedule { get { return schedule_; } }
     public bool IsPartDay { get { return partDay_; } }
     public bool IsHold { get { return hold_; } }
@@ -111,7 +112,7 @@ public class ClientState
                 // Unlike Enrolled, this sets program_ even to null when the id is not found, and
                 // the level is then left as before.
                 program_ = MedicaidProvider.FindByDBId(o.ProgramId);
-                if (program_ != null) level_ = LoC.Find(program_, (int)o.Level);
+                if (program_ != null && o.Level != 0) level_ = LoC.Find(program_, (int)o.Level);
                 break;
             case Operation.Type.SetPartDay:
                 partDay_ = true;

@@ -59,7 +59,7 @@ public class DataRecord : Sql.IdObject<DataRecord>
         // Each prefix test is separate. A code matching none of them leaves Value unchanged.
         set {
             if (Code.StartsWith("s")) Value = value as string;
-            if (Code.StartsWith("b")) Value = (uint)value == 1 ? "1" : "0";
+            if (Code.StartsWith("b")) Value = Convert.ToUInt32(value) == 1 ? "1" : "0";
             if (Code.StartsWith("c")) Value = value.ToString();
             if (Code.StartsWith("fb")) Value = value.ToString();
         }
@@ -180,7 +180,7 @@ public class DataRecord : Sql.IdObject<DataRecord>
     {
         public string value_ = "text";
         public string sort_ = "sort";
-        public string owner_ = "owner ";
+        public string owner_ = "owner";
         public string code_ = "code";
         public string table_ = "";
         

@@ -11,7 +11,7 @@ using DTM;
 using DEMO;
 
 using Profile;
-using Client;
+using static Client;
 
 public class EmergencyRoom : DBItem<EmergencyRoom>, IClientItem, IDateItem {
   /// <summary>

@@ -52,8 +52,7 @@ public class MedicationRecord : CMN.DBItem<MedicationRecord>
     {
         list.Clear();
         string qry = "select * from " + DBTable;
-        // The ids are joined into an IN list, so profileIds should hold at least one id for the
-        // query to be well formed.
+        if (profileIds.Count == 0) return true;
         qry += " where owner in (" + string.Join(",",profileIds. Select(x=>x.ToString()) ) + ")";
 
         var lst = new List_t();

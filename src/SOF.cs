@@ -32,9 +32,9 @@ public class SOF
             {
                 string plan = schedule.WeekPlan(d);
                 plan = plan.Trim();
-                // Only single-character plans count as shifts; blank or longer entries are
-                // skipped, so those days get no transport.
-                if (plan.Length == 1)
+                // Only single-character plans with visit times count as shifts; blank, longer or
+                // unknown entries are skipped, so those days get no transport.
+                if (plan.Length == 1 && Versions.Current.VisitTimes(plan, state) != null)
                 {
                     ShiftInfo si;
                     // The first day seen for a shift sets its visit times; later days with the

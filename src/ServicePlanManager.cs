@@ -15,8 +15,8 @@ public class CCPRecordManager : DataRecord.Manager
     {
       items_ = new Dictionary<string, List<string>>();
 
-      List_t items = new List_t();
-      bool res = LoadList(SqlMacros.QueryCommand("select distinct code,text from client_sp_records",
+      DBObject.List_t items = new DBObject.List_t();
+      bool res = DBObject.LoadList(SqlMacros.QueryCommand("select distinct code,text from client_sp_records",
         DBUtils.OpenConnection, null), items);
       if (res)
       {
@@ -235,7 +235,7 @@ public class ServicePlan : DBObject
     set { @set("enddate", value); }
   }
 
-  public override uint GetHistoryType() { return (uint)HistoryType.ServicePlan; }
+  public override uint GetHistoryType() { return (uint)History.Types.SP; }
   public override int GetHistoryRefValue() { return (int)Owner; }
 
 
@@ -461,7 +461,7 @@ public ServicePlan Copy(bool withID)
       Common.DataItemMultiStorage storage, bool extended)
   {
     ServicePlan item = null;
-    List<Common.DataItem> items = storage.GetItems(typeof(CCP));
+    List<Common.DataItem> items = storage.GetItems(typeof(ServicePlan));
     foreach (ServicePlan i in items)
    {
       if(i.Date.Date>date)

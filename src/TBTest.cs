@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 
 using CMN;
-using Client;
+using static Client;
 using DBMapper;
 using Profile;
 using TELBELIAHybrid;

@@ -994,18 +994,11 @@ public class Visit : Sql.IdObject<Visit>
         return false;
     }
 
-    /// <summary>
-    /// The body is the same as DeleteAPRRecord, so this removes the record rather than updating it.
-    /// </summary>
     public bool UpdateAPRRecord(APRRecord rec, IDbConnection conn, IDbTransaction tran, ref string err)
     {
         if (aprRecords_.Contains(rec))
         {
-            if (APRRecord.Delete(rec.Id, conn, tran, ref err))
-            {
-                aprRecords_.Remove(rec);
-                return true;
-            }
+            return rec.DBUpdate(conn, tran, ref err);
         }
         return false;
     }

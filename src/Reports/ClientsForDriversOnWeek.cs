@@ -52,7 +52,7 @@ namespace Reports
 
             string where = "select * from clients order by address,room,city,zip";
             BaseObject<Client>.LoadList(SqlMacros.QueryCommand(where, conn, null), list);
-            Client.LoadOperations(conn, null, list.ToArray(), ref count, false);
+            Client.LoadOperations(conn, null, list.ToArray(), out count, false);
             
             Client.FilterActive(list, clients_, dt_);
             
