@@ -71,8 +71,9 @@ public class DateFieldTable
     public Dictionary<string, Control> MemberIndex { get { return members_; } }
 
     /// <summary>
-    /// Builds the controls; conn serves combo cells whose Items is a select. False when the layout
-    /// has no rows or a cell of unknown type.
+    /// Builds the controls, one panel row per layout row (auto-sized rows and columns); conn serves
+    /// combo cells whose Items is a select. False when the layout has no rows or a cell of unknown
+    /// type.
     /// </summary>
     public bool Make(TableLayoutFormat f, TableLayoutPanel panel, IDbConnection conn)
     {
@@ -88,6 +89,12 @@ public class DateFieldTable
         panel.SuspendLayout();
         panel.ColumnCount = f.ColumnCount;
         panel.RowCount = f.Rows.Count;
+        panel.ColumnStyles.Clear();
+        for (int i = 0; i < panel.ColumnCount; i++)
+            panel.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
+        panel.RowStyles.Clear();
+        for (int i = 0; i < panel.RowCount; i++)
+            panel.RowStyles.Add(new RowStyle(SizeType.AutoSize));
         for (int row = 0; row < f.Rows.Count; row++)
         {
             int col = 0;
@@ -102,7 +109,8 @@ public class DateFieldTable
                     GroupBox box = new GroupBox();
                     box.Text = c.Text;
                     box.AutoSize = true;
-                    ctl.Dock = DockStyle.Fill;
+                    box.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+                    ctl.Location = new System.Drawing.Point(3, 16);
                     box.Controls.Add(ctl);
                     placed = box;
                 }
@@ -190,6 +198,7 @@ public class DateFieldTable
             case "table":
                 TableLayoutPanel t = new TableLayoutPanel();
                 t.AutoSize = true;
+                t.AutoSizeMode = AutoSizeMode.GrowAndShrink;
                 if (c.Table != null && !Build(c.Table, t))
                     return null;
                 ctl = t;
@@ -341,7 +350,7 @@ public class DateFieldTable
         }
         else
         {
-            if (f.Ctrl is ComboBox && f.Type == "hinttext" && GetItemsMember != null)
+            if (f.Type == "hinttext" && GetItemsMember != null)
             {
                 GetItemsArgs a = new GetItemsArgs();
                 a.Member = f.Cell.Member;
