@@ -177,6 +177,19 @@ create table if not exists care_types (
   parent int unsigned default 0, sort int, name varchar(255), comment varchar(255), code varchar(32),
   schedule varchar(16), apr varchar(32), sv varchar(64), msrf varchar(32), csp varchar(16)
 );
+-- Fixed care types: CareType.IDs, the LANVONIXVersion *Item()/ReportCareItems() ids, diets 1003-1007 (MSRFSpec),
+-- group 900 rows found by sv (CareRecordForm); apr/msrf non-empty = row of that grid
+insert ignore into care_types(id, parent, sort, name, apr, sv, msrf) values
+  (1200, 0, 1, 'Activities', 'Y', '', ''), (300, 0, 2, 'Ambulation', 'Y', '', 'Y'), (500, 0, 3, 'Nutrition and monitoring', 'Y', '', 'Y'),
+  (700, 0, 4, 'Housekeeping', '', '', ''), (900, 0, 5, 'Staff notification', 'Y', '', 'Y'), (1000, 0, 6, 'Meals', 'Y', '', 'Y'),
+  (823, 500, 1, 'Eating', 'Y', '', 'Y'), (816, 500, 2, 'Foot observation', '', '', 'Y'), (834, 500, 3, 'Record weight', '', '', 'Y'),
+  (1228, 500, 4, 'Pulse oximetry', '', '', 'Y'), (1231, 500, 5, 'Condition observation', '', '', 'Y'),
+  (1232, 500, 6, 'Skin observation', '', '', 'Y'), (1233, 500, 7, 'Foot changes observation', '', '', 'Y'),
+  (901, 900, 1, 'Skin integrity changed', '', 'c13_skin', ''), (902, 900, 2, 'Medication regimen changed', '', 'c13_m_reg', ''),
+  (903, 900, 3, 'Diagnosis changed', '', 'diag', ''), (1001, 1000, 1, 'Meal on site', 'Y', '', 'Y'), (1002, 1000, 2, 'Snack', 'Y', '', 'Y'),
+  (1003, 1000, 3, 'Diabetic diet', '', 'diet_1', 'Y'), (1004, 1000, 4, 'Low sodium diet', '', 'diet_2', 'Y'),
+  (1005, 1000, 5, 'Low fat / low cholesterol diet', '', 'diet_3', 'Y'), (1006, 1000, 6, 'Renal diet', '', 'diet_4', 'Y'),
+  (1007, 1000, 7, 'Regular diet', '', 'diet_5', 'Y');
 
 -- Care/CareRecord.cs, Care/CareRecordForm.cs (ugroup 1 Medical, 2 APR)
 create table if not exists care_items (

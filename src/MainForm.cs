@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -28,6 +29,10 @@ namespace EVNENIA
             ClientMenu = new ToolStripMenuItem("&Client");
             ReportsMenu = new ToolStripMenuItem("&Reports");
             menu_.Items.AddRange(new ToolStripItem[] { ClientMenu, ReportsMenu });
+            ClientMenu.DropDownItems.Add("Activity participation record", null, (s, e) => ShowFor(AprForm));
+            ClientMenu.DropDownItems.Add("Service plan", null, (s, e) => ShowFor(ServicePlanFormFor));
+            ClientMenu.DropDownItems.Add("Weekly schedule", null, (s, e) => ShowFor(ScheduleForm));
+            menu_.Items.Add("Comments", null, (s, e) => new UI.CommentsForm(new TableFormat { Name = "comments" }).ShowDialog(this));
             Controls.Add(clients_);
             Controls.Add(date_);
             Controls.Add(menu_);
@@ -51,6 +56,86 @@ namespace EVNENIA
         }
 
         public ListView ClientList { get { return clients_; } }
+
+        void ShowFor(Func<Client, Form> make)
+        {
+            Form f = SelectedClient == null ? null : make(SelectedClient);
+            if (f != null) using (f) f.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// The client's activity participation record for the month of Date, with that month's visits.
+        /// </summary>
+        public Care.CareRecordForm AprForm(Client c)
+        {
+            DateTime from = Date.AddDays(1 - Date.Day);
+            var visits = global::Visit.LoadList((int)c.Id, from, from.AddMonths(1).AddDays(-1), DBUtils.OpenConnection);
+            return new Care.CareRecordForm(Date, c, visits, Care.CareRecordForm.Mode.APR);
+        }
+
+        /// <summary>
+        /// The service plan in force on Date (a new one from Date if none), saved when closed with Save.
+        /// </summary>
+        public ServicePlanForm ServicePlanFormFor(Client c)
+        {
+            ServicePlan plan = c.GetServicePlan(Date, Date) ?? new ServicePlan(c);
+            if (plan.Id == 0) plan.set("date", new DTime(Date));
+            var f = new ServicePlanForm(plan, c);
+            string err = "";
+            f.FormClosed += (s, e) => { if (f.DialogResult == DialogResult.OK && !SaveServicePlan(plan, ref err)) MessageBox.Show(err); };
+            return f;
+        }
+
+        /// <summary>
+        /// Writes the plan row, then its records and care schedules anew, in one transaction.
+        /// </summary>
+        public static bool SaveServicePlan(ServicePlan plan, ref string err)
+        {
+            IDbConnection conn = DBUtils.OpenConnection;
+            IDbTransaction tran = DBUtils.BeginTransaction(conn);
+            bool ok = (plan.Id == 0 ? plan.DBCreate(conn, tran, ref err) : plan.DBUpdate(conn, tran, ref err))
+                && CCPRecordManager.Manager.DeleteByOwner(plan.Id, conn, tran, ref err) && Care.CareSchedule.DeleteByPlan(plan.Id, conn, tran, ref err);
+            foreach (DataRecord r in plan.Records.Values)
+            {
+                CCPRecordManager.Manager.SetDBTable(r);
+                r.Owner = plan.Id;
+                ok = ok && r.DBCreate(conn, tran, ref err);
+            }
+            foreach (Care.CareSchedule cs in plan.TypedCareItems.Values)
+            {
+                cs.set("plan", plan.Id);
+                ok = ok && cs.DBCreate(conn, tran, ref err);
+            }
+            if (ok) tran.Commit(); else tran.Rollback();
+            return ok;
+        }
+
+        /// <summary>
+        /// The weekly schedule panel on the schedule in force on Date, saved when closed with Save.
+        /// </summary>
+        public Form ScheduleForm(Client c)
+        {
+            ClientState state = c.GetState(Date);
+            DayCareWeekSchedule sched = state == null ? null : state.Schedule;
+            if (sched == null)
+            {
+                MessageBox.Show("No weekly schedule on " + Date.ToShortDateString());
+                return null;
+            }
+            UI.ScheduleTable table = UI.ScheduleUIFactory.CreateTableUI(false);
+            table.Dock = DockStyle.Fill;
+            table.FillTable(sched);
+            var f = new Form { Text = c.FullName, Size = new Size(450, 350) };
+            f.Controls.Add(table);
+            f.Controls.Add(new Button { Text = "Save", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK });
+            string err = "";
+            f.FormClosed += (s, e) =>
+            {
+                f.Controls.Remove(table); // the factory keeps the panel for the next form
+                if (f.DialogResult == DialogResult.OK && !sched.Save(DBUtils.OpenConnection, null, ref err)) MessageBox.Show(err);
+            };
+            return f;
+        }
 
         public void ShowClients(DateTime day)
         {

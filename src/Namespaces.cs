@@ -13,3 +13,11 @@ namespace TELBELIAHybrid { }
 namespace TELBELIA.Reports { }
 namespace TELBELIA.DomainModel.DataModel { }
 namespace TELBELIA.DomainModel.DataMapper { }
+namespace Logs { }
+namespace Light { }
+namespace CareVisit { }
+namespace Description { }
+namespace TELBELIA.Persistence.Linq { }
+namespace TELBELIA.Persistence.Description.Drawing { }
+namespace TELBELIA.Ext.Forms { }
+namespace TELBELIA.Material { }

@@ -126,7 +126,7 @@ public partial class ServicePlanForm : System.Windows.Forms.Form
         {
             if (ct.ParentId == 0 && (ct.Schedule.Length == 0 || ct.Schedule == "L"))
             {
-                tl.Rows.Add(ct.RowFormat(++num));
+                tl.Rows.Add(ct.RowFormat((int)++num));
                 // Children are listed right under their parent; a parent filtered out hides its
                 // children too.
                 foreach (Care.CareType ct1 in Care.CareType.Items.Values)
@@ -268,9 +268,8 @@ public partial class ServicePlanForm : System.Windows.Forms.Form
             if (ask.ShowDialog() == DialogResult.OK)
             {
                 ccp_.SetRecord(upd, ask.Value);
-                // The item list is extended with the field's NewValue, not the value just picked
-                // in the dialog.
-                CCPRecordManager.AddItem(upd, e.NewValue as string);
+                // The item list is extended with the value just picked in the dialog.
+                CCPRecordManager.AddItem(upd, ask.Value);
                 (sender as DateFieldTable).FillMembers(upd);
             }
         } 

@@ -52,6 +52,7 @@ namespace Care
             this.tab = new System.Windows.Forms.TabControl();
             this.lblDiagnosis = new System.Windows.Forms.Label();
             this.lblTitle = new System.Windows.Forms.Label();
+            this.btnCriticalICD = new System.Windows.Forms.Button();
             this.tableLayoutPanel1.SuspendLayout();
             this.phMonthlyNote.SuspendLayout();
             this.panel1.SuspendLayout();
@@ -67,9 +68,10 @@ namespace Care
             this.tableLayoutPanel1.AutoScroll = true;
             this.tableLayoutPanel1.ColumnCount = 3;
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 30F));
-            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.AutoSize));
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 1046F));
             this.tableLayoutPanel1.Controls.Add(this.button1, 0, 0);
+            this.tableLayoutPanel1.Controls.Add(this.btnCriticalICD, 1, 0);
             this.tableLayoutPanel1.Controls.Add(this.tab, 0, 2);
             this.tableLayoutPanel1.Controls.Add(this.lblTitle, 2, 0);
             this.tableLayoutPanel1.Controls.Add(this.lblDiagnosis, 0, 1);
@@ -94,6 +96,13 @@ namespace Care
             this.button1.TabIndex = 9;
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new System.EventHandler(this.button1_Click);
+            // 
+            // btnCriticalICD: edits setting "criticalcodes"; its handler had no control
+            // 
+            this.btnCriticalICD.AutoSize = true;
+            this.btnCriticalICD.Name = "btnCriticalICD";
+            this.btnCriticalICD.Text = "Critical ICD";
+            this.btnCriticalICD.Click += new System.EventHandler(this.btnCriticalICD_Click);
             // 
             // phMonthlyNote
             // 
@@ -465,5 +474,6 @@ namespace Care
         private TextBox lblText;
         private Label lblTitle;
         private Label lblDiagnosis;
+        private Button btnCriticalICD;
 	}
 }

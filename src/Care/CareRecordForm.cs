@@ -32,7 +32,7 @@ namespace Care
         private int HeaderRow = 0;
         private int VisitRow = 0;
         private CareRecordForm.Mode mode_ = Mode.APR;
-        private CareRecord.Group ugroup { get { return mode_ == Mode.APR ? CareRecord.Group.APR : CareRecord.Group.MSRF; } }
+        private CareRecord.Group ugroup { get { return mode_ == Mode.APR ? CareRecord.Group.APR : CareRecord.Group.Medical; } } // MSRF marks are the medical group that APR mode reads
 
         private bool notification = false;
         private bool loseweight = false;
@@ -257,14 +257,13 @@ namespace Care
                     if (parent.Id == 900u)
                     {
                         if (ct.SV == "c13_skin" && skin == null) continue;
-                        // medchanges comes back from ChangesInInterval as an array and is never
-                        // null here, so the m_reg row is kept whenever that call returns.
-                        if (ct.SV == "c13_m_reg" && m_reg == null && medchanges == null) continue;
+                        // The m_reg row is kept when the nurse reported a change or the profile changed.
+                        if (ct.SV == "c13_m_reg" && m_reg == null && medchanges.Length == 0) continue;
                         if (ct.SV == "diag" && diagnosis == null) continue;
                     }
-                    else if (parent.ParentId == 1000)
+                    else if (parent.Id == 1000)
                     {
-                        // This branch covers groups whose parent's parent is 1000. Only diet rows
+                        // This branch covers the children of 1000 (meals). Only diet rows
                         // with a change this month are kept. The diets dictionary holds only
                         // diet_1 to diet_5, so any other diet_ name would throw.
                         if (ct.SV.StartsWith("diet_") && diets[ct.SV] == null)
@@ -450,10 +449,9 @@ namespace Care
             if (rec != null)
             {
                 // A record that already has an id is updated in its status and userrec columns. A
-                // new record is inserted whole. With no user selected, the literal "null" is
-                // stored.
+                // new record is inserted whole. With no user selected, userrec is stored as NULL.
                 bool c = rec.Id > 0
-                    ? rec.DBUpdateMessage(DBUtils.OpenConnection, new string[] { "status", "userrec" }, new object[] { status, (us == null ? "null" : us.Id.ToString()) })
+                    ? rec.DBUpdateMessage(DBUtils.OpenConnection, new string[] { "status", "userrec" }, new object[] { status, (us == null ? (object)null : us.Id) })
                     : rec.DBSaveMessage(DBUtils.OpenConnection);
                 if (c)
                 {
