@@ -21,11 +21,11 @@ public class CCNFReport : EVNENIA.PrintReportWithFilter
     /// </summary>
     int current = 0;
 
-    string styleCenter10 = "fonSize:10;align:center";
-    string styleCenterBold10 = "fonSize:10;align:center;fontStyle:bold";
-    string style10 = "fonSize:10;";
-    string style10Bold = "fonSize:10;fontStyle:bold";
-    string style11Bold = "fonSize:11;fontStyle:bold";
+    string styleCenter10 = "fontSize:10;align:center";
+    string styleCenterBold10 = "fontSize:10;align:center;fontStyle:bold";
+    string style10 = "fontSize:10;";
+    string style10Bold = "fontSize:10;fontStyle:bold";
+    string style11Bold = "fontSize:11;fontStyle:bold";
 
     /// <summary>
     /// This is the running vertical position on the current page. Each page starts it at the top
@@ -139,7 +139,7 @@ public class CCNFReport : EVNENIA.PrintReportWithFilter
     public void PrintTitle(PrintPageEventArgs e, string text)
     {
         SizeF size = new SizeF();
-        PrintString(e, text, "fonSize:14;fontStyle:bold;y:0;align:center",
+        PrintString(e, text, "fontSize:14;fontStyle:bold;y:0;align:center",
                        Rec(PageBounds.Left, PageBounds.Width), ref size);
         // Every print helper moves y down by the height drawn plus the gap dy. This keeps the rows
         // below from overlapping.

@@ -101,7 +101,7 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
     {
         SizeF r = new SizeF();
         RectangleF rect = new RectangleF(PageBounds.Left, y, PageBounds.Width, PageBounds.Height);
-        PrintString(e, text, styleDataCenter, rect, out r);
+        PrintString(e, text, styleDataCenter, rect, ref r);
         y += r.Height + dy;
     }
 
@@ -116,12 +116,12 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
 
         RectangleF rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width / 2, PageBounds.Height);
         RectangleF rect2 = new RectangleF(PageBounds.Left + PageBounds.Width / 2, y, PageBounds.Width / 2, PageBounds.Height);
-        RectangleF r;
+        RectangleF r = new RectangleF();
         PrintCentralCheckBox(e, ((uint)mif["direction"]) == 1, " Provider to SOURCE", style,
-            rect1, out r, false, pen);
+            rect1, ref r, false, pen);
 
         PrintCentralCheckBox(e, ((uint)mif["direction"]) == 2, " SOURCE to Provider", style,
-            rect2, out r, false, pen);
+            rect2, ref r, false, pen);
         // Both boxes sit on one line, so y moves by the height of the second one only.
         y += r.Height + dy;
     }
@@ -146,27 +146,27 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
         RectangleF rect6 = new RectangleF(PageBounds.Left + 6 * w, y, w, PageBounds.Height);
         RectangleF rect7 = new RectangleF(PageBounds.Left + 7 * w, y, w, PageBounds.Height);
 
-        RectangleF r;
+        RectangleF r = new RectangleF();
         PrintCentralCheckBox(e, ((uint)mif["type"]) == 1, " Initial", style,
-            rect1, out r, false, pen);
+            rect1, ref r, false, pen);
 
         PrintCentralCheckBox(e, ((uint)mif["type"]) == 2, " Change", style,
-            rect2, out r, false, pen);
+            rect2, ref r, false, pen);
 
         PrintCentralCheckBox(e, ((uint)mif["type"]) == 3, " Discharge", style,
-            rect3, out r, false, pen);
+            rect3, ref r, false, pen);
 
         PrintCentralCheckBox(e, ((uint)mif["type"]) == 4, " FYI", style,
-            rect4, out r, false, pen);
+            rect4, ref r, false, pen);
 
-        SizeF t;
-        PrintString(e, "Response Required?", style, rect5, out t);
+        SizeF t = new SizeF();
+        PrintString(e, "Response Required?", style, rect5, ref t);
 
         PrintCentralCheckBox(e, ((uint)mif["resp"]) == 1, " Yes", style,
-            rect6, out r, false, pen);
+            rect6, ref r, false, pen);
 
         PrintCentralCheckBox(e, ((uint)mif["resp"]) == 2, " No", style,
-           rect7, out r, false, pen);
+           rect7, ref r, false, pen);
 
         y += r.Height + dy;
     }
@@ -183,18 +183,18 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
         float w = PageBounds.Width / 9;
 
         RectangleF rect1 = new RectangleF(PageBounds.Left, y, 2 * w, PageBounds.Height);
-        RectangleF r;
-        SizeF s;
+        RectangleF r = new RectangleF();
+        SizeF s = new SizeF();
         string types = "EVNENIA,ALS,ERS,HDM,HDS,PS,EPS";
         string[] typesArray = types.Split(',');
-        PrintString(e, "Service Type", style, rect1, out s);
+        PrintString(e, "Service Type", style, rect1, ref s);
 
         for (int c = 1; c <= 7; c++)
         {
             RectangleF rect = new RectangleF(PageBounds.Left + (c + 1) * w, y, w, PageBounds.Height);
             // The double cast needs serviceType stored as uint. Box c is ticked when the value
             // equals c.
-            PrintCentralCheckBox(e, ((int)((uint)mif["serviceType"]) == c), " " + typesArray[c - 1], style, rect, out r, false, pen);
+            PrintCentralCheckBox(e, ((int)((uint)mif["serviceType"]) == c), " " + typesArray[c - 1], style, rect, ref r, false, pen);
         }
 
         y += r.Height + dy;
@@ -208,42 +208,42 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
         float w = PageBounds.Width / 8;
         RectangleF rect1 = new RectangleF(PageBounds.Left, y, 2 * w, PageBounds.Height);
 
-        SizeF s;
-        PrintString(e, "Service offered?", style, rect1, out s);
+        SizeF s = new SizeF();
+        PrintString(e, "Service offered?", style, rect1, ref s);
 
         rect1 = new RectangleF(PageBounds.Left + 2 * w, y, w, PageBounds.Height);
 
         // i_offered is checked for null before the cast, so a missing value leaves both boxes
         // empty rather than throwing.
         object o = mif["i_offered"];
-        RectangleF r;
+        RectangleF r = new RectangleF();
         PrintCentralCheckBox(e, (o != null && (uint)o == 2), " No", style,
-            rect1, out r, false, pen);
+            rect1, ref r, false, pen);
 
         rect1 = new RectangleF(PageBounds.Left + 3 * w, y, 2 * w, PageBounds.Height);
-        PrintString(e, "Reason:", style, rect1, out s);
+        PrintString(e, "Reason:", style, rect1, ref s);
         rect1 = new RectangleF(PageBounds.Left + 5 * w, y, 3*w, PageBounds.Height);
-        PrintString(e, string.Format("{0}", mif["i_no_reason"]), style11Bold, rect1, out s);
+        PrintString(e, string.Format("{0}", mif["i_no_reason"]), style11Bold, rect1, ref s);
         // Each line moves y by the height of its last string, which is the value column.
         y += s.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left + 2 * w, y, w, PageBounds.Height);
         PrintCentralCheckBox(e, (o != null && (uint)o == 1), " Yes", style,
-            rect1, out r, false, pen);
+            rect1, ref r, false, pen);
 
         rect1 = new RectangleF(PageBounds.Left + 3 * w, y, 2 * w, PageBounds.Height);
-        PrintString(e, "Date services initiated:", style, rect1, out s);
+        PrintString(e, "Date services initiated:", style, rect1, ref s);
         rect1 = new RectangleF(PageBounds.Left + 5 * w, y, 3 * w, PageBounds.Height);
         // A value that is not a DTime, including null, prints as an empty date.
         DTime d = mif["i_yes_date"] as DTime;
         string day = (d == null) ? string.Empty : d.Date.ToString("MM/dd/yyyy");
-        PrintString(e, day, style11Bold, rect1, out s);
+        PrintString(e, day, style11Bold, rect1, ref s);
         y += s.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left + 3 * w, y, 2 * w, PageBounds.Height);
-        PrintString(e, "Frequency / Units:", style, rect1, out s);
+        PrintString(e, "Frequency / Units:", style, rect1, ref s);
         rect1 = new RectangleF(PageBounds.Left + 5 * w, y, 3 * w, PageBounds.Height);
-        PrintString(e, string.Format("{0}", mif["i_yes_units"]), style11Bold, rect1, out s);
+        PrintString(e, string.Format("{0}", mif["i_yes_units"]), style11Bold, rect1, ref s);
         // The extra dy leaves a wider gap before the next section.
         y += s.Height + 2 * dy;
     }
@@ -257,69 +257,69 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
         MIF mif = CurrentMIF;
         if (mif == null) return;
 
-        SizeF r;
-        RectangleF rectA;
+        SizeF r = new SizeF();
+        RectangleF rectA = new RectangleF();
         RectangleF rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width / 2, PageBounds.Height);
         // The x argument is the box position. It repeats the left edge of rect1 so the label
         // starts at the box.
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 8, mif.CCheck(0), MIF.CheckTitles[0], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
 
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 8, y, PageBounds.Width / 2, PageBounds.Height);
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 8, mif.CCheck(1), MIF.CheckTitles[1], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
 
         y += rectA.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 5, y, PageBounds.Width / 2, PageBounds.Height);
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 5, mif.CCheck(2), MIF.CheckTitles[2], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
         y += rectA.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 8, y, PageBounds.Width / 2, PageBounds.Height);
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 8, mif.CCheck(3), MIF.CheckTitles[3], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
 
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 8, y, PageBounds.Width / 2, PageBounds.Height);
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 8, mif.CCheck(4), MIF.CheckTitles[4], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
 
         y += rectA.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 8, y, PageBounds.Width / 2, PageBounds.Height);
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 8, mif.CCheck(5), MIF.CheckTitles[5], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
 
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 8, y, PageBounds.Width / 2, PageBounds.Height);
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 8, mif.CCheck(6), MIF.CheckTitles[6], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
 
         y += rectA.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 8, y, PageBounds.Width / 2, PageBounds.Height);
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 8, mif.CCheck(7), MIF.CheckTitles[7], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
 
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 8, y, PageBounds.Width / 2, PageBounds.Height);
         PrintCheckBox(e, PageBounds.Left + PageBounds.Width / 2 + PageBounds.Width / 8, mif.CCheck(8), MIF.CheckTitles[8], style,
-            rect1, out rectA, false, pen);
+            rect1, ref rectA, false, pen);
 
         y += rectA.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width, PageBounds.Height);
-        PrintString(e, "EXPLANATION:", style, rect1, out r, false);
+        PrintString(e, "EXPLANATION:", style, rect1, ref r, false);
         // The value starts where the measured label ends and takes the rest of the width.
         rect1 = new RectangleF(PageBounds.Left+r.Width, y, PageBounds.Width-r.Width, PageBounds.Height);
-        PrintString(e, string.Format("{0}", mif["c_text"]), style11Bold, rect1, out r, false);
+        PrintString(e, string.Format("{0}", mif["c_text"]), style11Bold, rect1, ref r, false);
         y += r.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width/2, PageBounds.Height);
         // align:far right-aligns the caption in the left half so it meets the date in the right
         // half.
-        PrintString(e, "Effective Date of Change:", style+";align:far", rect1, out r, false);
+        PrintString(e, "Effective Date of Change:", style+";align:far", rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2, y, PageBounds.Width / 2, PageBounds.Height);
         DTime d = mif["c_date"] as DTime;
-        PrintString(e, (d == null) ? "" : d.Date.ToString("MM/dd/yyyy"), string.Format("{0};clrBlue", style11Bold), rect1, out r, false);
+        PrintString(e, (d == null) ? "" : d.Date.ToString("MM/dd/yyyy"), string.Format("{0};clrBlue", style11Bold), rect1, ref r, false);
         y += r.Height + dy;
     }
 
@@ -621,18 +621,18 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
         MIF mif = CurrentMIF;
         if (mif == null) return;
 
-        SizeF r;
+        SizeF r = new SizeF();
         RectangleF rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width, PageBounds.Height);
-        PrintString(e, "DISCHARGE REASON:", style, rect1, out r, false);
+        PrintString(e, "DISCHARGE REASON:", style, rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + r.Width, y, PageBounds.Width - r.Width, PageBounds.Height);
-        PrintString(e, string.Format("{0}", mif["d_text"]), style11Bold, rect1, out r, false);
+        PrintString(e, string.Format("{0}", mif["d_text"]), style11Bold, rect1, ref r, false);
         y += r.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width / 2, PageBounds.Height);
-        PrintString(e, "Discharge Date:", style + ";align:far", rect1, out r, false);
+        PrintString(e, "Discharge Date:", style + ";align:far", rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2, y, PageBounds.Width / 2, PageBounds.Height);
         DTime d = mif["d_date"] as DTime;
-        PrintString(e, (d == null) ? "" : d.Date.ToString("MM/dd/yyyy"), style11Bold, rect1, out r, false);
+        PrintString(e, (d == null) ? "" : d.Date.ToString("MM/dd/yyyy"), style11Bold, rect1, ref r, false);
         y += r.Height + dy;
     }
 
@@ -645,38 +645,38 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
         MIF mif = CurrentMIF;
         if (mif == null) return;
 
-        SizeF r;
+        SizeF r = new SizeF();
         RectangleF rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width, PageBounds.Height);
-        PrintString(e, "COMMENTS:", style, rect1, out r, false);
+        PrintString(e, "COMMENTS:", style, rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + r.Width, y, PageBounds.Width - r.Width, PageBounds.Height);
-        PrintString(e, string.Format("{0}", mif["comment"]), style11Bold, rect1, out r, false);
+        PrintString(e, string.Format("{0}", mif["comment"]), style11Bold, rect1, ref r, false);
         y += r.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width / 2, PageBounds.Height);
-        PrintString(e, "Signature:", style, rect1, out r, false);
+        PrintString(e, "Signature:", style, rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2, y, PageBounds.Width / 2, PageBounds.Height);
-        PrintString(e, "Date:", style, rect1, out r, false);
+        PrintString(e, "Date:", style, rect1, ref r, false);
         // r now holds the size of "Date:", so the date starts right after it within the right
         // half.
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2 + r.Width, y, PageBounds.Width / 2 - r.Width, PageBounds.Height);
         DTime d = mif["date"] as DTime;
-        PrintString(e, (d == null) ? "" : d.Date.ToString("MM/dd/yyyy"), style11Bold, rect1, out r, false);
+        PrintString(e, (d == null) ? "" : d.Date.ToString("MM/dd/yyyy"), style11Bold, rect1, ref r, false);
         y += r.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width, PageBounds.Height);
-        PrintString(e, "Title:", style, rect1, out r, false);
+        PrintString(e, "Title:", style, rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + r.Width, y, PageBounds.Width / 2 - r.Width, PageBounds.Height);
-        PrintString(e, "Center Coordinator", style11Bold+";align:center", rect1, out r, false);
+        PrintString(e, "Center Coordinator", style11Bold+";align:center", rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2, y, PageBounds.Width / 2, PageBounds.Height);
-        PrintString(e, "Phone:", style, rect1, out r, false);
+        PrintString(e, "Phone:", style, rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + PageBounds.Width / 2 + r.Width, y, PageBounds.Width / 2 - r.Width, PageBounds.Height);
-        PrintString(e, Company.Current.Phone, style11Bold, rect1, out r, false);
+        PrintString(e, Company.Current.Phone, style11Bold, rect1, ref r, false);
         y += r.Height + dy;
 
         rect1 = new RectangleF(PageBounds.Left, y, PageBounds.Width / 2, PageBounds.Height);
-        PrintString(e, "Case Manager's Name:", style, rect1, out r, false);
+        PrintString(e, "Case Manager's Name:", style, rect1, ref r, false);
         rect1 = new RectangleF(PageBounds.Left + r.Width, y, PageBounds.Width - r.Width, PageBounds.Height);
-        PrintString(e, mif.getString("cmname"), style11Bold, rect1, out r, false);
+        PrintString(e, mif.getString("cmname"), style11Bold, rect1, ref r, false);
         y += r.Height + dy;
     }
 }

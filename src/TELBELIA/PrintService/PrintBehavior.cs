@@ -25,8 +25,8 @@ namespace TELBELIA.PrintService
     }
 
     /// <summary>
-    /// One person who must sign a filed PDF. The places are table cell values: they print as their
-    /// underline and tell the archive where the signature, name, initials or time go.
+    /// One person who must sign a filed PDF; the archive gets the list with the PDF. The places
+    /// are table cell values that print as their underline.
     /// </summary>
     public class PrintSignatureInfo
     {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Globalization;
 
 namespace EVNENIA.Report.Tool2
@@ -86,6 +87,7 @@ namespace EVNENIA.Report.Tool2
     /// </summary>
     public class Text
     {
+        static readonly bool mono_ = Type.GetType("Mono.Runtime") != null;
         static StringFormat format_ = new StringFormat(StringFormat.GenericDefault) { FormatFlags = StringFormatFlags.MeasureTrailingSpaces };
 
         public string Value;
@@ -141,8 +143,14 @@ namespace EVNENIA.Report.Tool2
             StringFormat f = (StringFormat)format_.Clone();
             f.Alignment = Style.Align;
             f.LineAlignment = Style.VAlign;
+            if (Measure(g, Value, font, 0).Width <= rect.Width * Slack)
+                f.FormatFlags |= StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
             using (Brush brush = new SolidBrush(Style.Color))
-                g.DrawString(Value, font, brush, rect, f);
+                InTextUnits(g, k =>
+                {
+                    g.DrawString(Value, font, brush, new RectangleF(rect.X * k, rect.Y * k, rect.Width * k, rect.Height * k), f);
+                    return 0;
+                });
         }
 
         /// <summary>Side of a check box that goes with this text.</summary>
@@ -165,12 +173,44 @@ namespace EVNENIA.Report.Tool2
             }
         }
 
+        /// <summary>
+        /// A text up to this much wider than its box stays on one line, so that a box made as wide
+        /// as the measured text does not wrap it.
+        /// </summary>
+        const float Slack = 1.01f;
+
         static SizeF Measure(Graphics g, string text, Font font, float width)
         {
-            if (text.Length == 0)
-                return new SizeF(0, font.GetHeight(g));
-            return width > 0 ? g.MeasureString(text, font, new SizeF(width, 100000f), format_)
-                : g.MeasureString(text, font, PointF.Empty, format_);
+            return InTextUnits(g, k =>
+            {
+                SizeF s = g.MeasureString(text.Length == 0 ? " " : text, font, PointF.Empty, format_);
+                if (width > 0 && s.Width > width * k * Slack)
+                    s = g.MeasureString(text, font, new SizeF(width * k, 100000f), format_);
+                return new SizeF(text.Length == 0 ? 0 : s.Width / k, s.Height / k);
+            });
+        }
+
+        /// <summary>
+        /// libgdiplus (Mono) lays text out at 96 pixels per inch whatever the page unit, so there
+        /// text on an inch page is measured and drawn in a 1/96-inch world scaled to the device.
+        /// f gets the number of text units per page unit.
+        /// </summary>
+        static T InTextUnits<T>(Graphics g, Func<float, T> f)
+        {
+            if (!mono_ || g.PageUnit != GraphicsUnit.Inch)
+                return f(1);
+            GraphicsState state = g.Save();
+            try
+            {
+                g.PageUnit = GraphicsUnit.Pixel;
+                g.ResetTransform();
+                g.ScaleTransform(g.DpiX / 96f, g.DpiY / 96f);
+                return f(96);
+            }
+            finally
+            {
+                g.Restore(state);
+            }
         }
     }
 }
