@@ -45,7 +45,7 @@ namespace Common.Report.Tool3
     {
         public enum SizePolicy { Grow, Expand, Percentage, Stretch }
 
-        internal const float PadX = 0.03f, PadY = 0.015f;
+        internal const float PadX = 0.03f, PadY = 0.005f;
 
         public RectangleStyle CellStyle = new RectangleStyle();
         public RectangleStyle ItemBorders = new RectangleStyle();
@@ -74,13 +74,13 @@ namespace Common.Report.Tool3
         {
             if (Width > 0) return Math.Min(Width, max);
             if (WidthPolicy != SizePolicy.Grow) return 0;
-            float w = Value is bool ? Box : g.MeasureString(Text, Style.Font).Width;
-            return Math.Min(max, w + 2 * PadX);
+            float w = Value is bool ? Box : Ink.Measure(g, Text, Style.Font, 0, Style.Format).Width;
+            return Math.Min(max, w + 2 * PadX + 0.01f);
         }
 
         internal virtual float Measure(Graphics g, float width)
         {
-            float h = Value is bool ? Box : g.MeasureString(Text, Style.Font, new SizeF(Math.Max(width - 2 * PadX, 0.01f), 1000f), Style.Format).Height;
+            float h = Value is bool ? Box : Ink.Measure(g, Text, Style.Font, Math.Max(width - 2 * PadX, 0.01f), Style.Format).Height;
             return Math.Max(Height, h + 2 * PadY);
         }
 
@@ -110,7 +110,7 @@ namespace Common.Report.Tool3
             else
             {
                 string text = Text;
-                p.Content(r, (g, rc) => g.DrawString(text, st.Font, Brushes.Black, rc, st.Format));
+                p.Content(r, (g, rc) => Ink.Draw(g, text, st.Font, rc, st.Format));
             }
             ItemBorders.Draw(p, r);
         }

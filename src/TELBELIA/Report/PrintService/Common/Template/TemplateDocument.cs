@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Common.Report.Tool3;
 using TELBELIA.PrintService;
 
 namespace TELBELIA.Report.PrintService.Common.Template
@@ -20,6 +21,7 @@ namespace TELBELIA.Report.PrintService.Common.Template
         internal FontStyle FontStyle = FontStyle.Regular;
         internal float FontSize = 10;
         internal bool Fit;
+        static readonly StringFormat format_ = new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip);
 
         public static TemplateItem FromString(string line)
         {
@@ -56,12 +58,12 @@ namespace TELBELIA.Report.PrintService.Common.Template
             Font font = new Font(FontName, size, FontStyle, GraphicsUnit.Point);
             while (Fit && size > 4)
             {
-                SizeF s = g.MeasureString(Value, font);
+                SizeF s = Ink.Measure(g, Value, font, 0, format_);
                 if (s.Width <= Size.Width && s.Height <= Size.Height) break;
                 font.Dispose();
                 font = new Font(FontName, size -= 0.5f, FontStyle, GraphicsUnit.Point);
             }
-            g.DrawString(Value, font, Brushes.Black, Location);
+            Ink.Draw(g, Value, font, new RectangleF(Location, new SizeF(100, 100)), format_);
             font.Dispose();
         }
     }
