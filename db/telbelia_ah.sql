@@ -332,6 +332,9 @@ create table if not exists `groups` (
   name varchar(255)
 );
 
+-- EVNENIA/ReportRunner.cs (location filter of ClientsByLocation; clients.location)
+create table if not exists locations (id int unsigned auto_increment primary key, name varchar(255));
+
 -- Tab.cs (Transport)
 create table if not exists transport (
   id int unsigned auto_increment primary key,

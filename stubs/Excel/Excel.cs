@@ -1,0 +1,117 @@
+// Stand-in for Microsoft.Office.Interop.Excel (Excel is not available here). Only the members
+// ClientsForDrivers.Export calls. A workbook keeps the cells it is given and writes its active
+// sheet to BookN.csv in the user's Documents folder each time a cell is set; when the application
+// is visible, AutoFit (the caller's last step) opens that file with the program registered for CSV.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    public class Application
+    {
+        public bool Visible;
+        public Workbooks Workbooks;
+
+        public Application()
+        {
+            Workbooks = new Workbooks(this);
+        }
+    }
+
+    public class Workbooks
+    {
+        static int count_ = 0;
+        Application app_;
+
+        internal Workbooks(Application app)
+        {
+            app_ = app;
+        }
+
+        public Workbook Add()
+        {
+            string path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "Book" + (++count_) + ".csv");
+            return new Workbook { ActiveSheet = new Worksheet(app_, path) };
+        }
+    }
+
+    public class Workbook
+    {
+        public object ActiveSheet;
+    }
+
+    public class Worksheet
+    {
+        internal Application app_;
+        internal string path_;
+        SortedDictionary<int, SortedDictionary<int, string>> cells_ = new SortedDictionary<int, SortedDictionary<int, string>>();
+
+        internal Worksheet(Application app, string path)
+        {
+            app_ = app;
+            path_ = path;
+            Cells = new Range(this);
+        }
+
+        public Range Cells;
+
+        public Range get_Range(object from, object to)
+        {
+            return new Range(this);
+        }
+
+        internal void Set(int row, int col, object value)
+        {
+            if (!cells_.ContainsKey(row)) cells_[row] = new SortedDictionary<int, string>();
+            cells_[row][col] = value == null ? "" : value.ToString();
+            var lines = new List<string>();
+            for (int r = 1; r <= cells_.Keys.Last(); r++)
+            {
+                var row_ = cells_.ContainsKey(r) ? cells_[r] : new SortedDictionary<int, string>();
+                int n = row_.Any() ? row_.Keys.Last() : 0;
+                lines.Add(string.Join(",", Enumerable.Range(1, n).Select(c => Csv(row_.ContainsKey(c) ? row_[c] : ""))));
+            }
+            File.WriteAllLines(path_, lines);
+        }
+
+        static string Csv(string v)
+        {
+            return v.IndexOfAny(new[] { ',', '"', '\n' }) < 0 ? v : "\"" + v.Replace("\"", "\"\"") + "\"";
+        }
+    }
+
+    /// <summary>
+    /// Formatting has no CSV form and is dropped.
+    /// </summary>
+    public class Range
+    {
+        Worksheet sheet_;
+
+        internal Range(Worksheet sheet)
+        {
+            sheet_ = sheet;
+            Font = new Font();
+        }
+
+        public Font Font;
+        public object NumberFormat;
+        public Range EntireColumn { get { return this; } }
+
+        public object this[int row, int col]
+        {
+            set { sheet_.Set(row, col, value); }
+        }
+
+        public void AutoFit()
+        {
+            if (sheet_.app_.Visible && File.Exists(sheet_.path_))
+                System.Diagnostics.Process.Start(sheet_.path_);
+        }
+    }
+
+    public class Font
+    {
+        public bool Bold;
+    }
+}
