@@ -19,6 +19,7 @@ public class Company
 	/// Null when settings.xml has no company with that id.
 	/// </summary>
 	public static Company SELRABEX { get { return companies_.FirstOrDefault(x => x.Key == "selrabex").Value; } }
+	public static Company PSS { get { return companies_.FirstOrDefault(x => x.Key == "pss").Value; } }
 
 	public CompanyInfo Info
 	{

@@ -302,11 +302,11 @@ namespace Reports {
                 cal.outerBorderWidth = 0.01f;
                 cal.innerBorderWidth = 0.01f;
                 EVNENIA.Report.Tool2.Table separ = body.AddTable(2, 0, 1, rowCount);
-                EVNENIA.Report.Tool2.Table totP = body.AddTable(3, 0, 1, rowCount);
+                EVNENIA.Report.Tool2.Table totP = body.AddTable(4, 0, 1, rowCount);
                 totP.outerBorderWidth = 0.01f;
                 totP.innerBorderWidth = 0.01f;
 
-                EVNENIA.Report.Tool2.Table sum = body.AddTable(4, 0, 1, rowCount);
+                EVNENIA.Report.Tool2.Table sum = body.AddTable(3, 0, 1, rowCount);
                 sum.outerBorderWidth = 0.01f;
                 sum.innerBorderWidth = 0.01f;
 
@@ -586,8 +586,8 @@ namespace Reports {
                 int ct = (total.ContainsKey(la) && total[la].ContainsKey("c")) ? total[la]["c"] : 0;
                 p.Table.Add(++col, row, new object[] { string.Format("{0}\n{1}", vt, ct), style.Center });
                 // The ratio is rounded to two decimals before scaling. For example, 17 visits and
-                // 3 cancellations give 0.85, shown as 85% over a total of 20.
-                p.Table.Add(++col, row, new object[] { string.Format("{0}%\n{1}", 100.0 * Math.Round((double)vt / (double)(vt + ct),2), ct + vt), style.Center });
+                // 3 cancellations give 0.85, shown as 85% over a total of 20; no visits give 0%.
+                p.Table.Add(++col, row, new object[] { string.Format("{0}%\n{1}", vt + ct == 0 ? 0 : 100.0 * Math.Round((double)vt / (double)(vt + ct),2), ct + vt), style.Center });
                 p.Table.SetBorder(row, Common.Report.Tool3.RectangleStyle.Border.Bottom, .01f);
                 foreach (string ca in cancels) {
                     row = p.Table.Rows.Count;

@@ -59,7 +59,7 @@ namespace Reports
                 ClientState state = client.GetState(dt_);
 
                 // CCSP
-                if (state.Program.ProviderType == MedicaidProviderType.CCSP)
+                if (state != null && state.Program != null && state.Program.ProviderType == MedicaidProviderType.CCSP)
                 {
                     DTime lastLevelDate = client.GetLastLevelDate;
                     DTime lastFollowUp  = client.GetLastCCSPFollowUp;

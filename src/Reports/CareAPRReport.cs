@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.Drawing.Printing;
 using Common.Report.Tool3;
-using CMN = Common;
 using TELBELIA.PrintService;
 using TELBELIA.Persistence;
 using TELBELIA.Persistence.Facade;
@@ -86,7 +85,7 @@ namespace Reports {
 
             client_ = c; apr_ = apr;
             usedTypes_ = usedTypes; usedRecords_ = usedRecords;
-            DateTime date = new DateTime(apr_.Year, apr_.Month, 1);
+            DateTime date = new DateTime((int)apr_.Year, (int)apr_.Month, 1);
             visitList_ = visits;
 
             Landscape = true;
@@ -132,7 +131,7 @@ namespace Reports {
             // 1 to 31 never miss a key. In a short month the high numbers run on into the next
             // month, for example day 30 of February becomes the 2nd of March.
             for(int i = 1; i <= 31; i++) {
-                DateTime date = new DateTime(apr_.Year, apr_.Month, 1).AddDays(i - 1);
+                DateTime date = new DateTime((int)apr_.Year, (int)apr_.Month, 1).AddDays(i - 1);
                 Visit v = visitList_.FirstOrDefault(x => x.ClientId == client_.Id && x.Date == date.Date);
                 string code = "";
                 if(v != null) {
@@ -156,7 +155,7 @@ namespace Reports {
                                     // user are skipped, so the day can keep a null signer.
                                     if(lastRecordedAt == null || lastRecordedAt.Date < cr.DateRecord) {
                                         dailySignatures[date] = cr.User;
-                                        lastRecordedAt = new DTime(cr.Date);
+                                        lastRecordedAt = new DTime(cr.DateRecord);
                                     }
                                 }
                             }
@@ -186,7 +185,7 @@ namespace Reports {
             t.Add(0, 1, "Visits", styleBold);
 
             for(int i = 1; i <= 31; i++) {
-                DateTime date = new DateTime(apr_.Year, apr_.Month, 1).AddDays(i - 1);
+                DateTime date = new DateTime((int)apr_.Year, (int)apr_.Month, 1).AddDays(i - 1);
                 // Saturday and Sunday columns are shaded pink in both the day-number row and the
                 // visit-code row.
                 Style s = date.DayOfWeek == DayOfWeek.Sunday || date.DayOfWeek == DayOfWeek.Saturday ?  style.BackColor(Color.Pink) : style;
@@ -213,7 +212,7 @@ namespace Reports {
                 // Parent types (ParentId 0) are bold, and sub-tasks use the plain style.
                 t.Add(0, rowIndex, type.Name, type.ParentId == 0 ? styleBold : style);
                 for(int i = 1; i <= 31; i++) {
-                    DateTime date = new DateTime(apr_.Year, apr_.Month, 1).AddDays(i - 1);
+                    DateTime date = new DateTime((int)apr_.Year, (int)apr_.Month, 1).AddDays(i - 1);
                     bool marked = spec_.Marked(type, date);
                     Style sb = date.DayOfWeek == DayOfWeek.Sunday || date.DayOfWeek == DayOfWeek.Saturday ? styleBold.BackColor(Color.Pink) : styleBold;
                     string str = "";
@@ -257,7 +256,7 @@ namespace Reports {
                 string initials = "";
                 // Only when the client is visited!
                 if(visitedDays[i] == "A") {
-                    DateTime date = new DateTime(apr_.Year, apr_.Month, 1).AddDays(i - 1);
+                    DateTime date = new DateTime((int)apr_.Year, (int)apr_.Month, 1).AddDays(i - 1);
                     Visit v = visitList_.FirstOrDefault(x => x.ClientId == client_.Id && x.Date == date);
                     CMN.User signer = null;
 
@@ -325,7 +324,7 @@ namespace Reports {
 
             Sql.BaseObject<CareType>.List_t types = new Sql.BaseObject<CareType>.List_t();
 
-            DateTime date = new DateTime(apr_.Year, apr_.Month, 1);
+            DateTime date = new DateTime((int)apr_.Year, (int)apr_.Month, 1);
             // For months before November 2010 at the "telbelia" facility, only type 1200 and its
             // sub-types are listed.
             bool isOld = date < new DateTime(2010, 11, 1) && Company.Current.Facility == "telbelia";
@@ -363,7 +362,7 @@ namespace Reports {
             Sql.BaseObject<CareType>.List_t types = new Sql.BaseObject<CareType>.List_t();
 
             foreach(CareType type in usedTypes_) {
-                DateTime date = new DateTime(apr_.Year, apr_.Month, 1);
+                DateTime date = new DateTime((int)apr_.Year, (int)apr_.Month, 1);
                 if(Company.Current.Facility == "telbelia") {
                     bool isOld = date < new DateTime(2010, 11, 1);
                     if(isOld && type.Id != 1200 && type.ParentId != 1200)
@@ -456,10 +455,10 @@ namespace Reports {
             t.Append("", CMN.User.Current.Name, psi2.SignPlace("_________________________", 0.4f,-0.05f), "        Date:", psi2.TimePlace("_________________________",-0.01f), style.Center);
 
             // Driver signature
-            DateTime date = new DateTime(apr_.Year, apr_.Month, 1);
+            DateTime month = new DateTime((int)apr_.Year, (int)apr_.Month, 1);
             // The printed driver name is chosen by the report month, with a cut-over at April
             // 2018.
-            var names = date >= new DateTime(2018, 4, 1) ? "Maria Lopez" : "John Carter";
+            var names = month >= new DateTime(2018, 4, 1) ? "Maria Lopez" : "John Carter";
             // At the "telbelia" facility, the driver line carries the fixed name and the signature
             // is hidden. Other facilities print a blank name line and a visible signature place.
             PrintSignatureInfo psi3 = new PrintSignatureInfo {

@@ -171,21 +171,21 @@ namespace Reports
              "6","Chart Check List","Yearly",
              "7","Schedule","As needed",
              "10","Authorization for Release of Information","Yearly",
-             "23","Medication Profile","Yearly",
-             "24","Client Care Plan","Monthly",
-             "26","Transportation Standing Order","Yearly",
-             "27","Activity Participation Record","Monthly",
-             "28","Activity Progress Note","Monthly",
-             "29","Member Service Record Form","Monthly",
-             "30","Clinical Progress Note","Monthly",
-             "31","Supervisory Visit","Monthly",
+             "24","Medication Profile","Yearly",
+             "25","Client Care Plan","Monthly",
+             "27","Transportation Standing Order","Yearly",
+             "28","Activity Participation Record","Monthly",
+             "29","Activity Progress Note","Monthly",
+             "30","Member Service Record Form","Monthly",
+             "31","Clinical Progress Note","Monthly",
+             "32","Supervisory Visit","Monthly",
              "33","Care path","Yearly",
              "34","Member version","Yearly",
              "38","Client’s Picture","Every 4 Years"
             };
 
             Table table;
-            table = main.AddTable(0, 3, data1.Length / 2);
+            table = main.AddTable(0, 3, data1.Length / 3);
             table.Width = main.Width;
             // One row per triple, e.g. 18 triples give rows 0 to 17.
             for (int i = 0; i < data1.Length / 3; i++)

@@ -7,7 +7,6 @@ using Common.Template;
 using DataModel;
 using Persistence;
 using Sql;
-using Report;
 
 namespace Reports
 {

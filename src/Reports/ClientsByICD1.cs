@@ -52,7 +52,7 @@ namespace Reports
             list.Sort();
 
             List<string> codes = new List<string>();
-            Dialog.AskItemList dlg = new Dialog.AskItemList(list.ToArray());
+            Utils.Dialog.AskItemList dlg = new Utils.Dialog.AskItemList(list.ToArray());
             // If the dialog is cancelled, codes stays empty and no client matches, while texts_
             // keeps the previous selection.
             if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)

@@ -141,10 +141,9 @@ namespace Reports {
                 main.Add(1, i+1, state.ProgramName + " " + state.LevelName, style + ";align:center");
                 main.Add(2, i+1, DTime.ToMMddyyyy(start_date_, "/"), style + ";align:center");
                 // number of week days
-                DayCareWeekSchedule schedule = state.Schedule;
+                // A client with no schedule gets an empty one: blank codes and "-" on every day.
+                DayCareWeekSchedule schedule = state.Schedule ?? new DayCareWeekSchedule();
                 string s1 = "";
-                // A null schedule leaves the days cell blank; the reads of schedule below are not
-                // guarded.
                 if (schedule != null)
                 {
                     if(schedule.DaysMin != 0) s1 += schedule.DaysMin;
@@ -165,7 +164,7 @@ namespace Reports {
                 if (schedule.ThreeSunday) sS += "3";
                 // Saturdays
                 string sS2 = "";
-                switch (schedule.Saturday)
+                switch ((DayCareWeekSchedule.SaturdayUse)schedule.Saturday)
                 {
                     case DayCareWeekSchedule.SaturdayUse.All: sS2 += "A"; break;
                     case DayCareWeekSchedule.SaturdayUse.One: sS2 += "1"; break;

@@ -56,8 +56,8 @@ namespace Reports
             for (int k = 0; k < clients_.Count; k++)
             {
                 Client client = clients_[k];
-                DateTime? x_ray_ = client.get("xray") as DateTime?;
-                // An empty date is expected as DateTime.MinValue; a null value makes .Value throw.
+                DateTime? x_ray_ = (client.getDate("xray") ?? new DTime(DateTime.MinValue)).Date;
+                // An empty date is read as DateTime.MinValue.
                 DateTime y = x_ray_.Value;
                 // The expiry is the X-ray date plus two years; a 2024-05-10 X-ray expires
                 // 2026-05-10 and shows when the filter date is between 2026-02-10 and 2026-05-10.
@@ -105,11 +105,11 @@ namespace Reports
             {
                 Client client = clients[currentClient];
 
-                DateTime? x_ray_ = client.get("xray") as DateTime?;
+                DateTime? x_ray_ = (client.getDate("xray") ?? new DTime(DateTime.MinValue)).Date;
 
                 // A MinValue date prints as a blank cell instead of 01/01/0001.
                 String date = (x_ray_??DateTime.MinValue) == DateTime.MinValue ? 
-                    "" : x_ray_?.ToString();
+                    "" : x_ray_?.ToString("MM/dd/yyyy");
                
                 int row = main.Rows.Count;
 

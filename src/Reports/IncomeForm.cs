@@ -114,7 +114,8 @@ namespace Reports
 
                                      
             bool use = File.Exists(TELBELIA.BigImage.Income1);
-            Image image = new Bitmap(TELBELIA.BigImage.Income1);
+            // A missing scan leaves the page without its background.
+            Image image = use ? new Bitmap(TELBELIA.BigImage.Income1) : new Bitmap(1, 1);
             RectangleF destRect = new RectangleF(PageBounds.Left, PageBounds.Top, image.Width / image.HorizontalResolution, image.Height / image.VerticalResolution);
             RectangleF sourceRect = new RectangleF(0, 0, image.Width, image.Height);
             e.Graphics.DrawImage(image, destRect, sourceRect, GraphicsUnit.Pixel);
@@ -156,6 +157,7 @@ namespace Reports
                     {
                         if (schedule.WeekPlan(i).Trim().Length == 1)
                         {
+                            e.Graphics.DrawString("x", texts[4].Style.Font, Brushes.Black, days[i], new StringFormat { Alignment = StringAlignment.Center });
                         }
                     }
                 }
@@ -168,7 +170,7 @@ namespace Reports
             Client client = clients_[currentClient];
             bool use = File.Exists(TELBELIA.BigImage.Income2);
             Image image;
-            image = new Bitmap(TELBELIA.BigImage.Income2);
+            image = use ? new Bitmap(TELBELIA.BigImage.Income2) : new Bitmap(1, 1);
             // The back is drawn from the left paper edge, while the front starts at
             // PageBounds.Left.
             RectangleF destRect = new RectangleF(0, PageBounds.Top, image.Width / image.HorizontalResolution, image.Height / image.VerticalResolution);

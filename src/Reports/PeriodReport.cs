@@ -193,7 +193,7 @@ namespace Reports
         tab.Print(e.Graphics, ref bounds);
 
         os -= bounds.Location.Y + bounds.Height;
-        Y += bounds.Location.Y + bounds.Height;
+        Y = bounds.Bottom;
         tab = new Table();
         tab.Location = new PointF(PageBounds.Left, Y + 0.1f);
         tab.Width = PageBounds.Width;

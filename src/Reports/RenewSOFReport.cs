@@ -1,6 +1,4 @@
 using Common;
-using Data;
-using EVNENIA.Common;
 using EVNENIA.Report.Tool2;
 using DBSql;
 using System;

@@ -7,7 +7,6 @@ using Common.Template;
 using DataModel;
 using Persistence;
 using Sql;
-using Report;
 
 namespace Reports
 {
@@ -322,7 +321,8 @@ namespace Reports
                 // A client with no state on dt_ prints nothing but still uses up one place in this
                 // page's count.
                 if (cs == null) continue;
-                DayCareWeekSchedule dcsh = cs.Schedule;
+                // A client with no schedule gets an empty one, so no attendance days.
+                DayCareWeekSchedule dcsh = cs.Schedule ?? new DayCareWeekSchedule();
                 string days = "";
                 // d runs 0 to 6 and indexes dayname from Sunday, so it must follow the same
                 // numbering as WeekPlan.
@@ -382,7 +382,7 @@ namespace Reports
     {
         DateTime dt_;
 
-        public bool IsExternalExport()
+        public override bool IsExternalExport()
         {
             return true;
         }
@@ -436,6 +436,8 @@ namespace Reports
             String addr = "";
             int num = 0;
             List<string> allshifts = new List<string>(Versions.Current.AllShifts());
+            // The printed pages list the same clients as the spreadsheet.
+            if (!all_) clients_.RemoveAll(c => !vd.ContainsKey(c.Id) || !allshifts.Contains(vd[c.Id][dt_].Shift));
 
             foreach (Client c in clients_)
             {
@@ -508,8 +510,6 @@ namespace Reports
             // Same fit rule as the doctor report: two row heights per client, one height held
             // back.
             int maxOnPage = (int)((height - rowHeight) / rowHeight / 2);
-            // The printed pages list every active client from clients_, with no visit or shift
-            // check.
             if (maxOnPage > clients_.Count - currentClient) maxOnPage = clients_.Count - currentClient;
 
             EVNENIA.Report.Tool2.Table t1 = t.AddTable(0, 8, maxOnPage);

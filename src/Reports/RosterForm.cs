@@ -1,6 +1,4 @@
 using Common;
-using Data;
-using EVNENIA.Common;
 using EVNENIA.Report.Tool2;
 using DBSql;
 using System;
@@ -128,11 +126,11 @@ namespace Reports
                             // must match the headings below.
                             record.Add((nullName) ? client.FullName : " ");
                             record.Add(DTime.ToMMddyyyy(client.getDate("DBirth"), "/"));
-                            record.Add(" ");
-                            record.Add(DTime.ToMMddyyyy(b, "/"));
-                            record.Add(DTime.ToMMddyyyy(end, "/"));
                             // The Title XIX column is always marked for listed intervals.
                             record.Add("V");
+                            record.Add(DTime.ToMMddyyyy(b, "/"));
+                            record.Add(DTime.ToMMddyyyy(end, "/"));
+                            record.Add(" ");
                             record.Add(" ");
                             record.Add(" ");
                             records_.Add(record);

@@ -249,7 +249,7 @@ public class SOFReport : Common.Report.Tool3.Document
 		ts.Add(0, 0, "Pick-up From\n(Facility Name)", st, "Home", sd, "Address", st, 2, r_addr, sd, 3);
 		ts.Add(0, 1, "City", st, client.getString("r_city"), sd, client.getString("r_state"), sd, "Zip", st, client.getString("r_zip"), sd, "Telephone\nNumber", st, phone, sd.Resize(phone.Contains('\n') ? -1 : 0));
 		ts.Add(0, 2, "Transport To\n(Facility Name)", st, "Adult Care", sd, "Address", st, 2, location.Address, sd, 3);
-		ts.Add(0, 3, "City", st, location, sd, location.State, sd, "Zip", st, location.Zip, sd, "Telephone\nNumber", st, location.Phone, sd);
+		ts.Add(0, 3, "City", st, location.City, sd, location.State, sd, "Zip", st, location.Zip, sd, "Telephone\nNumber", st, location.Phone, sd);
 		ts.Add(0, 4, !sof.RoundTrip, st.Right + "valign:center", "  One Way Transport", st + "valign:center",
 		  sof.RoundTrip, st.Right + "valign:center", "  Round Trip Transport", st + "valign:center", 4);
 		ts.ItemBorders.outerBorderWidth_ = 0.01f;
@@ -265,7 +265,7 @@ public class SOFReport : Common.Report.Tool3.Document
 		header.Append("Medicaid Waiver Information", st1.Left);
 		ts = header.AppendTable();
 		// A missing state or program leaves both waiver boxes unchecked.
-		bool isSource = cs != null && cs.Program != null && cs.Program.ProviderType == TELBELIA.DomainModel.Billing.MedicaidProviderType.SourceOfSupport;
+		bool isSource = cs != null && cs.Program != null && cs.Program.ProviderType == TELBELIA.DomainModel.Billing.MedicaidProviderType.SOURCE;
 		bool isCCSP = cs != null && cs.Program != null && cs.Program.ProviderType == TELBELIA.DomainModel.Billing.MedicaidProviderType.CCSP;
 		string mName = client.CaseManager == null ? "" : client.CaseManager.Name;
 		string mPhone = client.CaseManager == null ? "" : client.CaseManager.Phone;

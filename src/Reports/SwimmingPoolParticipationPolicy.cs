@@ -96,17 +96,17 @@ namespace Reports
                     main.Add(0, " ", styleData);
 
                     ClientState state = c.GetState(dt_);
-                    // Marks the first blank on the CCSP line only for a DOH program, and the
-                    // SOURCE blank only for TcmProviderDCA. A missing state or program leaves both
+                    // Marks the first blank on the CCSP line only for a CCSP program, and the
+                    // SOURCE blank only for SOURCE. A missing state or program leaves both
                     // blank. The unmarked strings differ in length (11 and 10 underscores).
-                    string tb = state != null && state.Program != null && state.Program.ProviderType == MedicaidProviderType.DOH ? "_____V_____" : "___________";
-                    string ss = state != null && state.Program != null && state.Program.ProviderType == MedicaidProviderType.TcmProviderDCA ? "_____V_____" : "__________";
+                    string tb = state != null && state.Program != null && state.Program.ProviderType == MedicaidProviderType.CCSP ? "_____V_____" : "___________";
+                    string ss = state != null && state.Program != null && state.Program.ProviderType == MedicaidProviderType.SOURCE ? "_____V_____" : "__________";
                     // The trailing true is passed to AddObjectRow so the sentence and its check
                     // blanks print as one line of runs.
                     t = main.AddObjectRow(0, main.Rows.Count, new object[] { " I have applied for EVNENIA services through the CCSP", styleData, tb, styleBold, "SOURCE", styleData, ss, styleBold }, e.Graphics, true);
                     main.Add(0, "program. I am aware that I am responsible for the cost of services under the program and agree to pay $   ____________   each month to " + Company.Current.Name + ", which is my cost share for Medicaid services.", styleData);
-                    main.Add(0, " I am also informed that all Clients of Riverbend Adult Care Group, LLC have the right to participate in the swimming pool activity program voluntarily under the following conditions:", styleData);
-                    main.Add(0, "1. Since Medicaid does not cover swimming pool activity program, each participating\nClient agrees to pay yearly membership fee which will be determined by the swimming pool facility administration. In case Client fails to pay yearly membership fee, Riverbend Adult Care Group, LLC has the right to terminate Client’s participation in the swimming pool activity program without prior notice.", styleData);
+                    main.Add(0, " I am also informed that all Clients of " + Company.Current.Name + " have the right to participate in the swimming pool activity program voluntarily under the following conditions:", styleData);
+                    main.Add(0, "1. Since Medicaid does not cover swimming pool activity program, each participating\nClient agrees to pay yearly membership fee which will be determined by the swimming pool facility administration. In case Client fails to pay yearly membership fee, " + Company.Current.Name + " has the right to terminate Client’s participation in the swimming pool activity program without prior notice.", styleData);
                     main.Add(0, "2. Eligible Clients may receive membership with discount as determined by the swimming pool facility administration.", styleData);
                     main.Add(0, "3. All participating Clients have to obtain written permission from their PCP for exercise program in the swimming pool.", styleData);
                     main.Add(0, " ", "");

@@ -70,6 +70,7 @@ namespace Reports
                 // Converts to minutes after midnight, e.g. "02:30 PM" gives 14*60+30 = 870 and
                 // "12:15 AM" gives 15.
                 if(hr != 12 && apt.Contains("PM")) hr += 12;
+                if(hr == 12 && apt.Contains("AM")) hr = 0;
                 hr %= 24;
                 int min = Convert.ToInt32(apt.Substring(3,2));
                 int key = (hr*60 + min);
@@ -116,7 +117,7 @@ namespace Reports
                     }
                 }
                 // Gives column 2 (Confirmation) an absolute width of 3.
-                table.SetColumnWidth(Common.Report.Tool3.Table.Column.SizePolicy.ABSOLUTE, 2, 3);
+                table.SetColumnWidth(3f, Common.Report.Tool3.Table.Column.SizePolicy.ABSOLUTE, 2);
                 for (int row = 0; row < table.Rows.Count; row++)
                 {
                     for (int col = 0; col < table.Columns.Count; col++)

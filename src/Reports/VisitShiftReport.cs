@@ -98,14 +98,15 @@ namespace Reports
 					page.Table.SetBorder(row, RectangleStyle.Border.Bottom, 0.01f);
 					row++;
 				}
+				// Each shift ends with its own total row.
 				page.Table.Add(0, row, new object[] { "Total" });
 				col = 1;
 				for (var dt = s; dt <= e; dt = dt.AddDays(1))
 				{
-					var count = list_.Count(x => x.Key.Date == dt);
+					var count = list_.Count(x => x.Key.Date == dt && x.Key.Shift == shift);
 					page.Table.Add(col++, row, new object[] { count == 0 ? " " : count.ToString(), style.Center });
 				}
-				var t = list_.Count();
+				var t = list_.Count(x => x.Key.Shift == shift);
 				page.Table.Add(col, row, new object[] { t == 0 ? " " : t.ToString(), style.Center });
 
 				page.Table.SetBorder(row, RectangleStyle.Border.Bottom, 0.01f);

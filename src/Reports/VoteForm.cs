@@ -97,9 +97,9 @@ namespace Reports
                            1,dy*3 ,2,dy*4
                           };
             bool use = File.Exists("vote.jpg");
-            // The image is read from the working directory; the Bitmap constructor throws if the
-            // file is missing, whatever the result of File.Exists.
-            Image image  = new Bitmap("vote.jpg");
+            // The image is read from the working directory; a missing file leaves the page
+            // without its background.
+            Image image  = use ? new Bitmap("vote.jpg") : new Bitmap(1, 1);
             // The image's size in pixels divided by its DPI gives its size in inches, so it prints
             // at its scanned scale, e.g. 2550 px at 300 DPI is 8.5 inches.
             RectangleF destRect = new RectangleF(0, PageBounds.Top, image.Width / image.HorizontalResolution, image.Height / image.VerticalResolution);

@@ -37,6 +37,7 @@ namespace TELBELIA.PrintService
         public bool PrintTimeStamp;
         public bool PrintInitials;
         public bool PrintName;
+        public bool Hidden;
 
         public object SignPlace(string underline, float dx = 0, float dy = 0)
         {
