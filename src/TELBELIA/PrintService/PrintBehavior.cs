@@ -92,7 +92,7 @@ namespace TELBELIA.PrintService
     {
         const float PdfDpi = 150;
 
-        public PrintDocument Document { get; private set; }
+        public PrintDocument Document { get; }
         public List<PrintSignatureInfo> Signatures = new List<PrintSignatureInfo>();
         public List<CreateFileRequest> PdfInfoList = new List<CreateFileRequest>();
         /// <summary>After the PDF is filed silently, print it.</summary>
@@ -101,8 +101,7 @@ namespace TELBELIA.PrintService
         public bool OpenPdf = true;
         /// <summary>Also ask the user where to save a copy of each filed PDF.</summary>
         public bool SaveDialog = false;
-        public PrintBehaviorType Type { get; private set; }
-
+        PrintBehaviorType type_ = PrintBehaviorType.Default;
         bool landscape_ = false;
         bool printed_ = false;
 
@@ -128,7 +127,7 @@ namespace TELBELIA.PrintService
 
         public void SetType(PrintBehaviorType type)
         {
-            Type = type;
+            type_ = type;
             if (type == PrintBehaviorType.Landscape)
                 Landscape = true;
         }
@@ -140,7 +139,7 @@ namespace TELBELIA.PrintService
         /// </summary>
         public void Preview()
         {
-            if (Type == PrintBehaviorType.PdfCheckin_OnlyPdfArchiveSavedSilently)
+            if (type_ == PrintBehaviorType.PdfCheckin_OnlyPdfArchiveSavedSilently)
             {
                 string file = FilePdf();
                 if (Print)
@@ -152,12 +151,29 @@ namespace TELBELIA.PrintService
             printed_ = false;
             using (PrintPreviewDialog dlg = new PrintPreviewDialog())
             {
+                // Mono's preview dialog has a print button that does nothing, so it gets one that
+                // works.
+                Button print = new Button { Text = "Print...", Dock = DockStyle.Bottom };
+                print.Click += (s, e) => PrintWithDialog();
+                dlg.Controls.Add(print);
                 dlg.Document = Document;
                 dlg.WindowState = FormWindowState.Maximized;
                 dlg.ShowDialog();
             }
             if (printed_ && PdfInfoList.Count > 0)
                 FilePdf();
+        }
+
+        void PrintWithDialog()
+        {
+            using (PrintDialog dlg = new PrintDialog { Document = Document, UseEXDialog = true })
+            {
+                if (dlg.ShowDialog() != DialogResult.OK)
+                    return;
+                // The preview leaves its own controller on the document under Mono.
+                Document.PrintController = new StandardPrintController();
+                Document.Print();
+            }
         }
 
         /// <summary>
@@ -174,7 +190,7 @@ namespace TELBELIA.PrintService
         /// asked for. Each request takes its PageCount pages in order; 0 takes the rest.
         /// Returns the last file written, or null.
         /// </summary>
-        public string FilePdf()
+        string FilePdf()
         {
             List<Bitmap> pages = RenderPages(PdfDpi);
             string file = null;
@@ -248,7 +264,6 @@ namespace TELBELIA.PrintService
                         using (Graphics g = Graphics.FromImage(b))
                         {
                             g.Clear(Color.White);
-                            g.PageUnit = GraphicsUnit.Display;
                             e = new PrintPageEventArgs(g, margins, page, DefaultPageSettings);
                             OnPrintPage(e);
                         }

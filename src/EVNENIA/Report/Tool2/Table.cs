@@ -21,16 +21,10 @@ namespace EVNENIA.Report.Tool2
         public float innerBorderWidth;
         public float bottomBorderWidth;
 
-        public List<Row> Rows { get; private set; }
-        public List<Column> Columns { get; private set; }
+        public List<Row> Rows { get; } = new List<Row>();
+        public List<Column> Columns { get; } = new List<Column>();
 
         Dictionary<Point, Cell> cells_ = new Dictionary<Point, Cell>();
-
-        public Table()
-        {
-            Rows = new List<Row>();
-            Columns = new List<Column>();
-        }
 
         public class Row
         {
