@@ -37,7 +37,8 @@ namespace Common.Report.Tool3
     }
 
     /// <summary>
-    /// One cell value of a table: text (any object by ToString) or a check box (bool).
+    /// One cell value of a table: text (any object by ToString, measured and drawn by Tool2's
+    /// Text) or a check box (bool).
     /// Sizes are in inches. Items with a WidthPolicy other than Grow take the width of their
     /// column and do not widen it.
     /// </summary>
@@ -56,13 +57,9 @@ namespace Common.Report.Tool3
         internal object Value;
         internal Style Style = Style.Default;
 
-        string Text
+        EVNENIA.Report.Tool2.Text Text
         {
-            get
-            {
-                string s = Convert.ToString(Value);
-                return string.IsNullOrEmpty(s) ? " " : s;
-            }
+            get { return new EVNENIA.Report.Tool2.Text(Convert.ToString(Value), null) { Style = Style.Parsed }; }
         }
 
         float Box
@@ -74,13 +71,13 @@ namespace Common.Report.Tool3
         {
             if (Width > 0) return Math.Min(Width, max);
             if (WidthPolicy != SizePolicy.Grow) return 0;
-            float w = Value is bool ? Box : Ink.Measure(g, Text, Style.Font, 0, Style.Format).Width;
-            return Math.Min(max, w + 2 * PadX + 0.01f);
+            float w = Value is bool ? Box : Text.Measure(g, 0).Width;
+            return Math.Min(max, w + 2 * PadX);
         }
 
         internal virtual float Measure(Graphics g, float width)
         {
-            float h = Value is bool ? Box : Ink.Measure(g, Text, Style.Font, Math.Max(width - 2 * PadX, 0.01f), Style.Format).Height;
+            float h = Value is bool ? Box : Text.Measure(g, Math.Max(width - 2 * PadX, 0.01f)).Height;
             return Math.Max(Height, h + 2 * PadY);
         }
 
@@ -109,8 +106,8 @@ namespace Common.Report.Tool3
             }
             else
             {
-                string text = Text;
-                p.Content(r, (g, rc) => Ink.Draw(g, text, st.Font, rc, st.Format));
+                EVNENIA.Report.Tool2.Text text = Text;
+                p.Content(r, (g, rc) => text.Draw(g, rc));
             }
             ItemBorders.Draw(p, r);
         }

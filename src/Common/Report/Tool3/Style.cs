@@ -13,14 +13,12 @@ namespace Common.Report.Tool3
         internal static readonly Style Default = new Style("");
 
         readonly string spec_;
-        readonly EVNENIA.Report.Tool2.Style parsed_;
-        internal readonly StringFormat Format;
+        internal readonly EVNENIA.Report.Tool2.Style Parsed;
 
         public Style(string spec)
         {
             spec_ = spec ?? "";
-            parsed_ = new EVNENIA.Report.Tool2.Style(spec_);
-            Format = new StringFormat { Alignment = Align, LineAlignment = VAlign, FormatFlags = StringFormatFlags.NoClip };
+            Parsed = new EVNENIA.Report.Tool2.Style(spec_);
         }
 
         Style With(string segment)
@@ -65,22 +63,22 @@ namespace Common.Report.Tool3
 
         internal Font Font
         {
-            get { return parsed_.Font; }
+            get { return Parsed.Font; }
         }
 
         internal StringAlignment Align
         {
-            get { return parsed_.Align; }
+            get { return Parsed.Align; }
         }
 
         internal StringAlignment VAlign
         {
-            get { return parsed_.VAlign; }
+            get { return Parsed.VAlign; }
         }
 
         internal Color Back
         {
-            get { return parsed_.BackColor; }
+            get { return Parsed.BackColor; }
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Common.Report.Tool3;
+using EVNENIA.Report.Tool2;
 using TELBELIA.PrintService;
 
 namespace TELBELIA.Report.PrintService.Common.Template
@@ -15,13 +15,11 @@ namespace TELBELIA.Report.PrintService.Common.Template
     /// </summary>
     public class TemplateItem
     {
-        internal string Key = "", FontName = "Arial", Value;
+        internal string Key = "", Value;
         internal PointF Location;
         internal SizeF Size;
-        internal FontStyle FontStyle = FontStyle.Regular;
-        internal float FontSize = 10;
         internal bool Fit;
-        static readonly StringFormat format_ = new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip);
+        string style_ = "";
 
         public static TemplateItem FromString(string line)
         {
@@ -37,9 +35,9 @@ namespace TELBELIA.Report.PrintService.Common.Template
                     case "key": item.Key = value; break;
                     case "location": item.Location = new PointF(n[0], n.Length > 1 ? n[1] : 0); break;
                     case "size": item.Size = new SizeF(n[0], n.Length > 1 ? n[1] : 0); break;
-                    case "font": item.FontName = value; break;
-                    case "font-style": item.FontStyle = (FontStyle)Enum.Parse(typeof(FontStyle), value, true); break;
-                    case "font-size": item.FontSize = n[0] > 0 ? n[0] : item.FontSize; break;
+                    case "font": item.style_ += ";fontFamily:" + value; break;
+                    case "font-style": item.style_ += ";fontStyle:" + value; break;
+                    case "font-size": item.style_ += ";fontSize:" + value; break;
                 }
             }
             return item;
@@ -50,21 +48,11 @@ namespace TELBELIA.Report.PrintService.Common.Template
             return (TemplateItem)MemberwiseClone();
         }
 
-        /// <summary>Draws the value at Location; with Fit the font shrinks until the value fits Size.</summary>
+        /// <summary>Draws the value at Location; with Fit it wraps and shrinks to fit Size.</summary>
         internal void Draw(Graphics g)
         {
             if (string.IsNullOrEmpty(Value)) return;
-            float size = FontSize;
-            Font font = new Font(FontName, size, FontStyle, GraphicsUnit.Point);
-            while (Fit && size > 4)
-            {
-                SizeF s = Ink.Measure(g, Value, font, 0, format_);
-                if (s.Width <= Size.Width && s.Height <= Size.Height) break;
-                font.Dispose();
-                font = new Font(FontName, size -= 0.5f, FontStyle, GraphicsUnit.Point);
-            }
-            Ink.Draw(g, Value, font, new RectangleF(Location, new SizeF(100, 100)), format_);
-            font.Dispose();
+            new Text(Value, style_) { AdjustFont = Fit }.Draw(g, new RectangleF(Location, Fit ? Size : new SizeF(100, 100)));
         }
     }
 
