@@ -150,6 +150,13 @@ namespace TELBELIA.PrintService
                 return;
             }
             printed_ = false;
+            if (PrinterSettings.InstalledPrinters.Count == 0)
+            {
+                // Mono's preview dialog needs an installed printer; without one the pages are
+                // shown as drawn.
+                ShowPages(RenderPages(96));
+                return;
+            }
             using (PrintPreviewDialog dlg = new PrintPreviewDialog())
             {
                 // Mono's preview dialog has a print button that does nothing, so it gets one that
@@ -163,6 +170,20 @@ namespace TELBELIA.PrintService
             }
             if (printed_ && PdfInfoList.Count > 0)
                 FilePdf();
+        }
+
+        static void ShowPages(List<Bitmap> pages)
+        {
+            using (Form dlg = new Form { Text = "Print preview", WindowState = FormWindowState.Maximized })
+            {
+                FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
+                foreach (Bitmap b in pages)
+                    panel.Controls.Add(new PictureBox { Image = b, Size = b.Size, BorderStyle = BorderStyle.FixedSingle });
+                dlg.Controls.Add(panel);
+                dlg.ShowDialog();
+            }
+            foreach (Bitmap b in pages)
+                b.Dispose();
         }
 
         void PrintWithDialog()
