@@ -155,6 +155,7 @@ public class Client : Sql.IdObject<Client>
 
     public string LastName { get { return getString("lastname"); } }
     public string FirstName { get { return getString("firstname"); } }
+    public string MidName { get { return getString("midname"); } }
     public string FirstMidName { get { return (FirstName + " " + getString("midname")).Trim(); } }
     public string FullName { get { return LastName + ", " + FirstMidName; } }
     public string Medicaid { get { return getString("medicaid"); } }

@@ -13,3 +13,4 @@ namespace TELBELIAHybrid { }
 namespace TELBELIA.Reports { }
 namespace TELBELIA.DomainModel.DataModel { }
 namespace TELBELIA.DomainModel.DataMapper { }
+namespace Junction { }

@@ -25,6 +25,7 @@ namespace Billing
         public uint DBId { get; private set; }
         public string Name { get; private set; }
         public string Alias { get; private set; }
+        public string FullName { get { return Name; } }
         public MedicaidProviderType ProviderType { get; private set; }
 
         public static Dictionary<uint, MedicaidProvider> All

@@ -7,10 +7,10 @@ namespace EVNENIA
     public partial class ScannedDocs : Form
     {
 		/// <summary>
-		/// Scans are read from this network share; the form fails on load if the share is
-		/// unreachable.
+		/// Scans are read from this folder (setting ScannedDocsFolder); the form fails on load if
+		/// it is unreachable.
 		/// </summary>
-		const string EVNENIAPath = @"\\fileserver.example\adhscan";
+		static readonly string EVNENIAPath = System.Configuration.ConfigurationManager.AppSettings["ScannedDocsFolder"];
         public ScannedDocs()
         {
             InitializeComponent();
@@ -26,6 +26,7 @@ namespace EVNENIA
 
             // GetFiles lists only the top-level files, not those in subfolders.
             var files = info.GetFiles();
+            foreach (var f in files) dataGridView1.Rows.Add(f.Name, f.CreationTime);
 		}
 	}
 }

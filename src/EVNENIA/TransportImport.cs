@@ -13,7 +13,7 @@ namespace EVNENIA
         /// <summary>
         /// Folder that holds the scanned transport forms.
         /// </summary>
-        public static string ScanFolder = @"\\fileserver.example\scan";
+        public static string ScanFolder = System.Configuration.ConfigurationManager.AppSettings["ScanFolder"];
 
         /// <summary>
         /// These dictionaries are static, so every user of the class in the process shares one set.

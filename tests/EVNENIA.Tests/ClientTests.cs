@@ -4,9 +4,6 @@ using System.Linq;
 using CMN;
 using Xunit;
 
-// The program keeps one shared connection, so tests that reach the database run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class ClientTests
 {
     static readonly DateTime Day = new DateTime(2024, 3, 1);

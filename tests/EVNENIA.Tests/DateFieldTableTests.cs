@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
+using CMN;
 using Xunit;
 
 public class DateFieldTableTests

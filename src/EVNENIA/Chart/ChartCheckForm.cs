@@ -38,8 +38,9 @@ namespace EVNENIA.Chart
                 int col = gv.Columns.Add("cMonth" + i, d.ToString("MMMM, yyyy"));
                 gv.Columns[col].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
             }
-            // ChartType.Load must have run first. The Tag lets Reset map each row back to its type
-            // id.
+            // ChartType.Load runs at the first opening. The Tag lets Reset map each row back to its
+            // type id.
+            if (ChartType.All == null) ChartType.Load(DBUtils.OpenConnection);
             foreach (ChartType ct in ChartType.All.Values)
             {
                 int r = gv.Rows.Add();
@@ -48,6 +49,9 @@ namespace EVNENIA.Chart
             }
             gv.Columns[cTitle].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             chart_ = new ClientChart(month_, month_.AddMonths(11), cl_);
+            lblClient.Text = cl_.FullName;
+            // Attached once the grid is built, so picking a month reloads it.
+            dtpMonth.ValueChanged += new EventHandler(dtpMonth_ValueChanged);
         }
 
         private void Reset()
@@ -70,9 +74,9 @@ namespace EVNENIA.Chart
                         continue;
                     for (int i = 1; i <= 12; i++)
                     {
-                        // Column i counts month i - 1 after month_, matching the from/to range
-                        // passed to ClientChart.
-                        int cnt = chart_.Stat.Count(month_.AddMonths(i - 1), ct.Id);
+                        // Column i counts month i - 1 after the first of month_ (a day picked in
+                        // the picker is not the 1st), matching the from/to range of ClientChart.
+                        int cnt = chart_.Stat.Count(chart_.From.Date.AddMonths(i - 1), ct.Id);
                         r.Cells[i].Value = cnt == 0 ? "" : cnt.ToString();
                     }
                 }
