@@ -433,11 +433,11 @@ public class CCNFReport : EVNENIA.PrintReportWithFilter
             x = PageBounds.Left;
             PrintString(e, Titles[8], style10, Rec(x, width * 15), ref size);
             x += size.Width;
-            PrintString(e, dt == null ? "" : dt.Date.ToString("MM/dd/yyyy"), style10Bold, Rec(x, width * 15 - x), ref size);
+            PrintString(e, dt == null ? "" : dt.Date.ToString("MM/dd/yyyy"), style10Bold, Rec(x, r - x), ref size);
             y += size.Height + dy;
             PrintChapter(e, Titles[9]);
             x = PageBounds.Left;
-            PrintString(e, string.Format("{0}", CurrentCCNF.get("d_text")), style10Bold, Rec(x, width * 15 - x), ref size);
+            PrintString(e, string.Format("{0}", CurrentCCNF.get("d_text")), style10Bold, Rec(x, r - x), ref size);
             y += size.Height + dy;
 
             x = PageBounds.Left;
@@ -446,10 +446,10 @@ public class CCNFReport : EVNENIA.PrintReportWithFilter
             dt = CurrentCCNF.get("d_sent") as DTime;
             PrintString(e, dt == null ? "" : dt.Date.ToString("MM/dd/yyyy"), style10Bold, Rec(x, width * 15 / 2 - x), ref size);
             x += size.Width + width;
-            PrintString(e, "Actual Discharge Date:", style10, Rec(x, width * 15 - x), ref size);
+            PrintString(e, "Actual Discharge Date:", style10, Rec(x, r - x), ref size);
             x += size.Width;
             dt = CurrentCCNF.get("d_date") as DTime;
-            PrintString(e, dt == null ? "" : dt.Date.ToString("MM/dd/yyyy"), style10Bold, Rec(x, width * 15 - x), ref size);
+            PrintString(e, dt == null ? "" : dt.Date.ToString("MM/dd/yyyy"), style10Bold, Rec(x, r - x), ref size);
             y += size.Height + dy;
 
             x = PageBounds.Left;
@@ -466,19 +466,19 @@ public class CCNFReport : EVNENIA.PrintReportWithFilter
             x = PageBounds.Left + width;
             PrintString(e, "Explain:", style10, Rec(x, width * 15), ref size);
             x += size.Width;
-            PrintString(e, string.Format("{0}", CurrentCCNF.get("reason12")), style10Bold, Rec(x, width * 15 - x), ref size);
+            PrintString(e, string.Format("{0}", CurrentCCNF.get("reason12")), style10Bold, Rec(x, r - x), ref size);
             y += size.Height + dy;
 
             x = PageBounds.Left;
             PrintString(e, Titles[12], style10, Rec(x, width * 15), ref size);
             x += size.Width;
-            PrintString(e, string.Format("{0}", CurrentCCNF.get("cc_text")), style10Bold, Rec(x, width * 15 - x), ref size);
+            PrintString(e, string.Format("{0}", CurrentCCNF.get("cc_text")), style10Bold, Rec(x, r - x), ref size);
             y += size.Height + dy;
 
             x = PageBounds.Left;
             PrintString(e, Titles[13], style10, Rec(x, width * 15), ref size);
             x += size.Width;
-            PrintString(e, string.Format("{0}", CurrentCCNF.get("comment")), style10Bold, Rec(x, width * 15 - x), ref size);
+            PrintString(e, string.Format("{0}", CurrentCCNF.get("comment")), style10Bold, Rec(x, r - x), ref size);
             y += size.Height + dy;
 
             x = PageBounds.Left;
@@ -488,9 +488,9 @@ public class CCNFReport : EVNENIA.PrintReportWithFilter
             // the line.
             var s = "Title: Center Coordinator";
             var ss = EVNENIAReportTool1.GetSize(e, s, style10);
-            e.Graphics.DrawLine(pen, x, y + size.Height, width * 15 - ss.Width, y + size.Height);
+            e.Graphics.DrawLine(pen, x, y + size.Height, r - ss.Width, y + size.Height);
 
-            PrintString(e, s, style10, Rec(width * 15 - ss.Width, ss.Width), ref size);
+            PrintString(e, s, style10, Rec(r - ss.Width, ss.Width), ref size);
             y += size.Height + dy;
 
             x = PageBounds.Left;
@@ -498,14 +498,14 @@ public class CCNFReport : EVNENIA.PrintReportWithFilter
             x += size.Width;
             // The recipient line ends at the same point as the sender line above it, so the two
             // lines match.
-            e.Graphics.DrawLine(pen, x, y + size.Height, width * 15 - ss.Width, y + size.Height);
+            e.Graphics.DrawLine(pen, x, y + size.Height, r - ss.Width, y + size.Height);
 
             y += size.Height + dy;
             PrintChapter(e, Titles[16]);
             x = PageBounds.Left;
             PrintString(e, "Case Manager's Name:", style10, Rec(x, width * 15), ref size);
             x += size.Width;
-            PrintString(e, string.Format("{0}", CurrentCCNF.get("casemanager")), style10Bold, Rec(x, width * 15 - x), ref size);
+            PrintString(e, string.Format("{0}", CurrentCCNF.get("casemanager")), style10Bold, Rec(x, r - x), ref size);
 
             // Each page prints exactly one notice, so the index moves on only after the whole form
             // is drawn.

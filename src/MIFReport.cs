@@ -48,7 +48,7 @@ public class MIFReport : EVNENIA.PrintReportWithFilter
         {
             // A null entry becomes id 0. It then passes the check below only if its PrintCode is
             // non-empty.
-            var ids = mifList_.Select(s => new PrintRecord("MIF", s == null ? 0 : s.Id)).ToList();
+            var ids = mifList_.Select(s => new PrintRecord("MIF", s == null ? 0 : s.Id, "")).ToList();
             if (ids.Count > 0)
             {
                 IDbConnection conn = CMN.Adapt.Open;
