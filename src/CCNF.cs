@@ -26,10 +26,7 @@ public class CCNF : Sql.IdObject<CCNF>
     public static bool LoadFullList(IDbConnection conn, IDbTransaction tran, uint client, List<CCNF> list)
     {
         var cmd = SqlMacros.QueryCommand("select * from ccnf where client = @client order by date desc", conn, tran);
-        var p = cmd.CreateParameter();
-        p.ParameterName = "@client";
-        p.Value = client;
-        cmd.Parameters.Add(p);
+        Global.AddParameter(cmd, "@client", client);
         return LoadList(cmd, list);
     }
 }

@@ -24,10 +24,7 @@ public class MIF : Sql.IdObject<MIF>
     public static bool LoadFullList(IDbConnection conn, IDbTransaction tran, uint client, List<MIF> list)
     {
         var cmd = SqlMacros.QueryCommand("select * from mif where client = @client order by date desc", conn, tran);
-        var p = cmd.CreateParameter();
-        p.ParameterName = "@client";
-        p.Value = client;
-        cmd.Parameters.Add(p);
+        Global.AddParameter(cmd, "@client", client);
         return LoadList(cmd, list);
     }
 }

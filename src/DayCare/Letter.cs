@@ -1,3 +1,7 @@
+// Imported by LettersListForm, nothing used from them.
+namespace TELBELIA.DomainModel.DayCare { }
+namespace TELBELIA.DomainModel.Montana { }
+
 namespace DayCare
 {
     /// <summary>
