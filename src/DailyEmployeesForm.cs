@@ -171,7 +171,8 @@ public class DailyEmployeesForm : Form
 
     private void lstUsers_ItemCheck(object sender, ItemCheckEventArgs e)
     {
-
+        // ItemCheck comes before the new check state, so the count is refreshed after it.
+        BeginInvoke(new MethodInvoker(RefreshCount));
     }
 
     private void lstUsers_SelectedValueChanged(object sender, EventArgs e)

@@ -7,6 +7,7 @@ using CMN;
 using EVNENIA;
 using EVNENIA.Chart;
 using Newtonsoft.Json.Linq;
+using TELBELIA.DomainModel.Common;
 using Xunit;
 
 public class ScreensTests
@@ -24,6 +25,15 @@ public class ScreensTests
         Global.AddParameter(c, "@a", a);
         Global.AddParameter(c, "@b", b);
         return Convert.ToUInt32(c.ExecuteScalar());
+    }
+
+    static string[] Strings(string sql, object a)
+    {
+        var list = new CMN.DBRecord.Item.List_t();
+        var c = SqlMacros.QueryCommand(sql, DBUtils.OpenConnection);
+        Global.AddParameter(c, "@a", a);
+        CMN.DBRecord.Item.LoadList(c, list);
+        return list.Select(r => r.getString("s")).ToArray();
     }
 
     static string Tag { get { return "T" + Guid.NewGuid().ToString("N").Substring(0, 8); } }
@@ -103,6 +113,83 @@ public class ScreensTests
         finally
         {
             Run("delete from telbelia_local.commonclient where medicaid = @a", tag);
+        }
+    }
+
+    [Fact]
+    public void DailyEmployeesFormListsTheDaysStaffAndSavesTheCheckedOnes()
+    {
+        string tag = Tag;
+        var day = new DateTime(2032, 2, 10);
+        uint ann = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@a, '1'), @a, 'Ann')", tag);
+        uint bob = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@a, '2'), @a, 'Bob')", tag);
+        uint gone = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@a, '3'), @a, 'Gone')", tag);
+        try
+        {
+            Run("insert into personal.dep_enroll(employee, date, dateto, department, title) values(@a, '2032-01-01', null, 1, 'Nurse'), " +
+                "(@b, '2032-01-01', '2032-02-10', 1, 'Aide')", ann, bob);
+            Run("insert into personal.dep_enroll(employee, date, dateto, department) values(@a, '2032-01-01', '2032-02-09', 1)", gone);
+            Run("insert into daily_employees(ssn, date) values(concat(@a, '1'), '2032-02-10')", tag);
+            // Five level-2 clients attended: 10 weighted, so 2 staff are needed.
+            for (int i = 0; i < 5; i++)
+            {
+                uint c = Run("insert into clients(lastname, firstname) values(@a, 'C')", tag);
+                Run("insert into operations(client, oper, date, evnenialevel) values(@a, 1, '2032-01-01', null), (@a, 11, '2032-01-01', 2); " +
+                    "insert into client_visits(client, date, shift, status) values(@a, '2032-02-10', '1', 1)", c);
+            }
+            var active = new System.Collections.Generic.List<Client>();
+            Client.LoadActiveClients(day, active);
+            var clients = active.Where(c => c.LastName == tag).Select(c => new EVNENIAClientInfo(c)).ToList();
+            using (var f = new DailyEmployeesForm(day, Visit.LoadList(day, day, DBUtils.OpenConnection), clients))
+            {
+                f.Show();
+                var lst = Find<CheckedListBox>(f, "lstUsers");
+                var mine = lst.Items.Cast<DailyEmployee>().Where(x => x.FullName.StartsWith(tag)).ToList();
+                Assert.Equal(new[] { tag + ", Ann", tag + ", Bob" }, mine.Select(x => x.FullName));
+                Assert.Equal(new[] { true, false }, mine.Select(x => lst.GetItemChecked(lst.Items.IndexOf(x))));
+                lst.SetItemChecked(lst.Items.IndexOf(mine[0]), false);
+                Application.DoEvents();
+                Assert.Equal("Needed: 2, Checked: " + lst.CheckedItems.Count, Find<Label>(f, "lblInfo").Text);
+                lst.SetItemChecked(lst.Items.IndexOf(mine[1]), true);
+                f.Close();
+            }
+            Assert.Equal(new[] { tag + "2" }, Strings("select ssn as s from daily_employees where date = '2032-02-10' and ssn like concat(@a, '%')", tag));
+        }
+        finally
+        {
+            Run("delete from daily_employees where ssn like concat(@a, '%'); delete from personal.dep_enroll where employee in (select id from personal.employees where lastname = @a); " +
+                "delete from personal.employees where lastname = @a; delete from client_visits where client in (select id from clients where lastname = @a); " +
+                "delete from operations where client in (select id from clients where lastname = @a); delete from clients where lastname = @a", tag);
+        }
+    }
+
+    [Fact]
+    public void AttendanceFilterFormEditsTheCallersFilter()
+    {
+        string tag = Tag;
+        uint g = Run("insert into `groups`(name) values(@a)", tag);
+        try
+        {
+            Group.LoadList(DBUtils.OpenConnection, null);
+            var filter = new ClientSetFilter();
+            using (var f = new AttendanceFilterForm(filter))
+            {
+                var groups = Find<CheckedListBox>(f, "chkGroups");
+                Assert.Equal(groups.Items.Count, filter.GroupIds.Count);
+                groups.SetItemChecked(groups.Items.Cast<KeyItem>().ToList().FindIndex(i => i.Id == g), false);
+                Assert.DoesNotContain(g, filter.GroupIds);
+                Assert.Contains(0u, filter.GroupIds);
+                Find<CheckBox>(f, "chkSelectGroups").Checked = true;
+                Assert.Contains(g, filter.GroupIds);
+                Find<CheckBox>(f, "chkSelectGroups").Checked = false;
+                Assert.Empty(filter.GroupIds);
+                Assert.StartsWith("None", filter.Text);
+            }
+        }
+        finally
+        {
+            Run("delete from `groups` where id = @a", g);
+            Group.LoadList(DBUtils.OpenConnection, null);
         }
     }
 }
