@@ -7,6 +7,8 @@ create table if not exists users (
   roles varchar(255), developer tinyint unsigned default 0,
   unique key (login)
 );
+-- the login that src/App.config names
+insert ignore into users(login, name, initials, roles) values('admin', 'Administrator', 'AD', 'super,admin,nurse,clientadmin');
 
 -- Client (all reports and forms); Reports/Reports.cs, ClientsByDoctor.cs, ClientsByLocation.cs, DischargeReport.cs, EnrollReport.cs
 create table if not exists clients (
