@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using CMN;
 using Xunit;
@@ -38,18 +39,31 @@ public class LettersTests
         }
     }
 
-    class BitmapPrintController : PrintController
+    /// <summary>
+    /// What PrintDocument.Print does with a non-preview controller, minus the printer (Mono wants an
+    /// installed one): begin, every page on a bitmap, end.
+    /// </summary>
+    static void PrintWithoutPrinter(PrintDocument d)
     {
-        public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
+        Action<string, EventArgs> on = (name, a) => typeof(PrintDocument).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, new object[] { a });
+        d.PrintController = new StandardPrintController();
+        on("OnBeginPrint", new PrintEventArgs());
+        using (Graphics g = Graphics.FromImage(new Bitmap(850, 1100)))
         {
-            return Graphics.FromImage(new Bitmap(850, 1100));
+            PrintPageEventArgs e;
+            do
+            {
+                e = new PrintPageEventArgs(g, new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), null);
+                on("OnPrintPage", e);
+            } while (e.HasMorePages);
         }
+        on("OnEndPrint", new PrintEventArgs());
     }
 
     [Fact]
     public void PrintingACCNFRecordsItButAPreviewDoesNot()
     {
-        User.Current = new User();
+        User.Current ??= new User();
         uint client = (uint)new Random().Next(1 << 30, int.MaxValue);
         long id = Run("insert into ccnf(client, date, type, sTo) values(@a, '2024-02-01', 1, 'Case manager')", client);
         try
@@ -59,8 +73,7 @@ public class LettersTests
             var report = new CCNFReport(ccnfs);
             report.Behavior.RenderPages(50);
             Assert.Equal(0L, Run("select count(*) from print_records where type = 'CCNF' and printId = @a", id));
-            report.Behavior.Document.PrintController = new BitmapPrintController();
-            report.Behavior.Document.Print();
+            PrintWithoutPrinter(report.Behavior.Document);
             Assert.Equal(1L, Run("select count(*) from print_records where type = 'CCNF' and printId = @a", id));
         }
         finally
