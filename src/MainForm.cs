@@ -37,6 +37,7 @@ namespace EVNENIA
             Controls.Add(date_);
             Controls.Add(menu_);
             MainMenuStrip = menu_;
+            ReportRunner.BuildMenu(ReportsMenu, () => SelectedClient);
             date_.ValueChanged += (s, e) => ShowClients(date_.Value.Date);
             ShowClients(date_.Value.Date);
         }

@@ -21,3 +21,4 @@ namespace TELBELIA.Persistence.Linq { }
 namespace TELBELIA.Persistence.Description.Drawing { }
 namespace TELBELIA.Ext.Forms { }
 namespace TELBELIA.Material { }
+namespace Junction { }
