@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
-using DayCare.Reports;
+using Reports; // was DayCare.Reports, which does not exist: CCPReport is in Reports
 
 using Common;
 using DayCareLib;
@@ -144,11 +144,11 @@ namespace DayCare
                     ccp_.DFrom = e.NewValue;
                     if (ccp_.DFrom != null)
                     {
-                        ccp_.set("dTo", new DTime(ccp_.DFrom.Date.AddYears(1)));
+                        Save("dTo", new DTime(ccp_.DFrom.Date.AddYears(1)));
                     }
                 }
-                else
-                    ccp_.set(e.Member, e.NewValue);
+                else if (!Save(e.Member, e.NewValue))
+                    return;
                 e.Cancel = false;
                 // Re-reading the dates refreshes dTo, the care level and the diagnosis list, which
                 // depend on the start date.
@@ -230,25 +230,35 @@ namespace DayCare
                     if (isChecked && !WasChecked)
                     {
                         ss += cm;
-                        e.Cancel = false;
-                        ccp_.set("checks", ss);
+                        e.Cancel = !Save("checks", ss);
                     }
                     else if (!isChecked && WasChecked)
                     {
                         // Only one character is removed, so a key is a single letter; "ABC" with
                         // "B" cleared becomes "AC".
                         ss = ss.Remove(ss.IndexOf(cm), 1);
-                        e.Cancel = false;
-                        ccp_.set("checks", ss);
+                        e.Cancel = !Save("checks", ss);
                     }
                 }
                 else
                 {
-                    e.Cancel = false;
-                    ccp_.set(e.Member, e.NewValue);
+                    e.Cancel = !Save(e.Member, e.NewValue);
                 }
 
             }
+        }
+
+        /// <summary>
+        /// Writes one plan member to client_ccp at once (the form used to change only the object
+        /// in memory, and nothing saved it); a failure is shown and leaves the field unchanged.
+        /// </summary>
+        bool Save(string member, object value)
+        {
+            string err = "";
+            if (ccp_.UpdateMember(DBUtils.OpenConnection, null, member, value, ref err))
+                return true;
+            MessageBox.Show(err);
+            return false;
         }
 
         void MakeEvents()
