@@ -33,6 +33,8 @@ namespace EVNENIA
             Controls.Add(menu_);
             MainMenuStrip = menu_;
             ReportRunner.BuildMenu(ReportsMenu, () => SelectedClient);
+            ClientMenu.DropDownItems.Add("Admission", null, (s, e) => { Client c = SelectedClient; if (c != null) using (var f = new DayCare.AdmissionForm(c, c.GetState(Date))) f.ShowDialog(this); });
+            ClientMenu.DropDownItems.Add("Standing order (SOF)", null, (s, e) => { Client c = SelectedClient; if (c != null) using (var f = new DayCare.SOFForm(c, c.GetState(Date))) f.ShowDialog(this); });
             date_.ValueChanged += (s, e) => ShowClients(date_.Value.Date);
             ShowClients(date_.Value.Date);
         }
