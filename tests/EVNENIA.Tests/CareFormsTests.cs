@@ -10,9 +10,9 @@ using Xunit;
 public class CareFormsTests : IDisposable
 {
     readonly string tag_ = "C" + Guid.NewGuid().ToString("N").Substring(0, 8);
-    readonly long client_;
+    readonly long id_;
     readonly EVNENIA.MainForm main_;
-    readonly Client client;
+    readonly Client client_;
 
     object Run(string sql, params object[] args)
     {
@@ -24,7 +24,6 @@ public class CareFormsTests : IDisposable
 
     long Id(string sql, params object[] args) { return Convert.ToInt64(Run(sql, args)); }
 
-
     public CareFormsTests()
     {
         string db = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
@@ -32,13 +31,13 @@ public class CareFormsTests : IDisposable
         Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
         DBUtils.ConnectionString = db;
         Run("insert into users(login, name, initials, roles) values(@t, @t, 'TT', 'super,nurse')");
-        client_ = Id("insert into clients(lastname, firstname) values(@t, 'Ann')");
-        long op = Id("insert into operations(client, oper, date) values(@0, 1, '2024-01-10'), (@0, 14, '2024-02-01')", client_) + 1;
+        id_ = Id("insert into clients(lastname, firstname) values(@t, 'Ann')");
+        long op = Id("insert into operations(client, oper, date) values(@0, 1, '2024-01-10'), (@0, 14, '2024-02-01')", id_) + 1;
         Run("insert into schedule_daycare_week(operation, weekDaysMin, weekDaysMax, weekPlan, pss) values(@0, 1, 2, ' 1 1   ', '       ')", op);
         string err = "";
         Assert.True(EVNENIA.Program.Start(db, tag_, ref err), err);
         main_ = new EVNENIA.MainForm { Date = new DateTime(2024, 3, 15) };
-        client = main_.ClientList.Items.Cast<ListViewItem>().Select(i => (Client)i.Tag).First(c => c.Id == client_);
+        client_ = main_.ClientList.Items.Cast<ListViewItem>().Select(i => (Client)i.Tag).First(c => c.Id == id_);
     }
 
     public void Dispose()
@@ -49,7 +48,7 @@ public class CareFormsTests : IDisposable
             + "delete s from care_schedule s join client_sp p on p.id = s.plan where p.client = @0;"
             + "delete from client_sp where client = @0; delete from care_items where client = @0; delete from apr_monthly where client = @0;"
             + "delete from client_visits where client = @0; delete from operations where client = @0; delete from clients where id = @0;"
-            + "delete from users where login = @t; delete from comments where text = @t", client_);
+            + "delete from users where login = @t; delete from comments where text = @t", id_);
     }
 
     static T Find<T>(Control parent, string name) where T : Control
@@ -57,19 +56,24 @@ public class CareFormsTests : IDisposable
         return (T)parent.Controls.Find(name, true).First();
     }
 
-    static void Close(Form f, string saveButton)
+    static void Invoke(Control c, string method, object e)
     {
-        Find<Button>(f, saveButton).PerformClick();
+        c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new[] { e });
+    }
+
+    static void SaveAndClose(Form f, Button save)
+    {
+        save.PerformClick();
         f.Close();
     }
 
     [Fact]
     public void AprRecordShowsStoredMarksAndSavesNewOnesWithTheMonthlyNote()
     {
-        Run("insert into client_visits(client, date, shift, status) values(@0, '2024-03-05', '1', 1)", client_);
-        Run("insert into care_items(client, type, date, status, ugroup) values(@0, 823, '2024-03-05', 'P', 2)", client_);
-        Run("insert into apr_monthly(client, year, month, comment, user, date) values(@0, 2024, 2, 'Stored note', 1, '2024-02-29')", client_);
-        using (var f = main_.AprForm(client))
+        Run("insert into client_visits(client, date, shift, status) values(@0, '2024-03-05', '1', 1)", id_);
+        Run("insert into care_items(client, type, date, status, ugroup) values(@0, 823, '2024-03-05', 'P', 2)", id_);
+        Run("insert into apr_monthly(client, year, month, comment, user, date) values(@0, 2024, 2, 'Stored note', 1, '2024-02-29')", id_);
+        using (var f = main_.AprForm(client_))
         {
             f.Show();
             // The note browser opens on the month before, and March has no note yet.
@@ -80,13 +84,63 @@ public class CareFormsTests : IDisposable
             DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => (r.Tag as Care.CareType)?.Id == 823);
             Assert.Equal("P", row.Cells[2 + 4].Value);
             // A double click moves P on to R.
-            typeof(DataGridView).GetMethod("OnCellMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
-                new object[] { new DataGridViewCellMouseEventArgs(2 + 4, row.Index, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)) });
+            Invoke(grid, "OnCellMouseDoubleClick", new DataGridViewCellMouseEventArgs(2 + 4, row.Index, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)));
             note.Text = "Maintained well";
             f.Close(); // creates the changed note
         }
-        var rec = SqlMacros.QueryCommand("select concat(status, userrec = u.id) from care_items, users u where u.login = '" + tag_ + "' and client = " + client_, DBUtils.OpenConnection).ExecuteScalar();
+        var rec = SqlMacros.QueryCommand("select concat(status, userrec = u.id) from care_items, users u where u.login = '" + tag_ + "' and client = " + id_, DBUtils.OpenConnection).ExecuteScalar();
         Assert.Equal("R1", rec);
-        Assert.Equal("Maintained well", SqlMacros.QueryCommand("select comment from apr_monthly where month = 3 and client = " + client_, DBUtils.OpenConnection).ExecuteScalar());
+        Assert.Equal("Maintained well", SqlMacros.QueryCommand("select comment from apr_monthly where month = 3 and client = " + id_, DBUtils.OpenConnection).ExecuteScalar());
+    }
+
+    [Fact]
+    public void ServicePlanShowsTheStoredPlanAndTheCallerSavesItsEdits()
+    {
+        long plan = Id("insert into client_sp(client, date, smi) values(@0, '2024-03-01', 'Stored smi')", id_);
+        Run("insert into care_schedule(plan, type, schedule) values(@0, 823, '*'); insert into client_sp_records(owner, code, text) values(@0, 's20_aa', 'mobility')", plan);
+        using (var f = main_.ServicePlanFormFor(client_))
+        {
+            f.Show();
+            var tbl = (DateFieldTable)Find<TabControl>(f, "tab").TabPages[3].Tag;
+            var smi = (TextBox)tbl.MemberIndex["smi"];
+            Assert.Equal("Stored smi", smi.Text);
+            Assert.Equal("*", ((DateFieldTable)Find<TabControl>(f, "tab").TabPages[2].Tag).MemberIndex["care_823"].Text);
+            smi.Text = "New smi";
+            tbl.CaptureText(smi);
+            SaveAndClose(f, Find<Button>(f, "btnSave"));
+        }
+        Assert.Equal("New smi|*|mobility", SqlMacros.QueryCommand("select concat(p.smi, '|', s.schedule, '|', r.text) from client_sp p join care_schedule s on s.plan = p.id join client_sp_records r on r.owner = p.id where p.id = " + plan, DBUtils.OpenConnection).ExecuteScalar());
+    }
+
+    [Fact]
+    public void WeeklySchedulePanelShowsAndSavesTheSchedule()
+    {
+        using (Form f = main_.ScheduleForm(client_))
+        {
+            f.Show();
+            var max = Find<TextBox>(f, "WeekDaysMax");
+            Assert.Equal("2", max.Text);
+            Assert.Equal("1", Find<Button>(f, "WeekPlan_2").Text);
+            max.Text = "3";
+            Invoke(max, "OnLeave", EventArgs.Empty); // the box commits on leaving
+            SaveAndClose(f, f.Controls.OfType<Button>().Single());
+        }
+        Assert.Equal(3L, Convert.ToInt64(SqlMacros.QueryCommand("select weekDaysMax from schedule_daycare_week w join operations o on o.id = w.operation where o.client = " + id_, DBUtils.OpenConnection).ExecuteScalar()));
+    }
+
+    [Fact]
+    public void CommentsFormListsTheChosenTypeAndSavesEdits()
+    {
+        Run("insert into comments(text, type) values(@t, 3), ('other', 2)");
+        using (var f = new UI.CommentsForm(new TableFormat { Name = "comments" }))
+        {
+            f.Show();
+            ((ComboBox)f.TableLayout.GetControlFromPosition(0, 0)).SelectedIndex = 2; // APR
+            var rows = ((DataTable)f.Grid.DataSource).Rows.Cast<DataRow>().ToList();
+            Assert.All(rows, r => Assert.Equal(3, Convert.ToInt32(r["type"])));
+            rows.First(r => (string)r["text"] == tag_)["gr"] = 7;
+            f.Close();
+        }
+        Assert.Equal(7, Convert.ToInt32(SqlMacros.QueryCommand("select gr from comments where text = '" + tag_ + "'", DBUtils.OpenConnection).ExecuteScalar()));
     }
 }
