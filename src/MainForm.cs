@@ -85,7 +85,11 @@ namespace EVNENIA
             if (plan.Id == 0) plan.set("date", new DTime(Date));
             var f = new ServicePlanForm(plan, c);
             string err = "";
-            f.FormClosed += (s, e) => { if (f.DialogResult == DialogResult.OK && !SaveServicePlan(plan, ref err)) MessageBox.Show(err); };
+            f.FormClosed += (s, e) =>
+            {
+                if (f.DialogResult != DialogResult.OK) return;
+                if (SaveServicePlan(plan, ref err)) c.GetServicePlans(true); else MessageBox.Show(err);
+            };
             return f;
         }
 
