@@ -118,7 +118,7 @@ namespace Reports
             Image image = use ? new Bitmap(TELBELIA.BigImage.Income1) : new Bitmap(1, 1);
             RectangleF destRect = new RectangleF(PageBounds.Left, PageBounds.Top, image.Width / image.HorizontalResolution, image.Height / image.VerticalResolution);
             RectangleF sourceRect = new RectangleF(0, 0, image.Width, image.Height);
-            e.Graphics.DrawImage(image, destRect, sourceRect, GraphicsUnit.Pixel);
+            if (use) e.Graphics.DrawImage(image, destRect, sourceRect, GraphicsUnit.Pixel);
             e.Graphics.Flush();
             image.Dispose();
             for (int i = 0; i < datas.Length; i++)
@@ -175,7 +175,7 @@ namespace Reports
             // PageBounds.Left.
             RectangleF destRect = new RectangleF(0, PageBounds.Top, image.Width / image.HorizontalResolution, image.Height / image.VerticalResolution);
             RectangleF sourceRect = new RectangleF(0, 0, image.Width, image.Height);
-            e.Graphics.DrawImage(image, destRect, sourceRect, GraphicsUnit.Pixel);
+            if (use) e.Graphics.DrawImage(image, destRect, sourceRect, GraphicsUnit.Pixel);
             e.Graphics.Flush();
             image.Dispose();
         }

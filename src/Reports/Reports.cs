@@ -512,7 +512,7 @@ namespace Reports
             int maxOnPage = (int)((height - rowHeight) / rowHeight / 2);
             if (maxOnPage > clients_.Count - currentClient) maxOnPage = clients_.Count - currentClient;
 
-            EVNENIA.Report.Tool2.Table t1 = t.AddTable(0, 8, maxOnPage);
+            EVNENIA.Report.Tool2.Table t1 = t.AddTable(0, 6, maxOnPage);
             t1.Width = t.Width;
 
             string[] cols = { "", "Client's Name", "Phone", "Address", "City", "State" };

@@ -104,7 +104,7 @@ namespace Reports
             // at its scanned scale, e.g. 2550 px at 300 DPI is 8.5 inches.
             RectangleF destRect = new RectangleF(0, PageBounds.Top, image.Width / image.HorizontalResolution, image.Height / image.VerticalResolution);
             RectangleF sourceRect = new RectangleF(0, 0, image.Width, image.Height);
-            e.Graphics.DrawImage(image, destRect, sourceRect, GraphicsUnit.Pixel);
+            if (use) e.Graphics.DrawImage(image, destRect, sourceRect, GraphicsUnit.Pixel);
             e.Graphics.Flush();
             image.Dispose();
             e.Graphics.DrawEllipse(new Pen(Brushes.Black, 0.03f), new RectangleF(delta[0] + 1.065f, delta[1] + dy * 7 + 0.025f, 0.3f, 0.16f));

@@ -190,7 +190,7 @@ namespace TELBELIA.Report.Filter
                 foreach (var item in AllItems)
                     box.Items.Add(item);
                 box.SelectedItem = (object)Selected ?? "";
-                box.SelectedIndexChanged += (s, e) => Selected = box.SelectedItem as T;
+                box.SelectedIndexChanged += (s, e) => Selected = box.SelectedIndex > 0 ? (T)box.SelectedItem : null;
                 return box;
             }
         }

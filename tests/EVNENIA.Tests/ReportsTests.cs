@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using EVNENIA;
+using TELBELIA.Report.Filter;
+using Xunit;
+
+/// <summary>
+/// One client, active since two months ago with a Monday to Friday schedule and a visit today,
+/// with its doctor, location and group.
+/// </summary>
+public class ReportsData : IDisposable
+{
+    public readonly string Tag = "R" + Guid.NewGuid().ToString("N").Substring(0, 8);
+    public Client Client;
+    List<string> cleanup_ = new List<string>();
+
+    public long Insert(string table, string columns, params object[] values)
+    {
+        var cmd = SqlMacros.QueryCommand("insert into " + table + "(" + columns + ") values(" +
+            string.Join(",", values.Select((v, i) => "@p" + i)) + "); select last_insert_id();", DBUtils.OpenConnection);
+        for (int i = 0; i < values.Length; i++) Global.AddParameter(cmd, "@p" + i, values[i]);
+        long id = Convert.ToInt64(cmd.ExecuteScalar());
+        cleanup_.Add("delete from " + table + " where id = " + id);
+        return id;
+    }
+
+    public ReportsData()
+    {
+        DBUtils.ConnectionString = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
+            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;";
+        IDbConnection conn = DBUtils.OpenConnection;
+        DateTime today = DateTime.Today, start = today.AddMonths(-2);
+        long client = Insert("clients", "lastname, firstname, Phone1, r_address, r_city, DBirth, Doctor, location, GroupId",
+            Tag, "Ann", "555-0199", "1 Test St", "Testville", new DateTime(1950, today.Month, 1),
+            Insert("doctors", "name", Tag), Insert("locations", "name", Tag), Insert("`groups`", "name", Tag));
+        Insert("operations", "client, oper, date", client, 1, start);
+        Insert("schedule_daycare_week", "operation, weekDaysMin, weekPlan, pss",
+            Insert("operations", "client, oper, date, sort", client, 14, start, 1), 5, " 11111 ", "       ");
+        Insert("client_visits", "client, date, shift, status", client, today, "1", 1);
+        CancelReason.LoadList(conn, null);
+        Nurse.LoadList(conn, null);
+        CaseManager.LoadCaseManagers(conn, null);
+        ICDCode.LoadCodes(conn, null);
+        Group.LoadList(conn, null);
+        Client.LoadActiveClients(today, new List<Client>());
+        CMN.User.Current = new CMN.User();
+        Client = Client.Get((uint)client);
+    }
+
+    public void Dispose()
+    {
+        foreach (string sql in cleanup_)
+            SqlMacros.QueryCommand(sql, DBUtils.OpenConnection).ExecuteNonQuery();
+    }
+}
+
+public class ReportsTests : IClassFixture<ReportsData>
+{
+    ReportsData data_;
+
+    public ReportsTests(ReportsData data)
+    {
+        data_ = data;
+    }
+
+    // Pages for the one selected client where the form has a fixed length.
+    static readonly Dictionary<string, int> Exact = new Dictionary<string, int>
+    {
+        { "Bill of rights", 3 }, { "Chart check list", 2 }, { "HIPAA notice", 2 }, { "Income form", 2 },
+        { "Consent to photograph", 1 }, { "Schedule", 1 }, { "Vote form", 1 }, { "New service agreement form", 2 },
+        { "Authorization for release of information", 1 }, { "SOF report", 1 }
+    };
+
+    // The broker file report opens a file dialog; it is left to the user.
+    public static IEnumerable<object[]> Reports
+    {
+        get { return ReportRunner.Entries.Where(e => !e.Title.StartsWith("Two lines")).Select(e => new object[] { e.Title }); }
+    }
+
+    static int Pages(object report)
+    {
+        var template = report as TELBELIA.Report.PrintService.Common.Template.TemplateDocument;
+        if (template != null)
+            return template.TemplatePages.Count;
+        var doc = report as Common.Report.Tool3.Document;
+        if (doc != null)
+            doc.Create();
+        var behavior = doc != null ? doc.Behavior : ((EVNENIA.Report.EVNENIAReportEngine)report).Behavior;
+        return behavior.RenderPages(100).Count;
+    }
+
+    [Theory]
+    [MemberData(nameof(Reports))]
+    public void ReportPrints(string title)
+    {
+        IDbConnection conn = DBUtils.OpenConnection;
+        var job = ReportRunner.Entries.First(e => e.Title == title).Create(conn, data_.Client);
+        // Dialogs a report opens on the way are answered with OK.
+        using (var timer = new Timer { Interval = 200 })
+        {
+            timer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.DialogResult = DialogResult.OK; };
+            timer.Start();
+            Assert.True(job.Prepare(conn));
+        }
+        int pages = Pages(job.Report);
+        if (Exact.ContainsKey(title))
+            Assert.Equal(Exact[title], pages);
+        else
+            Assert.True(pages > 0);
+    }
+
+    [Fact]
+    public void FiltersFollowTheirControls()
+    {
+        var month = new MonthFilter(new DateTime(2024, 3, 17, 10, 30, 0));
+        Assert.Equal(new DateTime(2024, 3, 1), month.GetDate);
+        ((DateTimePicker)month.Control).Value = new DateTime(2024, 5, 20);
+        Assert.Equal(new DateTime(2024, 5, 1), month.GetDate);
+
+        var drop = new DropDownFilter<string>("Length", "Letter") { AllItems = { "a", "b" }, Selected = "b" };
+        var box = (ComboBox)drop.Control;
+        box.SelectedIndex = 0;
+        Assert.Null(drop.Selected);
+        box.SelectedIndex = 1;
+        Assert.Equal("a", drop.Selected);
+
+        var check = new CheckListFilter<string>("Length", "Letters") { AllItems = { "a", "b", "c" } };
+        var list = (CheckedListBox)check.Control;
+        list.SetItemChecked(2, true);
+        list.SetItemChecked(0, true);
+        Assert.Equal(new[] { "a", "c" }, check.SelectedItems);
+    }
+}
