@@ -26,6 +26,10 @@ public class Doctor : Sql.IdObject<Doctor>
 			return getString("Phone");
 		}
 	}
+    public string Address { get { return getString("Address"); } }
+    public string PhoneExt { get { return getString("PhoneExt"); } }
+    public string Fax { get { return getString("Fax"); } }
+    public string FaxExt { get { return getString("FaxExt"); } }
 
     public override bool InitMembers(IDbConnection conn, IDbTransaction tran)
     {

@@ -7,6 +7,12 @@ public class Pharmacy : Sql.IdObject<Pharmacy>
 {
     static List_t items_ = null;
 
+    public string Name { get { return getString("name"); } }
+    public string Phone { get { return getString("phone"); } }
+    public string PhoneExt { get { return getString("phoneext"); } }
+    public string Fax { get { return getString("fax"); } }
+    public string FaxExt { get { return getString("faxext"); } }
+
     /// <summary>
     /// The list is read once; null when no pharmacy has the id.
     /// </summary>

@@ -284,6 +284,7 @@ namespace EVNENIA
 
             R(other, "Allergies", F.None, () => new AllergiesReport());
             R(other, "EVNENIA level 2", F.None, () => new EVNENIALevel2Report());
+            R(other, "Client emergency information", F.None, () => new ClientListEmergencyInformation());
             R(other, "Vital signs", F.None, () => new VitalSignsReport.Starter());
             R(other, "Blank supervisory visit form", F.None, () => new SVPCSFormGenerator.BlankReport());
             R(other, "Renew SOF information", F.None, () => new RenewSOFReport());

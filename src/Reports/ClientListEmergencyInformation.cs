@@ -336,18 +336,18 @@ namespace Reports {
                         }
                     }
 
-                    ClientCarePlan ccp = null;
-                    foreach (ClientCarePlan c in cl.GetServicePlans(false)) {
+                    ServicePlan ccp = null;
+                    foreach (ServicePlan c in cl.GetServicePlans(false)) {
                         // The first plan active in the state's period is used. An open-ended state
                         // is checked up to one month from today. With no such plan, both fields
                         // print empty.
-                        if (c.IsOn(cs.From.Date, cs.Until?.Date ?? DateTime.Today.AddMonths(1))) {
+                        if (c.Date.Date <= (cs.Until?.Date ?? DateTime.Today.AddMonths(1)) && c.DateTo.Date >= cs.From.Date) {
                             ccp = c;
                             break;
                         }
                     }
-                    string smi = ccp?.SMI ?? "";
-                    string sympt = ccp?.SYMP ?? "";
+                    string smi = ccp?.getString("smi") ?? "";
+                    string sympt = ccp?.getString("symp") ?? "";
                     
                     table.Add(0, " ", "");
                     table.Add(0, " ", "");
