@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace EVNENIA
@@ -33,8 +34,50 @@ namespace EVNENIA
             Controls.Add(menu_);
             MainMenuStrip = menu_;
             ReportRunner.BuildMenu(ReportsMenu, () => SelectedClient);
+            ForClient("MIF/CCNF letters...", c => LettersListForm.OpenMIF_CCNFList(c.Id));
+            ForClient("Charts...", c => new Chart.ChartCheckForm(c, Date).Show());
+            var day = new ToolStripMenuItem("&Day");
+            menu_.Items.Insert(1, day);
+            day.DropDownItems.Add("Staff on duty...", null, (s, e) => ShowStaff());
+            day.DropDownItems.Add("Send to transport...", null, (s, e) => SendTransport());
+            day.DropDownItems.Add("Scanned documents...", null, (s, e) => new ScannedDocs().Show());
             date_.ValueChanged += (s, e) => ShowClients(date_.Value.Date);
             ShowClients(date_.Value.Date);
+        }
+
+        /// <summary>
+        /// Adds a Client menu item that runs for the selected client.
+        /// </summary>
+        public void ForClient(string text, Action<Client> open)
+        {
+            ClientMenu.DropDownItems.Add(text, null, (s, e) =>
+            {
+                if (SelectedClient == null)
+                    MessageBox.Show("Select a client first.");
+                else
+                    open(SelectedClient);
+            });
+        }
+
+        void ShowStaff()
+        {
+            var active = new List<Client>();
+            Client.LoadActiveClients(Date, active);
+            new DailyEmployeesForm(Date, global::Visit.LoadList(Date, Date, DBUtils.OpenConnection),
+                active.Select(c => new global::TELBELIA.DomainModel.Common.EVNENIAClientInfo(c)).ToList()).ShowDialog();
+        }
+
+        /// <summary>
+        /// Sends the visits from the picked date to the date asked for.
+        /// </summary>
+        void SendTransport()
+        {
+            using (var ask = new Utils.Dialog.AskDate { Text = "Send visits from " + Date.ToShortDateString() + " to" })
+            {
+                ask.Value = Date.AddDays(6);
+                if (ask.ShowDialog() == DialogResult.OK && ask.Value.HasValue)
+                    SendToTransport.Send(DBUtils.DataBase, Date, ask.Value.Value);
+            }
         }
 
         public DateTime Date

@@ -174,7 +174,7 @@ namespace TELBELIA.PrintService
 
         static void ShowPages(List<Bitmap> pages)
         {
-            using (Form dlg = new Form { Text = "Print preview", WindowState = FormWindowState.Maximized })
+            using (Form dlg = new Form { Text = "Print preview", Size = new Size(900, 1000), WindowState = FormWindowState.Maximized })
             {
                 FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
                 foreach (Bitmap b in pages)
