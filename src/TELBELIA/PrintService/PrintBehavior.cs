@@ -93,7 +93,7 @@ namespace TELBELIA.PrintService
     {
         const float PdfDpi = 150;
 
-        public PrintDocument Document { get; private set; }
+        public PrintDocument Document { get; }
         public List<PrintSignatureInfo> Signatures = new List<PrintSignatureInfo>();
         public List<CreateFileRequest> PdfInfoList = new List<CreateFileRequest>();
         /// <summary>After the PDF is filed silently, print it.</summary>
@@ -102,8 +102,7 @@ namespace TELBELIA.PrintService
         public bool OpenPdf = true;
         /// <summary>Also ask the user where to save a copy of each filed PDF.</summary>
         public bool SaveDialog = false;
-        public PrintBehaviorType Type { get; private set; }
-
+        PrintBehaviorType type_ = PrintBehaviorType.Default;
         bool landscape_ = false;
         bool printed_ = false;
 
@@ -129,7 +128,7 @@ namespace TELBELIA.PrintService
 
         public void SetType(PrintBehaviorType type)
         {
-            Type = type;
+            type_ = type;
             if (type == PrintBehaviorType.Landscape)
                 Landscape = true;
         }
@@ -141,7 +140,7 @@ namespace TELBELIA.PrintService
         /// </summary>
         public void Preview()
         {
-            if (Type == PrintBehaviorType.PdfCheckin_OnlyPdfArchiveSavedSilently)
+            if (type_ == PrintBehaviorType.PdfCheckin_OnlyPdfArchiveSavedSilently)
             {
                 string file = FilePdf();
                 if (Print)
@@ -151,14 +150,52 @@ namespace TELBELIA.PrintService
                 return;
             }
             printed_ = false;
+            if (PrinterSettings.InstalledPrinters.Count == 0)
+            {
+                // Mono's preview dialog needs an installed printer; without one the pages are
+                // shown as drawn.
+                ShowPages(RenderPages(96));
+                return;
+            }
             using (PrintPreviewDialog dlg = new PrintPreviewDialog())
             {
+                // Mono's preview dialog has a print button that does nothing, so it gets one that
+                // works.
+                Button print = new Button { Text = "Print...", Dock = DockStyle.Bottom };
+                print.Click += (s, e) => PrintWithDialog();
+                dlg.Controls.Add(print);
                 dlg.Document = Document;
                 dlg.WindowState = FormWindowState.Maximized;
                 dlg.ShowDialog();
             }
             if (printed_ && PdfInfoList.Count > 0)
                 FilePdf();
+        }
+
+        static void ShowPages(List<Bitmap> pages)
+        {
+            using (Form dlg = new Form { Text = "Print preview", Size = new Size(900, 1000), WindowState = FormWindowState.Maximized })
+            {
+                FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
+                foreach (Bitmap b in pages)
+                    panel.Controls.Add(new PictureBox { Image = b, Size = b.Size, BorderStyle = BorderStyle.FixedSingle });
+                dlg.Controls.Add(panel);
+                dlg.ShowDialog();
+            }
+            foreach (Bitmap b in pages)
+                b.Dispose();
+        }
+
+        void PrintWithDialog()
+        {
+            using (PrintDialog dlg = new PrintDialog { Document = Document, UseEXDialog = true })
+            {
+                if (dlg.ShowDialog() != DialogResult.OK)
+                    return;
+                // The preview leaves its own controller on the document under Mono.
+                Document.PrintController = new StandardPrintController();
+                Document.Print();
+            }
         }
 
         /// <summary>
@@ -175,7 +212,7 @@ namespace TELBELIA.PrintService
         /// asked for. Each request takes its PageCount pages in order; 0 takes the rest.
         /// Returns the last file written, or null.
         /// </summary>
-        public string FilePdf()
+        string FilePdf()
         {
             List<Bitmap> pages = RenderPages(PdfDpi);
             string file = null;
@@ -249,7 +286,6 @@ namespace TELBELIA.PrintService
                         using (Graphics g = Graphics.FromImage(b))
                         {
                             g.Clear(Color.White);
-                            g.PageUnit = GraphicsUnit.Display;
                             e = new PrintPageEventArgs(g, margins, page, DefaultPageSettings);
                             OnPrintPage(e);
                         }
