@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Office.Interop.Excel (Excel is not available here). Only the members
 // ClientsForDrivers.Export calls. A workbook keeps the cells it is given and writes its active
 // sheet to BookN.csv in the user's Documents folder each time a cell is set; when the application
-// is visible, AutoFit (the caller's last step) opens that file with the program registered for CSV.
+// is visible, AutoFit (the caller's last step) tells the user where that file is.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -105,8 +105,8 @@ namespace Microsoft.Office.Interop.Excel
 
         public void AutoFit()
         {
-            if (sheet_.app_.Visible && File.Exists(sheet_.path_))
-                System.Diagnostics.Process.Start(sheet_.path_);
+            if (sheet_.app_.Visible)
+                System.Windows.Forms.MessageBox.Show("The sheet is saved as " + sheet_.path_, "Export");
         }
     }
 
