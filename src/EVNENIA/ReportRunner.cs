@@ -88,21 +88,22 @@ namespace EVNENIA
                 return DialogResult.OK;
             using (var form = new Form { Text = title, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, FormBorderStyle = FormBorderStyle.FixedDialog, MaximizeBox = false, MinimizeBox = false, StartPosition = FormStartPosition.CenterParent })
             {
-                var panel = new TableLayoutPanel { ColumnCount = 2, AutoSize = true, Padding = new Padding(8) };
+                var panel = new TableLayoutPanel { ColumnCount = 2, AutoSize = true };
                 foreach (var f in job.Filters)
                 {
                     panel.Controls.Add(new Label { Text = f.Caption, AutoSize = true });
                     panel.Controls.Add(f.Control);
                 }
-                var buttons = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.RightToLeft, Dock = DockStyle.Fill };
-                buttons.Controls.Add(new Button { Text = "Cancel", DialogResult = DialogResult.Cancel });
+                var ok = new Button { Text = "Preview", DialogResult = DialogResult.OK };
+                var buttons = new FlowLayoutPanel { AutoSize = true, WrapContents = false };
+                buttons.Controls.Add(ok);
                 if (job.CanExport)
                     buttons.Controls.Add(new Button { Text = "Export", DialogResult = DialogResult.Yes });
-                var ok = new Button { Text = "Preview", DialogResult = DialogResult.OK };
-                buttons.Controls.Add(ok);
-                panel.Controls.Add(buttons);
-                panel.SetColumnSpan(buttons, 2);
-                form.Controls.Add(panel);
+                buttons.Controls.Add(new Button { Text = "Cancel", DialogResult = DialogResult.Cancel });
+                var all = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(8) };
+                all.Controls.Add(panel);
+                all.Controls.Add(buttons);
+                form.Controls.Add(all);
                 form.AcceptButton = ok;
                 return form.ShowDialog();
             }
