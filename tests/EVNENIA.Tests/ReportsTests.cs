@@ -40,13 +40,14 @@ public class ReportsData : IDisposable
         Insert("schedule_daycare_week", "operation, weekDaysMin, weekPlan, pss",
             Insert("operations", "client, oper, date, sort", client, 14, start, 1), 5, " 11111 ", "       ");
         Insert("client_visits", "client, date, shift, status", client, today, "1", 1);
+        // The lookup lists and the user the start loads.
         CancelReason.LoadList(conn, null);
         Nurse.LoadList(conn, null);
         CaseManager.LoadCaseManagers(conn, null);
         ICDCode.LoadCodes(conn, null);
         Group.LoadList(conn, null);
         Client.LoadActiveClients(today, new List<Client>());
-        CMN.User.Current = new CMN.User();
+        CMN.User.Current = CMN.User.Current ?? new CMN.User();
         Client = Client.Get((uint)client);
     }
 
