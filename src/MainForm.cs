@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace EVNENIA
@@ -32,14 +33,15 @@ namespace EVNENIA
             ClientMenu.DropDownItems.Add("Activity participation record", null, (s, e) => ShowFor(AprForm));
             ClientMenu.DropDownItems.Add("Service plan", null, (s, e) => ShowFor(ServicePlanFormFor));
             ClientMenu.DropDownItems.Add("Weekly schedule", null, (s, e) => ShowFor(ScheduleForm));
+            ClientMenu.DropDownItems.Add("Admission", null, (s, e) => ShowFor(c => new DayCare.AdmissionForm(c, c.GetState(Date))));
+            ClientMenu.DropDownItems.Add("Standing order (SOF)", null, (s, e) => ShowFor(c => new DayCare.SOFForm(c, c.GetState(Date))));
+            ClientMenu.DropDownItems.Add("Supervisory visits", null, (s, e) => ShowFor(SVVisitFormFor));
             menu_.Items.Add("Comments", null, (s, e) => new UI.CommentsForm(new TableFormat { Name = "comments" }).ShowDialog(this));
             Controls.Add(clients_);
             Controls.Add(date_);
             Controls.Add(menu_);
             MainMenuStrip = menu_;
             ReportRunner.BuildMenu(ReportsMenu, () => SelectedClient);
-            ClientMenu.DropDownItems.Add("Admission", null, (s, e) => { Client c = SelectedClient; if (c != null) using (var f = new DayCare.AdmissionForm(c, c.GetState(Date))) f.ShowDialog(this); });
-            ClientMenu.DropDownItems.Add("Standing order (SOF)", null, (s, e) => { Client c = SelectedClient; if (c != null) using (var f = new DayCare.SOFForm(c, c.GetState(Date))) f.ShowDialog(this); });
             date_.ValueChanged += (s, e) => ShowClients(date_.Value.Date);
             ShowClients(date_.Value.Date);
         }
@@ -138,6 +140,50 @@ namespace EVNENIA
                 if (f.DialogResult == DialogResult.OK && !sched.Save(DBUtils.OpenConnection, null, ref err)) MessageBox.Show(err);
             };
             return f;
+        }
+
+        /// <summary>
+        /// The client's supervisory visit picked by date (a new date starts a new visit), saved when
+        /// closed if it was changed.
+        /// </summary>
+        public DayCare.SVVisitEntryForm SVVisitFormFor(Client c)
+        {
+            DTime d;
+            using (var ask = new Utils.Dialog.AskItem(c.GetSVVisits(true).OrderByDescending(v => v.Date).Select(v => DTime.ToMMddyyyy(v.Date, "/")).ToArray()))
+            {
+                ask.Value = DTime.ToMMddyyyy(Date, "/");
+                d = ask.ShowDialog(this) == DialogResult.OK ? DTime.fromMMddyyyy(ask.Value, "/") : null;
+            }
+            if (d == null) return null;
+            SVVisit visit = c.GetSVVisits(false).FirstOrDefault(v => v.Date == d.Date) ?? new SVVisit { ClientId = c.Id, Date = d.Date };
+            visit.LoadFields(DBUtils.OpenConnection, false);
+            var f = new DayCare.SVVisitEntryForm(c, visit);
+            string err = "";
+            f.FormClosed += (s, e) => { if (f.Changed && !SaveSVVisit(visit, ref err)) MessageBox.Show(err); };
+            return f;
+        }
+
+        /// <summary>
+        /// Writes the visit row, then its D and S fields anew, in one transaction.
+        /// </summary>
+        public static bool SaveSVVisit(SVVisit v, ref string err)
+        {
+            IDbConnection conn = DBUtils.OpenConnection;
+            IDbTransaction tran = DBUtils.BeginTransaction(conn);
+            bool ok = (v.Id == 0 ? v.DBCreate(conn, tran, ref err) : v.DBUpdate(conn, tran, ref err))
+                && SVVisit.DField.DeleteByVisit(conn, tran, v.Id, ref err) && SVVisit.SField.DeleteByVisit(conn, tran, v.Id, ref err);
+            foreach (SVVisit.DField f in v.DFields.Values)
+            {
+                f.set("visit", v.Id);
+                ok = ok && f.DBCreate(conn, tran, ref err);
+            }
+            foreach (SVVisit.SField f in v.SFields.Values)
+            {
+                f.set("visit", v.Id);
+                ok = ok && f.DBCreate(conn, tran, ref err);
+            }
+            if (ok) tran.Commit(); else tran.Rollback();
+            return ok;
         }
 
         public void ShowClients(DateTime day)

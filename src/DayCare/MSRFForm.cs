@@ -8,8 +8,7 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using DayCare.Sql;
-using DayCare.Care;
+// DayCare.Sql and DayCare.Care do not exist: Sql and Care are global namespaces
 using Utils;
 using Utils.Dialog;
 

@@ -638,7 +638,7 @@ namespace DayCare {
          RefreshALevelControls();
       }
       private void btnPrint_Click(object sender, EventArgs e) {
-
+         new Reports.SVVisitReport(client_, svisit_).Preview(); // was empty: the button printed nothing
       }
 
       private void AddComment(object sender, EventArgs e) {
@@ -737,7 +737,8 @@ namespace DayCare {
             bool oldReal = Global.UseRealStates;
             Global.UseRealStates = true;
 
-            List<Visit> l = (Visit.LoadList((int)client_.Id, d, d, CMN.Adapt.Open));
+            // The MSRF is monthly, so the visits of the whole month of d are loaded (was d to d).
+            List<Visit> l = (Visit.LoadList((int)client_.Id, new DateTime(d.Year, d.Month, 1), new DateTime(d.Year, d.Month, 1).AddMonths(1).AddDays(-1), CMN.Adapt.Open));
 
             MSRFForm f = new MSRFForm(d, client_, msrf, l);
             f.ShowDialog();

@@ -25,6 +25,7 @@ public class DayCareFormsTests : IDisposable
     public void Dispose()
     {
         Exec("delete from schedule_daycare_week where operation in (select id from operations where client = @p0); delete from client_ccp where client = @p0;"
+            + " delete from sv_visits_d where visit in (select id from sv_visits where client = @p0); delete from sv_visits where client = @p0;"
             + " delete from msrf where client = @p0; delete from operations where client = @p0; delete from clients where id = @p0", id_);
     }
 
@@ -101,6 +102,43 @@ public class DayCareFormsTests : IDisposable
             var first = Find<DateTimePicker>(f.Controls.Find("tblScheduleInfo", true)[0], p => true);
             // Five business days after Tuesday 03/05 is Tuesday 03/12; the shift's next day is Wednesday.
             Assert.Equal(new DateTime(2024, 3, 13), first.Value.Date);
+        }
+    }
+
+    [Fact]
+    public void SVVisitEntryFormShowsTheVisitAndTheCallerSavesItsChanges()
+    {
+        uint visit = Exec("insert into sv_visits(client, date, vital1) values(@p0, '2024-03-04', '98.6')", id_);
+        Exec("insert into sv_visits_d(visit, member, value) values(@p0, 'c13_mental', 1)", visit);
+        Client c = Client();
+        SVVisit v = c.GetSVVisits(true).Single();
+        v.LoadFields(DBUtils.OpenConnection, false);
+        using (var f = new SVVisitEntryForm(c, v))
+        {
+            Assert.Equal("98.6", f.Controls.Find("vital1", true)[0].Text);
+            Assert.True(((RadioButton)f.Controls.Find("c13_mental", true)[0]).Checked);
+            ((CheckBox)f.Controls.Find("diet_1:1", true)[0]).Checked = true;
+            Assert.True(f.Changed);
+        }
+        string err = "";
+        Assert.True(EVNENIA.MainForm.SaveSVVisit(v, ref err), err);
+        Assert.Equal(2L, Convert.ToInt64(Value("select count(*) from sv_visits_d where visit = @p0 and value = 1 and member in ('diet_1', 'c13_mental')", visit)));
+    }
+
+    [Fact]
+    public void MSRFFormShowsTheNotesAndCreatesANewOne()
+    {
+        Exec("insert into msrf(client, year, month, code, tt) values(@p0, 2024, 3, 'n1', '98.6')", id_);
+        Client c = Client();
+        MSRF msrf = new MSRF(3, 2024, id_);
+        Assert.True(msrf.Load(DBUtils.OpenConnection, null));
+        using (var f = new MSRFForm(Day, c, msrf, Visit.LoadList((int)id_, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31), Adapt.Open)))
+        {
+            f.Show();
+            Assert.Equal("98.6", f.Controls.Find("n1_tt", true)[0].Text);
+            ComboBox user = (ComboBox)f.Controls.Find("n2_user", true)[0];
+            user.SelectedIndex = 0;
+            Assert.Equal(user.SelectedItem.GetType().GetProperty("Id").GetValue(user.SelectedItem), Convert.ToUInt32(Value("select user from msrf where client = @p0 and code = 'n2' and year = 2024 and month = 3", id_)));
         }
     }
 }
