@@ -42,29 +42,15 @@ namespace EVNENIA
             Controls.Add(menu_);
             MainMenuStrip = menu_;
             ReportRunner.BuildMenu(ReportsMenu, () => SelectedClient);
-            ForClient("MIF/CCNF letters...", c => LettersListForm.OpenMIF_CCNFList(c.Id));
-            ForClient("Charts...", c => new Chart.ChartCheckForm(c, Date).Show());
+            ClientMenu.DropDownItems.Add("MIF/CCNF letters", null, (s, e) => { if (SelectedClient != null) LettersListForm.OpenMIF_CCNFList(SelectedClient.Id); });
+            ClientMenu.DropDownItems.Add("Charts", null, (s, e) => ShowFor(c => new Chart.ChartCheckForm(c, Date)));
             var day = new ToolStripMenuItem("&Day");
             menu_.Items.Insert(1, day);
-            day.DropDownItems.Add("Staff on duty...", null, (s, e) => ShowStaff());
-            day.DropDownItems.Add("Send to transport...", null, (s, e) => SendTransport());
-            day.DropDownItems.Add("Scanned documents...", null, (s, e) => new ScannedDocs().Show());
+            day.DropDownItems.Add("Staff on duty", null, (s, e) => ShowStaff());
+            day.DropDownItems.Add("Send to transport", null, (s, e) => SendTransport());
+            day.DropDownItems.Add("Scanned documents", null, (s, e) => new ScannedDocs().Show());
             date_.ValueChanged += (s, e) => ShowClients(date_.Value.Date);
             ShowClients(date_.Value.Date);
-        }
-
-        /// <summary>
-        /// Adds a Client menu item that runs for the selected client.
-        /// </summary>
-        public void ForClient(string text, Action<Client> open)
-        {
-            ClientMenu.DropDownItems.Add(text, null, (s, e) =>
-            {
-                if (SelectedClient == null)
-                    MessageBox.Show("Select a client first.");
-                else
-                    open(SelectedClient);
-            });
         }
 
         void ShowStaff()
