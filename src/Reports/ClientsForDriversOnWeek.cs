@@ -100,9 +100,9 @@ namespace Reports
                 foreach (Client cdesc in clients_)
                 {
                     // The state is taken for the start of the week, while the plan is checked for
-                    // each day.
+                    // each day; a client with no schedule has no plan.
                     ClientState state = cdesc.GetState(dt_);
-                    string plan = state.Schedule.Planned(dti);
+                    string plan = state.Schedule == null ? null : state.Schedule.Planned(dti);
                     if (!planned.Contains(plan))
                         continue;
                     string address = (cdesc.getString("r_address")).Trim('.');
