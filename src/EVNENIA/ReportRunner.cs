@@ -280,6 +280,7 @@ namespace EVNENIA
             R(month, "Enrollments", F.Interval, () => new EnrollReport());
             D(month, "Visit shift statistic", F.Month, (f, c) => new VisitShiftReport(Day(f).Year, Day(f).Month, Infos(Client.AllClients()), global::Visit.LoadList(Day(f), Day(f).AddMonths(1).AddDays(-1), c)));
             D(month, "Visits statistic", F.Month, (f, c) => new VisitStatReport(Day(f).Year, Day(f).Month, Infos(Client.AllClients()), global::Visit.LoadList(Day(f), Day(f).AddMonths(1).AddDays(-1), c)));
+            D(month, "Full transport report", F.Month, (f, c) => new FullTransportReport(Day(f)));
             Attendance("Attendance", (m, clients, visits, programs) => new AttendanceReport(m.Year, m.Month, clients, visits, programs));
             Attendance("Standing order attendance verification", (m, clients, visits, programs) => new AttendanceSoutheastrans(m.Year, m.Month, clients, visits, programs));
 

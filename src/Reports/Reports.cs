@@ -253,6 +253,20 @@ namespace Reports
             int i = 0;
             foreach (Client c in clients_)
             {
+                // onpage clients a page, under the month and the column titles.
+                if (i++ % onpage == 0)
+                {
+                    p = AddPage();
+                    p.Table.Append(new object[] { Name + " " + DTime.ToMMddyyyy(from_, "/") + " - " + DTime.ToMMddyyyy(to_, "/"), style.Bold, 6 });
+                    p.Table.Append(new object[] { "Client", style.Bold, "Days", style.Bold, "Times", style.Bold, "Address", style.Bold, "Phone", style.Bold, "Transport", style.Bold });
+                }
+                // The state at the start of the month, or at its end for a client enrolled during it.
+                ClientState cs = c.GetState(from_) ?? c.GetState(to_);
+                DayCareWeekSchedule sch = cs == null ? null : cs.Schedule;
+                p.Table.Append(new object[] { c.FullName, style, sch == null ? "" : sch.DaysPerWeek, style,
+                    sch == null ? "" : sch.TimesPerDay(cs), style,
+                    c.getString("Address") + ", " + c.getString("City") + " " + c.getString("State") + " " + c.getString("Zip"), style,
+                    c.getString("Phone1"), style, c.TransportName, style });
             }
         }
     }
