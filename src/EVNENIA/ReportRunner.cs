@@ -88,21 +88,22 @@ namespace EVNENIA
                 return DialogResult.OK;
             using (var form = new Form { Text = title, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, FormBorderStyle = FormBorderStyle.FixedDialog, MaximizeBox = false, MinimizeBox = false, StartPosition = FormStartPosition.CenterParent })
             {
-                var panel = new TableLayoutPanel { ColumnCount = 2, AutoSize = true, Padding = new Padding(8) };
+                var panel = new TableLayoutPanel { ColumnCount = 2, AutoSize = true };
                 foreach (var f in job.Filters)
                 {
                     panel.Controls.Add(new Label { Text = f.Caption, AutoSize = true });
                     panel.Controls.Add(f.Control);
                 }
-                var buttons = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.RightToLeft, Dock = DockStyle.Fill };
-                buttons.Controls.Add(new Button { Text = "Cancel", DialogResult = DialogResult.Cancel });
+                var ok = new Button { Text = "Preview", DialogResult = DialogResult.OK };
+                var buttons = new FlowLayoutPanel { AutoSize = true, WrapContents = false };
+                buttons.Controls.Add(ok);
                 if (job.CanExport)
                     buttons.Controls.Add(new Button { Text = "Export", DialogResult = DialogResult.Yes });
-                var ok = new Button { Text = "Preview", DialogResult = DialogResult.OK };
-                buttons.Controls.Add(ok);
-                panel.Controls.Add(buttons);
-                panel.SetColumnSpan(buttons, 2);
-                form.Controls.Add(panel);
+                buttons.Controls.Add(new Button { Text = "Cancel", DialogResult = DialogResult.Cancel });
+                var all = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(8) };
+                all.Controls.Add(panel);
+                all.Controls.Add(buttons);
+                form.Controls.Add(all);
                 form.AcceptButton = ok;
                 return form.ShowDialog();
             }
@@ -279,11 +280,13 @@ namespace EVNENIA
             R(month, "Enrollments", F.Interval, () => new EnrollReport());
             D(month, "Visit shift statistic", F.Month, (f, c) => new VisitShiftReport(Day(f).Year, Day(f).Month, Infos(Client.AllClients()), global::Visit.LoadList(Day(f), Day(f).AddMonths(1).AddDays(-1), c)));
             D(month, "Visits statistic", F.Month, (f, c) => new VisitStatReport(Day(f).Year, Day(f).Month, Infos(Client.AllClients()), global::Visit.LoadList(Day(f), Day(f).AddMonths(1).AddDays(-1), c)));
+            D(month, "Full transport report", F.Month, (f, c) => new FullTransportReport(Day(f)));
             Attendance("Attendance", (m, clients, visits, programs) => new AttendanceReport(m.Year, m.Month, clients, visits, programs));
             Attendance("Standing order attendance verification", (m, clients, visits, programs) => new AttendanceSoutheastrans(m.Year, m.Month, clients, visits, programs));
 
             R(other, "Allergies", F.None, () => new AllergiesReport());
             R(other, "EVNENIA level 2", F.None, () => new EVNENIALevel2Report());
+            R(other, "Client emergency information", F.None, () => new ClientListEmergencyInformation());
             R(other, "Vital signs", F.None, () => new VitalSignsReport.Starter());
             R(other, "Blank supervisory visit form", F.None, () => new SVPCSFormGenerator.BlankReport());
             R(other, "Renew SOF information", F.None, () => new RenewSOFReport());
