@@ -4,8 +4,9 @@ using System.Linq;
 using CMN;
 using Xunit;
 
-// The program keeps one shared connection, so tests that reach the database run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+// The program keeps one shared connection, and WinForms under Mono wants one thread: with one
+// worker thread every test runs on the same thread, one at a time.
+[assembly: CollectionBehavior(MaxParallelThreads = 1)]
 
 public class ClientTests
 {
