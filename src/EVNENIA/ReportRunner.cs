@@ -284,6 +284,12 @@ namespace EVNENIA
             Attendance("Attendance", (m, clients, visits, programs) => new AttendanceReport(m.Year, m.Month, clients, visits, programs));
             Attendance("Standing order attendance verification", (m, clients, visits, programs) => new AttendanceSoutheastrans(m.Year, m.Month, clients, visits, programs));
 
+            // The information sheet of the client selected in the main window, as of the chosen date.
+            Entries.Add(new Entry { Menu = other, Title = "Client information", Create = (conn, sel) =>
+            {
+                var filters = MakeFilters(F.Date, conn, sel);
+                return new Job { Filters = filters, Build = c => sel == null ? null : new ClientInformation(sel, sel.GetState(Day(filters))) };
+            } });
             R(other, "Allergies", F.None, () => new AllergiesReport());
             R(other, "EVNENIA level 2", F.None, () => new EVNENIALevel2Report());
             R(other, "Client emergency information", F.None, () => new ClientListEmergencyInformation());
