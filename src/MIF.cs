@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Data;
 
 /// <summary>
-/// SOURCE Member Information Form of a client (table mif). The nine Change/FYI boxes are kept as
-/// one "checks" string, a '1' per ticked box.
+/// A letter of a client whose nine Change/FYI boxes are kept as one "checks" string, a '1' per
+/// ticked box.
 /// </summary>
-public class MIF : Sql.IdObject<MIF>
+public abstract class CheckedLetter<T> : Sql.IdObject<T> where T : CheckedLetter<T>, new()
 {
     public static string[] CheckTitles = { "Hospitalized", "Nursing Home Admission", "Change in Condition",
         "Change of Address/Phone", "Change of Caregiver", "Service Suspended", "Service Resumed", "Deceased", "Other" };
@@ -16,15 +16,21 @@ public class MIF : Sql.IdObject<MIF>
         return i < s.Length && s[i] == '1';
     }
 
+    public static bool LoadFullList(IDbConnection conn, IDbTransaction tran, uint client, List<T> list)
+    {
+        var cmd = SqlMacros.QueryCommand("select * from " + new T().DBTable() + " where client = @client order by date desc", conn, tran);
+        Global.AddParameter(cmd, "@client", client);
+        return LoadList(cmd, list);
+    }
+}
+
+/// <summary>
+/// SOURCE Member Information Form of a client (table mif).
+/// </summary>
+public class MIF : CheckedLetter<MIF>
+{
     protected override string DBTable()
     {
         return "mif";
-    }
-
-    public static bool LoadFullList(IDbConnection conn, IDbTransaction tran, uint client, List<MIF> list)
-    {
-        var cmd = SqlMacros.QueryCommand("select * from mif where client = @client order by date desc", conn, tran);
-        Global.AddParameter(cmd, "@client", client);
-        return LoadList(cmd, list);
     }
 }
