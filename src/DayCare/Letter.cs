@@ -1,7 +1,3 @@
-// Imported by LettersListForm, nothing used from them.
-namespace TELBELIA.DomainModel.DayCare { }
-namespace TELBELIA.DomainModel.Montana { }
-
 namespace DayCare
 {
     /// <summary>

@@ -38,4 +38,3 @@ namespace EVNENIA
     }
 }
 
-namespace EVNENIA.EVNENIADatasets { }

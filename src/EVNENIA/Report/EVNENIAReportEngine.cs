@@ -74,10 +74,3 @@ namespace EVNENIA.Report
         }
     }
 }
-
-// Namespaces that report files import without using anything from them.
-namespace EVNENIA.Report.Printing { }
-namespace EVNENIA.Report.Tool { }
-namespace EVNENIA.Report.Report { }
-namespace EVNENIA.Lib.Report { }
-namespace EVNENIA.ProviderLib.Report { }

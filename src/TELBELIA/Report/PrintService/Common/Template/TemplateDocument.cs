@@ -127,4 +127,3 @@ namespace TELBELIA.Report.PrintService.Common.Template
     }
 }
 
-namespace Common.Template { }
