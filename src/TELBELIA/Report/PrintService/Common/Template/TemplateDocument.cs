@@ -126,4 +126,3 @@ namespace TELBELIA.Report.PrintService.Common.Template
         }
     }
 }
-
