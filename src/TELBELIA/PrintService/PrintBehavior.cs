@@ -143,7 +143,9 @@ namespace TELBELIA.PrintService
             if (type_ == PrintBehaviorType.PdfCheckin_OnlyPdfArchiveSavedSilently)
             {
                 string file = FilePdf();
-                if (Print)
+                if (Print && PrinterSettings.InstalledPrinters.Count == 0)
+                    ShowPages(RenderPages(96));
+                else if (Print)
                     Document.Print();
                 if (OpenPdf && file != null)
                     Process.Start(file);
