@@ -20,5 +20,7 @@ create table if not exists distances (
 -- Billing.MedicaidProvider (DBId = id = operations.program; type = MedicaidProviderType name)
 create table if not exists medicaid_providers (
   id int unsigned auto_increment primary key,
-  name varchar(255), type varchar(32)
+  name varchar(255), alias varchar(255), type varchar(32)
 );
+insert ignore into medicaid_providers(id, name, alias, type) values(1, 'CCSP', 'CCSP', 'CCSP'),
+  (2, 'SOURCE', 'SOURCE', 'SOURCE'), (3, 'Private pay', 'Private', 'Private');

@@ -336,6 +336,14 @@ create table if not exists county (
 );
 
 -- Marital.cs (via LocalCloud.BCS.SelectQuery("marital"))
+-- Client.RaceName / RaceShortName
+create table if not exists race (
+  id int unsigned auto_increment primary key,
+  name varchar(255), short varchar(8)
+);
+insert ignore into race(id, name, short) values(1, 'Hispanic', 'H'), (2, 'Asian', 'A'), (3, 'White', 'W'),
+  (4, 'Black', 'B'), (5, 'American Indian', 'AI');
+
 create table if not exists marital (
   id int unsigned auto_increment primary key,
   name varchar(255)
