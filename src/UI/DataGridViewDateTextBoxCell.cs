@@ -26,7 +26,6 @@ namespace UI
                 DataGridView.EditingControl as DataGridViewDateTextBoxControl;
             if (ctl != null)
             {
-                ctl.Mask = Mask;
                 // Null and DBNull both show as the empty default text.
                 if (Value == null || Value is DBNull)
                     ctl.Text = (string)DefaultNewRowValue;
@@ -129,7 +128,7 @@ namespace UI
             {
                 // Ensure that the cell used for the template is a DataGridViewDateTextBoxCell.
                 if (value != null &&
-                    !typeof(DataGridViewDateTextBoxCell).IsAssignableFrom(value.GetType()))
+                    !value.GetType().IsAssignableFrom(typeof(DataGridViewDateTextBoxCell)))
                 {
                     throw new InvalidCastException("Must be a DataGridViewDateTextBoxCell");
                 }
