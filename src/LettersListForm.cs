@@ -320,8 +320,7 @@ public partial class LettersListForm : Form {
         // CCNFs are loaded only when the MIF load succeeded.
         loaded = loaded ? CCNF.LoadFullList(conn, null, client, ccnfs) : loaded;
         Client c = new Client(client);
-        loaded = c.Load(conn, null) && loaded;
-        if (!loaded) MessageBox.Show("The client's letters could not be loaded.");
+        loaded = c.Load(conn, null);
 
         frm.Text = c.FullName;
         // Must be set before any letter is added, so MIFs and CCNFs merge into one newest-first

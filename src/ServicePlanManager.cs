@@ -461,7 +461,7 @@ public ServicePlan Copy(bool withID)
       Common.DataItemMultiStorage storage, bool extended)
   {
     ServicePlan item = null;
-    List<Common.DataItem> items = storage.GetItems(typeof(ServicePlan));
+    List<Common.DataItem> items = storage.GetItems(typeof(CCP));
     foreach (ServicePlan i in items)
    {
       if(i.Date.Date>date)

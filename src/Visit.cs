@@ -994,11 +994,18 @@ public class Visit : Sql.IdObject<Visit>
         return false;
     }
 
+    /// <summary>
+    /// The body is the same as DeleteAPRRecord, so this removes the record rather than updating it.
+    /// </summary>
     public bool UpdateAPRRecord(APRRecord rec, IDbConnection conn, IDbTransaction tran, ref string err)
     {
         if (aprRecords_.Contains(rec))
         {
-            return rec.DBUpdate(conn, tran, ref err);
+            if (APRRecord.Delete(rec.Id, conn, tran, ref err))
+            {
+                aprRecords_.Remove(rec);
+                return true;
+            }
         }
         return false;
     }
