@@ -299,6 +299,12 @@ create table if not exists cancel_reasons (
   code varchar(16), name varchar(255), mcode int
 );
 
+-- Common.Letter, Reports/TripCancellationReport.cs (leg: A, B or RT; reason: transport_cancel_reasons.id)
+create table if not exists transport_letters (
+  id int unsigned auto_increment primary key,
+  client int unsigned, date date, confirmation1 varchar(64), leg varchar(8), reason int unsigned
+);
+
 -- Narratives.cs (TransportCancelReason)
 create table if not exists transport_cancel_reasons (
   id int unsigned auto_increment primary key,

@@ -196,6 +196,7 @@ public class Client : Sql.IdObject<Client>
     public string RealCountyName { get { return NameOf(getUInt("r_county"), County.Items); } }
     public string TransportName { get { return NameOf(getUInt("transport"), Transport.Items); } }
     public string TransportProvider { get { return getString("TransportProvider"); } }
+    public string TransportationMemberId { get { return getString("TransportationMemberId"); } }
 
     static DictItem Race(uint id)
     {

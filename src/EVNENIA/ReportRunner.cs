@@ -237,6 +237,7 @@ namespace EVNENIA
             R(date, "Clients by doctor", F.Date | F.Doctor, () => new ClientsByDoctor());
             D(date, "Sign list", F.Date, (f, c) => new SignList1(global::Visit.LoadList(Day(f), Day(f), c), Infos(Client.AllClients()), Day(f)));
             D(date, "Food list", F.Date, (f, c) => new FoodList(Day(f)));
+            D(date, "Trip cancellation", F.Date, (f, c) => new TripCancellationReport(Day(f), Common.Letter.LoadForDate(Day(f), c)));
 
             R(cl, "Addendum to swimming pool policy", F.Clients, () => new AddendumToSwimmingPoolPolicy());
             R(cl, "Advance directive checklist", F.Clients, () => new AdvanceDirectiveChecklist());
