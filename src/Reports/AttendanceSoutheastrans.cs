@@ -392,7 +392,7 @@ namespace Reports
                     string wp = "       ";
                     if (schedule != null) wp = schedule.WeekPlan;
 
-                    sub3.Add(1, i, Company.Current.Name, style);
+                    sub3.Add(1, i, "SUNRISE CARE CENTER", style);
                     sub3.Add(2, i, client.FullNameFirst.ToUpper(), styleLeft);
                     sub3.Add(3, i, client.TransportationMemberId, style);
                     // WeekPlan index 0 is Sunday and 1 to 6 are Monday to Saturday, so Sunday is

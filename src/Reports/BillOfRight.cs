@@ -65,7 +65,7 @@ namespace Reports
     string[] pp1_2 = new string[]
     {
             "20.\tThe right to receive a written notice of the address and telephone number of the state licensing authority, i.e. the department, which further explains that the department is charged with the responsibility of licensing the provider and investigating client complaints, which appear to violate licensing requirements.",
-            "21.\tThe right to obtain a copy of “"+Company.Current.Name+"” most recent completed report of licensure inspection from “"+Company.Current.Name+"” upon written request. “" + Company.Current.Name + "” is not required to release the report of licensure inspection until “" + Company.Current.Name + "” has had an opportunity to file a written plan of correction for the violations, if any, identified. “"+Company.Current.Name+"” may charge the client reasonable photocopying charges.", 
+            "21.\tThe right to obtain a copy of “"+Company.Current.Name+"” most recent completed report of licensure inspection from “"+Company.Current.Name+"” upon written request. “MelsaTix Community Center” is not required to release the report of licensure inspection until “MelsaTix Community Center” has had an opportunity to file a written plan of correction for the violations, if any, identified. “"+Company.Current.Name+"” may charge the client reasonable photocopying charges.", 
             "22.\tThe right to review client’s record on request.",
             "23.\tThe right to receive adequate and appropriate care and services without discrimination and in compliance with applicable state laws and regulations. “The U.S. Department of Agriculture (USDA) prohibits discrimination in all its programs and activities on the basis of race, color, national origin, age, disability, and where applicable, sex, marital status, familial status, parental status, religion, sexual orientation, genetic information, political beliefs, reprisal, or because all or a part of an individual's income is derived from any public assistance program. (Not all prohibited bases apply to all programs.) Persons with disabilities who require alternative means for communication of program information (Braille, large print, audiotape, etc.) should contact USDA's TARGET Center at (202) 720-2600 (voice and TDD). To file a complaint of discrimination write to USDA, Director, Office of Civil Rights, 1400 Independence Avenue, S.W., Washington, DC 20250-9410 or call 1-800-795-3272 (voice) or (202) 720-6382 (TDD). USDA is an equal opportunity provider and employer”",
             "24.\tThe right to be free from mental, verbal, sexual and physical abuse, neglect, exploitation, isolation, excessive medication, corporal or unusual punishment, including interference with daily functions of living.",
@@ -155,7 +155,7 @@ namespace Reports
           table.AddObjectRow(0, table.Rows.Count, new object[]{
             "STATEMENT OF CLIENT’S RIGHTS AND RESPONSIBILITIES", "fontFamily:Arial;fontSize:14;fontStyle:bold;align:center"}, e.Graphics);
           table.Add(0, table.Rows.Count, " ", styleData);
-          table.Add(0, table.Rows.Count, "All clients admitted to " + Company.Current.Name + " have the following rights:", styleBold + ";align:center");
+          table.Add(0, table.Rows.Count, "All clients admitted to MelsaTix Community Center of Atlanta, Inc. have the following rights:", styleBold + ";align:center");
           table.Add(0, " ", "");
         
           Table table1 = table.AddTable(0, 2, pp1.Length);
@@ -282,7 +282,7 @@ namespace Reports
         else if (PP == 0)
         {
           table.Add(0, table.Rows.Count, " ", "");
-          table.Add(0, table.Rows.Count, "All clients admitted to " + Company.Current.Name + " have the following responsibilities:", styleBold + ";align:center");
+          table.Add(0, table.Rows.Count, "All clients admitted to MelsaTix Community Center of Atlanta, Inc. have the following responsibilities:", styleBold + ";align:center");
           table.Add(0, table.Rows.Count, " ", "");
 
           Table table1 = table.AddTable(0, 2, pp2.Length);

@@ -103,7 +103,7 @@ namespace Reports
             //Title and client xrelated data
             DTime date = ccp_.DFrom;
             ClientState cs = date == null ? null : client_.GetState( date.Date );
-            List<KeyValuePair<String , String>> icds = this.client_.ICDCodes( cs , date == null ? DateTime.Today : date.Date);
+            List<KeyValuePair<String , String>> icds = this.client_.ICDCodes( cs , date == null ? DateTime.Today : date.Date.Date);
             float d = 1.9f;
             float cW = 0.25f;
             // mx is half the diagnosis count rounded up, so the first column gets the extra entry:
@@ -251,8 +251,6 @@ namespace Reports
             // row is set to trRH so all headers line up across the table.
             tableR.Rows[0].Height *= 2;
             float trRH = tableR.Rows[0].Height;
-            // h, the height under the headers, is taken from the Problem column.
-            for( int t = 1; t < tableR.Rows.Count; t++ ) h += tableR.Rows[ t ].Height;
             
             tableR = problemAproachTable.AddTable( 1 , 0 , 1 , 4 );
             problemAproachTable.Columns[ 1 ].Width = 2;
@@ -267,7 +265,7 @@ namespace Reports
 
             // This is a 7-column, 4-row grid for the monitoring check boxes. Columns 0 and 6 are
             // 0.1 padding, columns 1 and 4 hold the boxes, and columns 2 and 5 hold their labels.
-            Table trA = tableR.AddTable( 0 , tableR.Rows.Count , 7 , 4 );
+            Table trA = tableR.AddTable( 0 , tableR.Rows.Count , 4 , 7 );
             trA.Width = 1.9f;
             trA.Add( 0 , 0 , "Medical monitoring:" , styleSmallSimple );
             // The caption spans all 7 columns so it sits above both pairs of boxes.

@@ -109,7 +109,7 @@ namespace Reports
 
                 // A MinValue date prints as a blank cell instead of 01/01/0001.
                 String date = (x_ray_??DateTime.MinValue) == DateTime.MinValue ? 
-                    "" : x_ray_?.ToString("MM/dd/yyyy");
+                    "" : x_ray_?.ToString();
                
                 int row = main.Rows.Count;
 

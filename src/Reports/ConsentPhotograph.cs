@@ -75,7 +75,7 @@ namespace Reports
                 report.Add(0, report.Rows.Count, " ", "");
 
                 row = report.AddObjectRow(0, report.Rows.Count,
-                                          new object[] { "of " + Company.Current.Name + " hereby authorize the " + Company.Current.Name + " staff or other designated person(s) to take:", style }, e.Graphics);
+                                          new object[] { "of Greenfield Adult Care, LLC hereby authorize the Greenfield Adult Care, LLC staff or other designated person(s) to take:", style }, e.Graphics);
                 // Full width is set before measuring height so the sentence wraps across the page
                 // instead of within one narrow column.
                 row.Columns[0].Width = report.Width;

@@ -133,9 +133,9 @@ namespace Reports
         
          table.Add(0, table.Rows.Count, " ", styleData);
          table.Add(0, table.Rows.Count, "I am aware that I am responsible for the cost of services under the program and agree\n"
-                 + "to pay $   ____________   each month to " + Company.Current.Name + ", which is my cost share for Medicaid services.", styleData);
+                 + "to pay $   ____________   each month to MelsaTix Community Center, Inc., which is my cost share for Medicaid services.", styleData);
         table.Add(0, table.Rows.Count, " ", styleData);
-        table.Add(0, table.Rows.Count, "I understand that if I fail to pay this amount, or a payment plan is not instituted by me and caregiver, " + Company.Current.Name + " may refuse to continue provision of services without prior notice.", styleData);
+        table.Add(0, table.Rows.Count, "I understand that if I fail to pay this amount, or a payment plan is not instituted by me and caregiver, MelsaTix Community Center, Inc. may refuse to continue provision of services without prior notice.", styleData);
         table.Add(0, table.Rows.Count, " ", styleData);
         
          // Signature block laid out like the one on the rights forms: client, primary nurse and

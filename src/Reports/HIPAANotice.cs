@@ -59,7 +59,7 @@ namespace Reports
             t = main.AddObjectRow(0, main.Rows.Count, new object[] { " ", "", "-\tAll employees, staff and Center personnel.", styleData }, e.Graphics);
             t.Columns[0].Width = 0.2f;
             main.Add(0, " ", "");
-            main.Add(0, Company.Current.Name + " is required by law to:", styleBold);
+            main.Add(0, "The Riverbend Adult Care Group, LLC is required by law to:", styleBold);
             main.Add(0, " ", "");
             t = main.AddObjectRow(0, main.Rows.Count, new object[] { " ", "", "-\tMake sure that medical information that identifies you is kept private.", styleData }, e.Graphics);
             t.Columns[0].Width = 0.2f;

@@ -157,7 +157,6 @@ namespace Reports
                     {
                         if (schedule.WeekPlan(i).Trim().Length == 1)
                         {
-                            e.Graphics.DrawString("x", texts[4].Style.Font, Brushes.Black, days[i], new StringFormat { Alignment = StringAlignment.Center });
                         }
                     }
                 }

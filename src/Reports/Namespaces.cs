@@ -9,11 +9,6 @@ namespace Gartadex { }
 namespace DBMapper.Mapping { }
 namespace DBSql { }
 namespace SpellChecker { }
-namespace CareVisit { }
 namespace EVNENIA.Controls { }
-namespace Description { }
-namespace TELBELIA.Persistence.Linq { }
-namespace TELBELIA.Persistence.Description.Drawing { }
-namespace TELBELIA.Ext.Forms { }
-namespace TELBELIA.Material { }
 namespace RegDocument.Subjects { }
+namespace Data { }

@@ -485,7 +485,7 @@ namespace Reports
                 for (int ir = 0; ir < r.Columns.Count - 1; ir++) r.Columns[ir].AdjustWidthByCell(0, e.Graphics);
                 main.Add(0, " statements.", styleData);
                 main.Add(0, main.Rows.Count, " ", styleData);
-                main.Add(0, "1.   ________   I have executed an Advance Directive and will provide a copy to the CCSP/SOURCE provider agency providing services. I understand that the staff of " + Company.Current.Name + " will not be able to follow the terms of my Advance Directive until I provide a copy of it to the staff.", styleData);
+                main.Add(0, "1.   ________   I have executed an Advance Directive and will provide a copy to the CCSP/SOURCE provider agency providing services. I understand that the staff of Riverside Elder Care Group will not be able to follow the terms of my Advance Directive until I provide a copy of it to the staff.", styleData);
                 main.Add(0, main.Rows.Count, " ", styleData);
                 main.Add(0, "2.   ________   I have not executed an Advance Directive and do not wish to discuss Advance Directives at this time.", styleData);
                 main.Add(0, main.Rows.Count, " ", styleData);

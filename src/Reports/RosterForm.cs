@@ -1,4 +1,5 @@
 using Common;
+using Data;
 using EVNENIA.Report.Tool2;
 using DBSql;
 using System;

@@ -214,9 +214,9 @@ namespace Reports
 					column.AdjustWidthByCell(0, e.Graphics);
 				}
 				table.AddObjectRow(0, 4, new object[] { "OBSERVATION / ASSESSMENT:     (*) New problem     (+) Continuous problem     (±) Periodic problem", styleBold }, e.Graphics);
-				// The grid has 8 columns and 22 rows, arranged as four pairs of text column and
+				// The grid has 8 columns and 21 rows, arranged as four pairs of text column and
 				// narrow mark column. Titles fill it top to bottom, one pair at a time.
-				Table tOAssessment = table.AddTable(0, 5, 8, 22);
+				Table tOAssessment = table.AddTable(0, 5, 8, 21);
 				tOAssessment.Width = table.Width;
 				tOAssessment.outerBorderWidth = 0.01f;
 				tOAssessment.innerBorderWidth = 0.01f;
@@ -226,8 +226,8 @@ namespace Reports
 				{
 					tOAssessment.Columns[i * 2 + 1].Width = width_O;
 					// Text columns split what is left evenly. For example, a width of 7.6 with a
-					// mark width of 0.1 gives (7.6 - 4 * 0.1) / 4 = 1.8 per text column.
-					tOAssessment.Columns[i * 2].Width = (tOAssessment.Width - 4 * width_O) / 4f;
+					// mark width of 0.1 gives (7.6 - 0.1) / 4 = 1.875 per text column.
+					tOAssessment.Columns[i * 2].Width = (tOAssessment.Width - width_O) / 4f;
 				}
 				// Every grid row gets the height of one data line, so all four pairs stay level
 				// row by row.
@@ -417,7 +417,7 @@ namespace Reports
 				// to their text.
 				tc13.Columns[5].Width = (tc13.Width * 60) / 100;
 
-				keyfuncs = new string[] { "14. Any  recent  falls?", "15. Any  recent  hospitalizations  or  ER  visits?", "16. Any teachings / instructions provided?", "17. Last Doctor's appointment?", "18. Is client satisfied with provided services?" };
+				keyfuncs = new string[] { "14. Any  recent  falls?", "16. Any  recent  hospitalizations  or  ER  visits?", "17. Any teachings / instructions provided?", "18. Last Doctor's appointment?", "19. Is client satisfied with provided services?" };
 				List<Table> ts = new List<Table>();
 				// The loop counter doubles as the table row: i - 2 places questions in rows 12 to
 				// 16, just after the health-monitoring table in row 11. The counter minus 14

@@ -199,7 +199,7 @@ namespace Reports
             for (int c = 0; c < 4; c++)
             {
                 obsTable.Columns[c * 2 + 1].Width = width2;
-                obsTable.Columns[c * 2].Width = (obsTable.Width - 4 * width2) / 4;
+                obsTable.Columns[c * 2].Width = (obsTable.Width - width2) / 4;
             }
             // Every observation row is fixed at one line of bold text, so long items are not
             // allowed to grow the grid.

@@ -353,7 +353,7 @@ namespace Reports
                 t.Add(0, t.Rows.Count, " ", "");
                 t.Add(0, t.Rows.Count, "EVNENIA center will be closed for the major legal holidays: New Year’s Day, Memorial Day, July 4th, Labor Day, Thanksgiving Day, Christmas Day, Yom Kippur.", styleData);
                 t.Add(0, t.Rows.Count, " ", "");
-                t.Add(0, t.Rows.Count, "Client will be discharged to community when services are no longer needed, per Client’s or Caregiver’s request or Client’s CM’s order. In case of D/C Client will receive written “Discharge Notice” from " + Company.Current.Name + " within 30 days after D/C date.", styleData);
+                t.Add(0, t.Rows.Count, "Client will be discharged to community when services are no longer needed, per Client’s or Caregiver’s request or Client’s CM’s order. In case of D/C Client will receive written “Discharge Notice” from Lakeview Care Services, Inc. within 30 days after D/C date.", styleData);
                 t.Add(0, t.Rows.Count, " ", "");
 
                 t2 = t.AddTable(0, t.Rows.Count, 5, 4);

@@ -199,13 +199,14 @@ namespace Reports
             table.Append("Falls/Injures:");
             table.Append("Date", "Description", "RN Initials");
             table.SetColumnWidth(2.0f, Table.Column.SizePolicy.Default, 0, 2);
-            // The title row plus the header row come first, so the blank row appended at step i
-            // is row i + 1.
+            // The title row plus the header row come first, so index i does not line up with the
+            // blank rows appended here. The borders and heights set by index fall on rows 1 to 11,
+            // which includes the header.
             for (int i = 1; i < 12; i++)
             {
                 table.Append(" ", " ", " ");
-                table.SetBorder(i + 1, RectangleStyle.Border.Outer, 0.01f);
-                table.Rows[i + 1].Height = 0.6f;
+                table.SetBorder(i, RectangleStyle.Border.Outer, 0.01f);
+                table.Rows[i].Height = 0.6f;
             }
 
             table.Append("\n", 3);

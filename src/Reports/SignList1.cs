@@ -55,7 +55,7 @@ namespace Reports
       /// <summary>
       /// Nothing is loaded here, because the lists come from the constructor.
       /// </summary>
-      public override bool PreloadData(IDbConnection conn) { return true; }
+      public override bool PreloadData(IDbConnection conn) { return false; }
 
       public override void PrintPage(PrintPageEventArgs e)
       {

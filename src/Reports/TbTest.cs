@@ -89,7 +89,7 @@ namespace Reports
                 etc.Add(0, etc.Rows.Count, " ", "");
 
                 row = etc.AddObjectRow(0, etc.Rows.Count,
-                                       new object[] { "According to the “Rules of Department of Human Resources for Adult Day Centers” " + Company.Current.Name + " shall obtain evidence that the Client of EVNENIA center is free of active Tuberculosis based upon the results of a negative tuberculin skin test or chest X-ray.\n\n", style }, e.Graphics);
+                                       new object[] { "According to the “Rules of Department of Human Resources for Adult Day Centers” Greenfield Adult Care, LLC shall obtain evidence that the Client of EVNENIA center is free of active Tuberculosis based upon the results of a negative tuberculin skin test or chest X-ray.\n\n", style }, e.Graphics);
                 // The paragraph cell must span the full table width before its height is measured,
                 // otherwise the wrapped text is measured against a narrow column and gets clipped.
                 row.Columns[0].Width = etc.Width;

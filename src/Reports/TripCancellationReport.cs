@@ -47,7 +47,7 @@ namespace Reports
         tab = pag.Table.AppendTable();
         tab.DefaultColumnSizePolicy = Table.Column.SizePolicy.Stretch;
         tab.Append(
-          "Date of Service:", style, DTime.ToMMddyyyy(dt, "/"), styleBold, " ",
+          "Date of Service:", style, Common.DTime.ToMMddyyyy(dt, "/"), styleBold, " ",
           "Date Faxed:", style, " ", styleBold, " ",
           "Time Faxed:", style, " ", styleBold
         );

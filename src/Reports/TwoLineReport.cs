@@ -117,7 +117,7 @@ namespace Reports
                     }
                 }
                 // Gives column 2 (Confirmation) an absolute width of 3.
-                table.SetColumnWidth(3f, Common.Report.Tool3.Table.Column.SizePolicy.ABSOLUTE, 2);
+                table.SetColumnWidth(Common.Report.Tool3.Table.Column.SizePolicy.ABSOLUTE, 2, 3);
                 for (int row = 0; row < table.Rows.Count; row++)
                 {
                     for (int col = 0; col < table.Columns.Count; col++)
