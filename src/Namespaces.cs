@@ -6,6 +6,7 @@ namespace CenterCareCore { }
 namespace Common { }
 namespace Common.Template { }
 namespace CommonReport { }
+namespace Data { }
 namespace DayCareLib { }
 namespace DBMapper { }
 namespace DBMapper.Mapping { }

@@ -7,7 +7,7 @@ namespace TELBELIA.DomainModel.Billing
 {
     public enum MedicaidProviderType
     {
-        CCSP, SOURCE, SourceOfSupport, SERVICES, CAPITATED, CCDP, DOH, TcmProviderDCA, Hospice, Homecare,
+        CCSP, SOURCE, CCDP, Hospice, Homecare,
         Private, PrivateForProfitPrior
     }
 }
