@@ -40,8 +40,10 @@ public class ReportsData : IDisposable
         Insert("schedule_daycare_week", "operation, weekDaysMin, weekPlan, pss",
             Insert("operations", "client, oper, date, sort", client, 14, start, 1), 5, " 11111 ", "       ");
         Insert("client_visits", "client, date, shift, status", client, today, "1", 1);
+        Insert("transport_letters", "client, date, confirmation1, leg", client, today, "C1", "A");
         // The lookup lists and the user the start loads.
         CancelReason.LoadList(conn, null);
+        TransportCancelReason.LoadList(conn, null);
         Nurse.LoadList(conn, null);
         CaseManager.LoadCaseManagers(conn, null);
         ICDCode.LoadCodes(conn, null);
@@ -72,7 +74,7 @@ public class ReportsTests : IClassFixture<ReportsData>
     {
         { "Bill of rights", 3 }, { "Chart check list", 2 }, { "HIPAA notice", 2 }, { "Income form", 2 },
         { "Consent to photograph", 1 }, { "Schedule", 1 }, { "Vote form", 1 }, { "New service agreement form", 2 },
-        { "Authorization for release of information", 1 }, { "SOF report", 1 }
+        { "Authorization for release of information", 1 }, { "SOF report", 1 }, { "Trip cancellation", 1 }
     };
 
     // The broker file report opens a file dialog; it is left to the user.
@@ -88,7 +90,11 @@ public class ReportsTests : IClassFixture<ReportsData>
             return template.TemplatePages.Count;
         var doc = report as Common.Report.Tool3.Document;
         if (doc != null)
+        {
             doc.Create();
+            if (doc.Pages.Count == 0)
+                return 0;
+        }
         var behavior = doc != null ? doc.Behavior : ((EVNENIA.Report.EVNENIAReportEngine)report).Behavior;
         return behavior.RenderPages(100).Count;
     }
