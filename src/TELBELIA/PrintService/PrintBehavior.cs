@@ -152,32 +152,35 @@ namespace TELBELIA.PrintService
                 return;
             }
             printed_ = false;
+            // Mono's preview dialog needs an installed printer; without one the pages are shown as
+            // drawn, and printed to a PDF file.
             if (PrinterSettings.InstalledPrinters.Count == 0)
-            {
-                // Mono's preview dialog needs an installed printer; without one the pages are
-                // shown as drawn.
                 ShowPages(RenderPages(96));
-                return;
-            }
-            using (PrintPreviewDialog dlg = new PrintPreviewDialog())
+            else
             {
-                // Mono's preview dialog has a print button that does nothing, so it gets one that
-                // works.
-                Button print = new Button { Text = "Print...", Dock = DockStyle.Bottom };
-                print.Click += (s, e) => PrintWithDialog();
-                dlg.Controls.Add(print);
-                dlg.Document = Document;
-                dlg.WindowState = FormWindowState.Maximized;
-                dlg.ShowDialog();
+                using (PrintPreviewDialog dlg = new PrintPreviewDialog())
+                {
+                    // Mono's preview dialog has a print button that does nothing, so it gets one that
+                    // works.
+                    Button print = new Button { Text = "Print...", Dock = DockStyle.Bottom };
+                    print.Click += (s, e) => PrintWithDialog();
+                    dlg.Controls.Add(print);
+                    dlg.Document = Document;
+                    dlg.WindowState = FormWindowState.Maximized;
+                    dlg.ShowDialog();
+                }
             }
             if (printed_ && PdfInfoList.Count > 0)
                 FilePdf();
         }
 
-        static void ShowPages(List<Bitmap> pages)
+        void ShowPages(List<Bitmap> pages)
         {
             using (Form dlg = new Form { Text = "Print preview", Size = new Size(900, 1000), WindowState = FormWindowState.Maximized })
             {
+                Button print = new Button { Text = "Print to PDF...", Dock = DockStyle.Bottom };
+                print.Click += (s, e) => PrintToPdf();
+                dlg.Controls.Add(print);
                 FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
                 foreach (Bitmap b in pages)
                     panel.Controls.Add(new PictureBox { Image = b, Size = b.Size, BorderStyle = BorderStyle.FixedSingle });
@@ -186,6 +189,20 @@ namespace TELBELIA.PrintService
             }
             foreach (Bitmap b in pages)
                 b.Dispose();
+        }
+
+        void PrintToPdf()
+        {
+            using (SaveFileDialog dlg = new SaveFileDialog { Filter = "PDF|*.pdf" })
+            {
+                if (dlg.ShowDialog() != DialogResult.OK)
+                    return;
+                List<Bitmap> pages = RenderPages(PdfDpi);
+                File.WriteAllBytes(dlg.FileName, ToPdf(pages, PdfDpi));
+                foreach (Bitmap b in pages)
+                    b.Dispose();
+                printed_ = true;
+            }
         }
 
         void PrintWithDialog()
