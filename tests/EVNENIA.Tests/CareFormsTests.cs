@@ -14,28 +14,21 @@ public class CareFormsTests : IDisposable
     readonly EVNENIA.MainForm main_;
     readonly Client client_;
 
-    object Run(string sql, params object[] args)
+    // @p0 is the tag of this test's rows, @p1 the first argument.
+    long Run(string sql, params object[] args)
     {
-        var c = SqlMacros.QueryCommand(sql + "; select last_insert_id();", DBUtils.OpenConnection);
-        Global.AddParameter(c, "@t", tag_);
-        for (int i = 0; i < args.Length; i++) Global.AddParameter(c, "@" + i, args[i]);
-        return c.ExecuteScalar();
+        return TestDb.Run(sql, new object[] { tag_ }.Concat(args).ToArray());
     }
-
-    long Id(string sql, params object[] args) { return Convert.ToInt64(Run(sql, args)); }
 
     public CareFormsTests()
     {
-        string db = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
-            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;";
         Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-        DBUtils.ConnectionString = db;
-        Run("insert into users(login, name, initials, roles) values(@t, @t, 'TT', 'super,nurse')");
-        id_ = Id("insert into clients(lastname, firstname) values(@t, 'Ann')");
-        long op = Id("insert into operations(client, oper, date) values(@0, 1, '2024-01-10'), (@0, 14, '2024-02-01')", id_) + 1;
-        Run("insert into schedule_daycare_week(operation, weekDaysMin, weekDaysMax, weekPlan, pss) values(@0, 1, 2, ' 1 1   ', '       ')", op);
+        Run("insert into users(login, name, initials, roles) values(@p0, @p0, 'TT', 'super,nurse')");
+        id_ = Run("insert into clients(lastname, firstname) values(@p0, 'Ann')");
+        long op = Run("insert into operations(client, oper, date) values(@p1, 1, '2024-01-10'), (@p1, 14, '2024-02-01')", id_) + 1;
+        Run("insert into schedule_daycare_week(operation, weekDaysMin, weekDaysMax, weekPlan, pss) values(@p1, 1, 2, ' 1 1   ', '       ')", op);
         string err = "";
-        Assert.True(EVNENIA.Program.Start(db, tag_, ref err), err);
+        Assert.True(EVNENIA.Program.Start(TestDb.Connection, tag_, ref err), err);
         main_ = new EVNENIA.MainForm { Date = new DateTime(2024, 3, 15) };
         client_ = main_.ClientList.Items.Cast<ListViewItem>().Select(i => (Client)i.Tag).First(c => c.Id == id_);
     }
@@ -43,12 +36,12 @@ public class CareFormsTests : IDisposable
     public void Dispose()
     {
         main_.Dispose();
-        Run("delete w from schedule_daycare_week w join operations o on o.id = w.operation where o.client = @0;"
-            + "delete r from client_sp_records r join client_sp p on p.id = r.owner where p.client = @0;"
-            + "delete s from care_schedule s join client_sp p on p.id = s.plan where p.client = @0;"
-            + "delete from client_sp where client = @0; delete from care_items where client = @0; delete from apr_monthly where client = @0;"
-            + "delete from client_visits where client = @0; delete from operations where client = @0; delete from clients where id = @0;"
-            + "delete from users where login = @t; delete from comments where text = @t", id_);
+        Run("delete w from schedule_daycare_week w join operations o on o.id = w.operation where o.client = @p1;"
+            + "delete r from client_sp_records r join client_sp p on p.id = r.owner where p.client = @p1;"
+            + "delete s from care_schedule s join client_sp p on p.id = s.plan where p.client = @p1;"
+            + "delete from client_sp where client = @p1; delete from care_items where client = @p1; delete from apr_monthly where client = @p1;"
+            + "delete from client_visits where client = @p1; delete from operations where client = @p1; delete from clients where id = @p1;"
+            + "delete from users where login = @p0; delete from comments where text = @p0", id_);
     }
 
     static T Find<T>(Control parent, string name) where T : Control
@@ -70,9 +63,9 @@ public class CareFormsTests : IDisposable
     [Fact]
     public void AprRecordShowsStoredMarksAndSavesNewOnesWithTheMonthlyNote()
     {
-        Run("insert into client_visits(client, date, shift, status) values(@0, '2024-03-05', '1', 1)", id_);
-        Run("insert into care_items(client, type, date, status, ugroup) values(@0, 823, '2024-03-05', 'P', 2)", id_);
-        Run("insert into apr_monthly(client, year, month, comment, user, date) values(@0, 2024, 2, 'Stored note', 1, '2024-02-29')", id_);
+        Run("insert into client_visits(client, date, shift, status) values(@p1, '2024-03-05', '1', 1)", id_);
+        Run("insert into care_items(client, type, date, status, ugroup) values(@p1, 823, '2024-03-05', 'P', 2)", id_);
+        Run("insert into apr_monthly(client, year, month, comment, user, date) values(@p1, 2024, 2, 'Stored note', 1, '2024-02-29')", id_);
         using (var f = main_.AprForm(client_))
         {
             f.Show();
@@ -96,8 +89,8 @@ public class CareFormsTests : IDisposable
     [Fact]
     public void ServicePlanShowsTheStoredPlanAndTheCallerSavesItsEdits()
     {
-        long plan = Id("insert into client_sp(client, date, smi) values(@0, '2024-03-01', 'Stored smi')", id_);
-        Run("insert into care_schedule(plan, type, schedule) values(@0, 823, '*'); insert into client_sp_records(owner, code, text) values(@0, 's20_aa', 'mobility')", plan);
+        long plan = Run("insert into client_sp(client, date, smi) values(@p1, '2024-03-01', 'Stored smi')", id_);
+        Run("insert into care_schedule(plan, type, schedule) values(@p1, 823, '*'); insert into client_sp_records(owner, code, text) values(@p1, 's20_aa', 'mobility')", plan);
         using (var f = main_.ServicePlanFormFor(client_))
         {
             f.Show();
@@ -131,7 +124,7 @@ public class CareFormsTests : IDisposable
     [Fact]
     public void CommentsFormListsTheChosenTypeAndSavesEdits()
     {
-        Run("insert into comments(text, type) values(@t, 3), ('other', 2)");
+        Run("insert into comments(text, type) values(@p0, 3), ('other', 2)");
         using (var f = new UI.CommentsForm(new TableFormat { Name = "comments" }))
         {
             f.Show();

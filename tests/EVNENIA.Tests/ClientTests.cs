@@ -20,22 +20,12 @@ public class ClientTests
     [Fact]
     public void LoadActiveClientsKeepsOnlyTheActiveOnes()
     {
-        DBUtils.ConnectionString = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
-            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;";
         string tag = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        var conn = DBUtils.OpenConnection;
-        Func<string, object, object, long> run = (sql, a, b) =>
-        {
-            var c = SqlMacros.QueryCommand(sql + "; select last_insert_id();", conn);
-            Global.AddParameter(c, "@a", a);
-            Global.AddParameter(c, "@b", b);
-            return Convert.ToInt64(c.ExecuteScalar());
-        };
-        long active = run("insert into clients(lastname, firstname) values(@a, @b)", tag, "Active");
-        long gone = run("insert into clients(lastname, firstname) values(@a, @b)", tag, "Discharged");
+        long active = TestDb.Run("insert into clients(lastname, firstname) values(@p0, @p1)", tag, "Active");
+        long gone = TestDb.Run("insert into clients(lastname, firstname) values(@p0, @p1)", tag, "Discharged");
         try
         {
-            run("insert into operations(client, oper, date) values(@a, 1, '2024-01-10'), (@b, 1, '2024-01-10'), (@b, 2, '2024-02-15')", active, gone);
+            TestDb.Run("insert into operations(client, oper, date) values(@p0, 1, '2024-01-10'), (@p1, 1, '2024-01-10'), (@p1, 2, '2024-02-15')", active, gone);
             var list = new List<Client>();
             Assert.True(Client.LoadActiveClients(Day, list));
             var mine = list.Where(c => c.LastName == tag).Select(c => c.FirstName).ToList();
@@ -44,7 +34,7 @@ public class ClientTests
         }
         finally
         {
-            run("delete from operations where client in (@a, @b); delete from clients where id in (@a, @b)", active, gone);
+            TestDb.Run("delete from operations where client in (@p0, @p1); delete from clients where id in (@p0, @p1)", active, gone);
         }
     }
 

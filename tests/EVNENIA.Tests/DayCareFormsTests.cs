@@ -16,8 +16,7 @@ public class DayCareFormsTests : IDisposable
     public DayCareFormsTests()
     {
         string err = "";
-        Assert.True(EVNENIA.Program.Start(Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
-            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;", "admin", ref err), err);
+        Assert.True(EVNENIA.Program.Start(TestDb.Connection, "admin", ref err), err);
         id_ = Exec("insert into clients(lastname, firstname, admission) values('DayCareForms', 'Ann', 'YF           ')");
         Exec("insert into operations(client, oper, date) values(@p0, 1, '2024-01-10')", id_);
     }
@@ -31,17 +30,12 @@ public class DayCareFormsTests : IDisposable
 
     static uint Exec(string sql, params object[] args)
     {
-        var cmd = SqlMacros.QueryCommand(sql + "; select last_insert_id();", DBUtils.OpenConnection);
-        for (int i = 0; i < args.Length; i++)
-            Global.AddParameter(cmd, "@p" + i, args[i]);
-        return Convert.ToUInt32(cmd.ExecuteScalar());
+        return (uint)TestDb.Run(sql, args);
     }
 
     static object Value(string sql, uint id)
     {
-        var cmd = SqlMacros.QueryCommand(sql, DBUtils.OpenConnection);
-        Global.AddParameter(cmd, "@p0", id);
-        return cmd.ExecuteScalar();
+        return TestDb.Command(sql, id).ExecuteScalar();
     }
 
     Client Client()

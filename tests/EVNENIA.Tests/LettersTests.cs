@@ -9,22 +9,12 @@ using Xunit;
 
 public class LettersTests
 {
-    static long Run(string sql, object a, object b = null)
-    {
-        DBUtils.ConnectionString = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
-            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;";
-        var c = SqlMacros.QueryCommand(sql + "; select last_insert_id();", DBUtils.OpenConnection);
-        Global.AddParameter(c, "@a", a);
-        Global.AddParameter(c, "@b", b);
-        return Convert.ToInt64(c.ExecuteScalar());
-    }
-
     [Fact]
     public void ListShowsTheClientsLettersNewestFirst()
     {
-        long client = Run("insert into clients(lastname, firstname) values('Letters', @a)", "List");
-        Run("insert into mif(client, date, comment) values(@a, '2024-01-05', 'mif old'), (@a, '2024-03-01', 'mif new'), (@b, '2024-04-01', 'other')", client, client + 1);
-        Run("insert into ccnf(client, date, comment) values(@a, '2024-02-01', 'ccnf mid')", client);
+        long client = TestDb.Run("insert into clients(lastname, firstname) values('Letters', @p0)", "List");
+        TestDb.Run("insert into mif(client, date, comment) values(@p0, '2024-01-05', 'mif old'), (@p0, '2024-03-01', 'mif new'), (@p1, '2024-04-01', 'other')", client, client + 1);
+        TestDb.Run("insert into ccnf(client, date, comment) values(@p0, '2024-02-01', 'ccnf mid')", client);
         try
         {
             LettersListForm.OpenMIF_CCNFList((uint)client);
@@ -35,7 +25,7 @@ public class LettersTests
         }
         finally
         {
-            Run("delete from mif where client in (@a, @b); delete from ccnf where client = @a; delete from clients where id = @a", client, client + 1);
+            TestDb.Run("delete from mif where client in (@p0, @p1); delete from ccnf where client = @p0; delete from clients where id = @p0", client, client + 1);
         }
     }
 
@@ -65,20 +55,20 @@ public class LettersTests
     {
         User.Current ??= new User();
         uint client = (uint)new Random().Next(1 << 30, int.MaxValue);
-        long id = Run("insert into ccnf(client, date, type, sTo) values(@a, '2024-02-01', 1, 'Case manager')", client);
+        long id = TestDb.Run("insert into ccnf(client, date, type, sTo) values(@p0, '2024-02-01', 1, 'Case manager')", client);
         try
         {
             var ccnfs = new CCNF.List_t();
             Assert.True(CCNF.LoadFullList(DBUtils.OpenConnection, null, client, ccnfs));
             var report = new CCNFReport(ccnfs);
             report.Behavior.RenderPages(50);
-            Assert.Equal(0L, Run("select count(*) from print_records where type = 'CCNF' and printId = @a", id));
+            Assert.Equal(0L, TestDb.Run("select count(*) from print_records where type = 'CCNF' and printId = @p0", id));
             PrintWithoutPrinter(report.Behavior.Document);
-            Assert.Equal(1L, Run("select count(*) from print_records where type = 'CCNF' and printId = @a", id));
+            Assert.Equal(1L, TestDb.Run("select count(*) from print_records where type = 'CCNF' and printId = @p0", id));
         }
         finally
         {
-            Run("delete from print_records where type = 'CCNF' and printId = @a; delete from ccnf where id = @a", id);
+            TestDb.Run("delete from print_records where type = 'CCNF' and printId = @p0; delete from ccnf where id = @p0", id);
         }
     }
 }

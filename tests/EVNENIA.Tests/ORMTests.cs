@@ -12,8 +12,7 @@ public class ORMTests
 {
     public ORMTests()
     {
-        DBUtils.ConnectionString = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
-            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;";
+        DBUtils.ConnectionString = TestDb.Connection;
         SqlMacros.QueryCommand("create table if not exists orm_probe (id int unsigned auto_increment primary key, " +
             "name varchar(50), qty int unsigned, day date null)", DBUtils.OpenConnection).ExecuteNonQuery();
     }

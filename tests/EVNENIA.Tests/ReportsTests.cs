@@ -19,18 +19,15 @@ public class ReportsData : IDisposable
 
     public long Insert(string table, string columns, params object[] values)
     {
-        var cmd = SqlMacros.QueryCommand("insert into " + table + "(" + columns + ") values(" +
-            string.Join(",", values.Select((v, i) => "@p" + i)) + "); select last_insert_id();", DBUtils.OpenConnection);
-        for (int i = 0; i < values.Length; i++) Global.AddParameter(cmd, "@p" + i, values[i]);
-        long id = Convert.ToInt64(cmd.ExecuteScalar());
+        long id = TestDb.Run("insert into " + table + "(" + columns + ") values(" +
+            string.Join(",", values.Select((v, i) => "@p" + i)) + ")", values);
         cleanup_.Add("delete from " + table + " where id = " + id);
         return id;
     }
 
     public ReportsData()
     {
-        DBUtils.ConnectionString = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
-            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;";
+        DBUtils.ConnectionString = TestDb.Connection;
         IDbConnection conn = DBUtils.OpenConnection;
         DateTime today = DateTime.Today, start = today.AddMonths(-2);
         long client = Insert("clients", "lastname, firstname, Phone1, r_address, r_city, DBirth, Doctor, location, GroupId",

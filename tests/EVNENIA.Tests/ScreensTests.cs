@@ -12,27 +12,15 @@ using Xunit;
 
 public class ScreensTests
 {
-    public ScreensTests()
+    static uint Run(string sql, params object[] args)
     {
-        DBUtils.ConnectionString = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
-            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;";
-    }
-
-    // Runs the statements (@a, @b as parameters) and returns the last insert id.
-    static uint Run(string sql, object a = null, object b = null)
-    {
-        var c = SqlMacros.QueryCommand(sql + "; select last_insert_id();", DBUtils.OpenConnection);
-        Global.AddParameter(c, "@a", a);
-        Global.AddParameter(c, "@b", b);
-        return Convert.ToUInt32(c.ExecuteScalar());
+        return (uint)TestDb.Run(sql, args);
     }
 
     static string[] Strings(string sql, object a)
     {
         var list = new CMN.DBRecord.Item.List_t();
-        var c = SqlMacros.QueryCommand(sql, DBUtils.OpenConnection);
-        Global.AddParameter(c, "@a", a);
-        CMN.DBRecord.Item.LoadList(c, list);
+        CMN.DBRecord.Item.LoadList(TestDb.Command(sql, a), list);
         return list.Select(r => r.getString("s")).ToArray();
     }
 
@@ -47,13 +35,13 @@ public class ScreensTests
     public void SendToTransportWritesThePackageOfVisits()
     {
         string tag = Tag;
-        uint a = Run("insert into clients(lastname, firstname, SSN) values(@a, 'A', '123456789')", tag);
-        uint b = Run("insert into clients(lastname, firstname, SSN) values(@a, 'B', '12345')", tag);
+        uint a = Run("insert into clients(lastname, firstname, SSN) values(@p0, 'A', '123456789')", tag);
+        uint b = Run("insert into clients(lastname, firstname, SSN) values(@p0, 'B', '12345')", tag);
         try
         {
-            Run("insert into operations(client, oper, date) values(@a, 1, '2031-04-01'), (@a, 12, '2031-04-02'), (@b, 1, '2031-04-01')", a, b);
-            Run("insert into client_visits(client, date, shift, status, cancelComment) values(@a, '2031-05-03', '1', 1, null), " +
-                "(@a, '2031-05-04', 'S', 2, 'sick'), (@b, '2031-05-03', '1', 1, null), (@a, '2031-06-01', '1', 0, null)", a, b);
+            Run("insert into operations(client, oper, date) values(@p0, 1, '2031-04-01'), (@p0, 12, '2031-04-02'), (@p1, 1, '2031-04-01')", a, b);
+            Run("insert into client_visits(client, date, shift, status, cancelComment) values(@p0, '2031-05-03', '1', 1, null), " +
+                "(@p0, '2031-05-04', 'S', 2, 'sick'), (@p1, '2031-05-03', '1', 1, null), (@p0, '2031-06-01', '1', 0, null)", a, b);
             Client.LoadActiveClients(new DateTime(2031, 5, 1), new System.Collections.Generic.List<Client>());
             var closer = new Timer { Interval = 300 };
             closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
@@ -70,7 +58,7 @@ public class ScreensTests
         }
         finally
         {
-            Run("delete from client_visits where client in (@a, @b); delete from operations where client in (@a, @b); delete from clients where id in (@a, @b)", a, b);
+            Run("delete from client_visits where client in (@p0, @p1); delete from operations where client in (@p0, @p1); delete from clients where id in (@p0, @p1)", a, b);
         }
     }
 
@@ -95,7 +83,7 @@ public class ScreensTests
     {
         string tag = Tag;
         Run("replace into evnenia_chart_types(id, title) values(35, 'Medicaid eligibility'), (38, 'Client picture')");
-        Run("insert into telbelia_local.commonclient(medicaid, eligibilitydate) values(@a, '2030-03-05'), (@a, '2030-03-20'), (@a, '2030-04-02')", tag);
+        Run("insert into telbelia_local.commonclient(medicaid, eligibilitydate) values(@p0, '2030-03-05'), (@p0, '2030-03-20'), (@p0, '2030-04-02')", tag);
         try
         {
             var cl = new Client();
@@ -112,7 +100,7 @@ public class ScreensTests
         }
         finally
         {
-            Run("delete from telbelia_local.commonclient where medicaid = @a", tag);
+            Run("delete from telbelia_local.commonclient where medicaid = @p0", tag);
         }
     }
 
@@ -121,21 +109,21 @@ public class ScreensTests
     {
         string tag = Tag;
         var day = new DateTime(2032, 2, 10);
-        uint ann = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@a, '1'), @a, 'Ann')", tag);
-        uint bob = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@a, '2'), @a, 'Bob')", tag);
-        uint gone = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@a, '3'), @a, 'Gone')", tag);
+        uint ann = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@p0, '1'), @p0, 'Ann')", tag);
+        uint bob = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@p0, '2'), @p0, 'Bob')", tag);
+        uint gone = Run("insert into personal.employees(ssn, lastname, firstname) values(concat(@p0, '3'), @p0, 'Gone')", tag);
         try
         {
-            Run("insert into personal.dep_enroll(employee, date, dateto, department, title) values(@a, '2032-01-01', null, 1, 'Nurse'), " +
-                "(@b, '2032-01-01', '2032-02-10', 1, 'Aide')", ann, bob);
-            Run("insert into personal.dep_enroll(employee, date, dateto, department) values(@a, '2032-01-01', '2032-02-09', 1)", gone);
-            Run("insert into daily_employees(ssn, date) values(concat(@a, '1'), '2032-02-10')", tag);
+            Run("insert into personal.dep_enroll(employee, date, dateto, department, title) values(@p0, '2032-01-01', null, 1, 'Nurse'), " +
+                "(@p1, '2032-01-01', '2032-02-10', 1, 'Aide')", ann, bob);
+            Run("insert into personal.dep_enroll(employee, date, dateto, department) values(@p0, '2032-01-01', '2032-02-09', 1)", gone);
+            Run("insert into daily_employees(ssn, date) values(concat(@p0, '1'), '2032-02-10')", tag);
             // Five level-2 clients attended: 10 weighted, so 2 staff are needed.
             for (int i = 0; i < 5; i++)
             {
-                uint c = Run("insert into clients(lastname, firstname) values(@a, 'C')", tag);
-                Run("insert into operations(client, oper, date, evnenialevel) values(@a, 1, '2032-01-01', null), (@a, 11, '2032-01-01', 2); " +
-                    "insert into client_visits(client, date, shift, status) values(@a, '2032-02-10', '1', 1)", c);
+                uint c = Run("insert into clients(lastname, firstname) values(@p0, 'C')", tag);
+                Run("insert into operations(client, oper, date, evnenialevel) values(@p0, 1, '2032-01-01', null), (@p0, 11, '2032-01-01', 2); " +
+                    "insert into client_visits(client, date, shift, status) values(@p0, '2032-02-10', '1', 1)", c);
             }
             var active = new System.Collections.Generic.List<Client>();
             Client.LoadActiveClients(day, active);
@@ -153,13 +141,13 @@ public class ScreensTests
                 lst.SetItemChecked(lst.Items.IndexOf(mine[1]), true);
                 f.Close();
             }
-            Assert.Equal(new[] { tag + "2" }, Strings("select ssn as s from daily_employees where date = '2032-02-10' and ssn like concat(@a, '%')", tag));
+            Assert.Equal(new[] { tag + "2" }, Strings("select ssn as s from daily_employees where date = '2032-02-10' and ssn like concat(@p0, '%')", tag));
         }
         finally
         {
-            Run("delete from daily_employees where ssn like concat(@a, '%'); delete from personal.dep_enroll where employee in (select id from personal.employees where lastname = @a); " +
-                "delete from personal.employees where lastname = @a; delete from client_visits where client in (select id from clients where lastname = @a); " +
-                "delete from operations where client in (select id from clients where lastname = @a); delete from clients where lastname = @a", tag);
+            Run("delete from daily_employees where ssn like concat(@p0, '%'); delete from personal.dep_enroll where employee in (select id from personal.employees where lastname = @p0); " +
+                "delete from personal.employees where lastname = @p0; delete from client_visits where client in (select id from clients where lastname = @p0); " +
+                "delete from operations where client in (select id from clients where lastname = @p0); delete from clients where lastname = @p0", tag);
         }
     }
 
@@ -167,7 +155,7 @@ public class ScreensTests
     public void AttendanceFilterFormEditsTheCallersFilter()
     {
         string tag = Tag;
-        uint g = Run("insert into `groups`(name) values(@a)", tag);
+        uint g = Run("insert into `groups`(name) values(@p0)", tag);
         try
         {
             Group.LoadList(DBUtils.OpenConnection, null);
@@ -188,7 +176,7 @@ public class ScreensTests
         }
         finally
         {
-            Run("delete from `groups` where id = @a", g);
+            Run("delete from `groups` where id = @p0", g);
             Group.LoadList(DBUtils.OpenConnection, null);
         }
     }

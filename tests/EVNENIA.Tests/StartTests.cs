@@ -8,15 +8,8 @@ public class StartTests
     [Fact]
     public void MainWindowListsTheClientsActiveOnTheChosenDate()
     {
-        string db = Environment.GetEnvironmentVariable("EVNENIA_TEST_DB")
-            ?? "server=127.0.0.1;port=3306;database=telbelia_ah;uid=evnenia;pwd=evnenia;";
-        DBUtils.ConnectionString = db;
         string tag = "S" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        Func<string, long> run = sql =>
-        {
-            var c = SqlMacros.QueryCommand(sql.Replace("@t", "'" + tag + "'") + "; select last_insert_id();", DBUtils.OpenConnection);
-            return Convert.ToInt64(c.ExecuteScalar());
-        };
+        Func<string, long> run = sql => TestDb.Run(sql.Replace("@t", "@p0"), tag);
         run("insert into users(login, name, roles) values(@t, @t, 'admin')");
         long active = run("insert into clients(lastname, firstname, medicaid) values(@t, 'Active', '111')");
         long gone = run("insert into clients(lastname, firstname, medicaid) values(@t, 'Gone', '222')");
@@ -24,7 +17,7 @@ public class StartTests
         {
             run(string.Format("insert into operations(client, oper, date) values({0}, 1, '2024-01-10'), ({1}, 1, '2024-01-10'), ({1}, 2, '2024-02-15')", active, gone));
             string err = "";
-            Assert.True(EVNENIA.Program.Start(db, tag, ref err), err);
+            Assert.True(EVNENIA.Program.Start(TestDb.Connection, tag, ref err), err);
             Assert.Equal(tag, CMN.User.Current.Login);
             using (var main = new EVNENIA.MainForm { Date = new DateTime(2024, 3, 1) })
             {
