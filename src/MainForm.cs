@@ -49,6 +49,7 @@ namespace EVNENIA
             day.DropDownItems.Add("Staff on duty", null, (s, e) => ShowStaff());
             day.DropDownItems.Add("Send to transport", null, (s, e) => SendTransport());
             day.DropDownItems.Add("Scanned documents", null, (s, e) => new ScannedDocs().Show());
+            day.DropDownItems.Add("Scanned transport forms", null, (s, e) => TransportScansForm().Show());
             date_.ValueChanged += (s, e) => ShowClients(date_.Value.Date);
             ShowClients(date_.Value.Date);
         }
@@ -59,6 +60,19 @@ namespace EVNENIA
             Client.LoadActiveClients(Date, active);
             new DailyEmployeesForm(Date, global::Visit.LoadList(Date, Date, DBUtils.OpenConnection),
                 active.Select(c => new global::TELBELIA.DomainModel.Common.EVNENIAClientInfo(c)).ToList()).ShowDialog();
+        }
+
+        /// <summary>
+        /// The scanned transport forms of TransportImport.ScanFolder, a line each.
+        /// </summary>
+        public static Form TransportScansForm()
+        {
+            var list = new ListBox { Dock = DockStyle.Fill, DisplayMember = "Text" };
+            foreach (var f in new System.IO.DirectoryInfo(TransportImport.ScanFolder).GetFiles())
+                list.Items.Add(new TransportImportPage(f));
+            var form = new Form { Text = "Scanned transport forms" };
+            form.Controls.Add(list);
+            return form;
         }
 
         /// <summary>

@@ -79,6 +79,21 @@ public class ScreensTests
     }
 
     [Fact]
+    public void TransportScansFormListsTheScanFolderByFileName()
+    {
+        string dir = TransportImport.ScanFolder;
+        if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "trip.tif"), "");
+        using (var f = MainForm.TransportScansForm())
+        {
+            f.Show();
+            var list = (ListBox)f.Controls[0];
+            Assert.Equal(new[] { "trip.tif" }, list.Items.Cast<object>().Select(list.GetItemText));
+        }
+    }
+
+    [Fact]
     public void ChartCheckFormCountsTheClientsChartsPerMonth()
     {
         string tag = Tag;
