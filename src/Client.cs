@@ -156,7 +156,7 @@ public class Client : Sql.IdObject<Client>
     public string LastName { get { return getString("lastname"); } }
     public string FirstName { get { return getString("firstname"); } }
     public string MidName { get { return getString("midname"); } }
-    public string FirstMidName { get { return (FirstName + " " + getString("midname")).Trim(); } }
+    public string FirstMidName { get { return (FirstName + " " + MidName).Trim(); } }
     public string FullName { get { return LastName + ", " + FirstMidName; } }
     public string Medicaid { get { return getString("medicaid"); } }
     public string Allergies { get { return getString("allergies"); } }
@@ -363,7 +363,7 @@ public class Client : Sql.IdObject<Client>
 
     public IEnumerable<SVVisit> GetSVVisits(DateTime from, DateTime to)
     {
-        return GetSVVisits(false).Where(v => v.Date.Date >= from.Date && v.Date.Date <= to.Date);
+        return GetSVVisits(false).Where(v => DTime.IsBetween(v.Date.Date, from.Date, to.Date));
     }
 
     public IEnumerable<ServicePlan> GetServicePlans(bool reload)
@@ -381,7 +381,7 @@ public class Client : Sql.IdObject<Client>
     /// </summary>
     public ServicePlan GetServicePlan(DateTime from, DateTime to)
     {
-        return GetServicePlans(false).Where(p => p.Date.Date <= to.Date && p.DateTo.Date >= from.Date)
+        return GetServicePlans(false).Where(p => DTime.HasIntersection(p.Date.Date, p.DateTo.Date, from.Date, to.Date))
             .OrderBy(p => p.Date.Date).LastOrDefault();
     }
 }

@@ -46,18 +46,9 @@ public class DateFieldTable
         public bool Bound { get { return !string.IsNullOrEmpty(Cell.Member); } }
     }
 
-    /// <summary>
-    /// Row of a combo filled by a query (first column the key, second the text).
-    /// </summary>
-    class Item
-    {
-        public uint Id { get; set; }
-        public string Name { get; set; }
-        public override string ToString() { return Name; }
-    }
-
     List<Field> fields_ = new List<Field>();
     Dictionary<string, Control> names_ = new Dictionary<string, Control>();
+    Dictionary<string, object[]> queried_ = new Dictionary<string, object[]>();
     Dictionary<string, Control> members_ = new Dictionary<string, Control>();
     IDbConnection conn_ = null;
     bool made_ = false;
@@ -78,6 +69,7 @@ public class DateFieldTable
     public bool Make(TableLayoutFormat f, TableLayoutPanel panel, IDbConnection conn)
     {
         conn_ = conn;
+        queried_.Clear();
         made_ = Build(f, panel);
         return made_;
     }
@@ -223,8 +215,8 @@ public class DateFieldTable
     }
 
     /// <summary>
-    /// Items is a select run on the connection (first column key, second text) or a list split on
-    /// ';'.
+    /// Items is a select run on the connection (first column key, second text; once per Make for
+    /// all the combos that name it) or a list split on ';'.
     /// </summary>
     void LoadItems(ComboBox cb, string items)
     {
@@ -232,18 +224,18 @@ public class DateFieldTable
             return;
         if (items.Trim().StartsWith("select", StringComparison.OrdinalIgnoreCase))
         {
-            IDbCommand cmd = conn_.CreateCommand();
-            cmd.CommandText = items;
-            using (IDataReader r = cmd.ExecuteReader())
+            object[] rows;
+            if (!queried_.TryGetValue(items, out rows))
             {
-                while (r.Read())
-                {
-                    Item it = new Item();
-                    it.Id = Convert.ToUInt32(r[0]);
-                    it.Name = Convert.ToString(r[1]);
-                    cb.Items.Add(it);
-                }
+                var list = new List<object>();
+                IDbCommand cmd = conn_.CreateCommand();
+                cmd.CommandText = items;
+                using (IDataReader r = cmd.ExecuteReader())
+                    while (r.Read())
+                        list.Add(DataModel.DictItem.Special(Convert.ToUInt32(r[0]), Convert.ToString(r[1])));
+                queried_[items] = rows = list.ToArray();
             }
+            cb.Items.AddRange(rows);
         }
         else
             cb.Items.AddRange(items.Split(';'));

@@ -144,7 +144,7 @@ namespace EVNENIA
         {
             IDbConnection conn = DBUtils.OpenConnection;
             IDbTransaction tran = DBUtils.BeginTransaction(conn);
-            bool ok = (plan.Id == 0 ? plan.DBCreate(conn, tran, ref err) : plan.DBUpdate(conn, tran, ref err))
+            bool ok = plan.DBSave(conn, tran, ref err)
                 && CCPRecordManager.Manager.DeleteByOwner(plan.Id, conn, tran, ref err) && Care.CareSchedule.DeleteByPlan(plan.Id, conn, tran, ref err);
             foreach (DataRecord r in plan.Records.Values)
             {
@@ -216,7 +216,7 @@ namespace EVNENIA
         {
             IDbConnection conn = DBUtils.OpenConnection;
             IDbTransaction tran = DBUtils.BeginTransaction(conn);
-            bool ok = (v.Id == 0 ? v.DBCreate(conn, tran, ref err) : v.DBUpdate(conn, tran, ref err))
+            bool ok = v.DBSave(conn, tran, ref err)
                 && SVVisit.DField.DeleteByVisit(conn, tran, v.Id, ref err) && SVVisit.SField.DeleteByVisit(conn, tran, v.Id, ref err);
             foreach (SVVisit.DField f in v.DFields.Values)
             {
@@ -244,7 +244,7 @@ namespace EVNENIA
             {
                 ClientState state = c.GetState(day);
                 var item = new ListViewItem(new[] { c.FullName, c.Medicaid,
-                    state == null || state.Program == null ? "" : state.Program.Name });
+                    state == null ? "" : state.ProgramName });
                 item.Tag = c;
                 clients_.Items.Add(item);
             }

@@ -34,7 +34,8 @@ public class SOF
                 plan = plan.Trim();
                 // Only single-character plans with visit times count as shifts; blank, longer or
                 // unknown entries are skipped, so those days get no transport.
-                if (plan.Length == 1 && Versions.Current.VisitTimes(plan, state) != null)
+                TimeSpan[] appondret = plan.Length == 1 ? Versions.Current.VisitTimes(plan, state) : null;
+                if (appondret != null)
                 {
                     ShiftInfo si;
                     // The first day seen for a shift sets its visit times; later days with the
@@ -43,7 +44,6 @@ public class SOF
                     {
                         si = new ShiftInfo();
                         si.Shift = plan;
-                        TimeSpan[] appondret = Versions.Current.VisitTimes(plan, state);
                         // Breakfast is flagged when arrival is at or before 10 o'clock, and supper
                         // when return is at 17 o'clock or later. Only whole hours are compared, so
                         // 10:59 still counts as breakfast.

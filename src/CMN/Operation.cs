@@ -6,7 +6,7 @@ using System.Linq;
 namespace CMN
 {
     /// <summary>
-    /// One dated event of a client's enrolment (table from LocalCloud.BCS.DBTable("operations")).
+    /// One dated event of a client's enrolment (table operations).
     /// </summary>
     public class Operation : DBItem<Operation>
     {
@@ -15,11 +15,6 @@ namespace CMN
             Enrolled = 1, Discharged = 2, Death = 3, OnHold = 4, OffHold = 5, Refused = 6, AcuteCare = 7,
             ChangeLevel = 8, FollowUp = 9, CCSPFollowUp = 10, ChangeEVNENIALevel = 11, SetPartDay = 12,
             SetFullDay = 13, ChangeSchedule = 14, ChangeDiagnosis = 15, ChangeCCP = 16, ICD10 = 19
-        }
-
-        static Operation()
-        {
-            DBTable = TELBELIA.Persistence.Facade.LocalCloud.BCS.DBTable("operations");
         }
 
         public Operation() { }

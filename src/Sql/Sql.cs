@@ -397,12 +397,20 @@ namespace Sql
         }
 
         /// <summary>
-        /// Inserts a new row or updates the saved one; an error is shown to the user.
+        /// Inserts a new row or updates the saved one.
+        /// </summary>
+        public bool DBSave(IDbConnection conn, IDbTransaction tran, ref string err)
+        {
+            return id_ == 0 ? DBCreate(conn, tran, ref err) : DBUpdate(conn, tran, ref err);
+        }
+
+        /// <summary>
+        /// DBSave; an error is shown to the user.
         /// </summary>
         public bool DBSaveMessage(IDbConnection conn)
         {
             string err = "";
-            return Message(id_ == 0 ? DBCreate(conn, null, ref err) : DBUpdate(conn, null, ref err), err);
+            return Message(DBSave(conn, null, ref err), err);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Office.Interop.Excel (Excel is not available here). Only the members
-// ClientsForDrivers.Export calls. A workbook keeps the cells it is given and writes its active
-// sheet to BookN.csv in the user's Documents folder each time a cell is set; when the application
-// is visible, AutoFit (the caller's last step) tells the user where that file is.
+// ClientsForDrivers.Export calls. A workbook keeps the cells it is given; AutoFit (the caller's
+// last step) writes its active sheet to BookN.csv in the user's Documents folder and, when the
+// application is visible, tells the user where that file is.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -65,6 +65,10 @@ namespace Microsoft.Office.Interop.Excel
         {
             if (!cells_.ContainsKey(row)) cells_[row] = new SortedDictionary<int, string>();
             cells_[row][col] = value == null ? "" : value.ToString();
+        }
+
+        internal void Save()
+        {
             var lines = new List<string>();
             for (int r = 1; r <= cells_.Keys.Last(); r++)
             {
@@ -105,6 +109,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public void AutoFit()
         {
+            sheet_.Save();
             if (sheet_.app_.Visible)
                 System.Windows.Forms.MessageBox.Show("The sheet is saved as " + sheet_.path_, "Export");
         }

@@ -9,7 +9,7 @@ namespace CMN.Letters
     /// Edit dialog over the fields of a MIF or CCNF. Save writes them back and saves the letter;
     /// Print saves, then previews the letter's report. Both end with DialogResult.OK.
     /// </summary>
-    public abstract class LetterForm<T> : Form where T : Sql.IdObject<T>, new()
+    public abstract class LetterForm<T> : Form where T : CheckedLetter<T>, new()
     {
         protected T letter_;
         TableLayoutPanel tbl = new TableLayoutPanel();
@@ -120,13 +120,12 @@ namespace CMN.Letters
         /// </summary>
         protected void AddChecks(string label, string[] titles)
         {
-            string v = letter_.getString("checks");
             CheckBox[] boxes = new CheckBox[titles.Length];
             for (int i = 0; i < titles.Length; i++)
             {
                 boxes[i] = new CheckBox();
                 boxes[i].Text = titles[i];
-                boxes[i].Checked = i < v.Length && v[i] == '1';
+                boxes[i].Checked = letter_.CCheck(i);
                 Add(i == 0 ? label : "", boxes[i]);
             }
             savers_.Add(() => letter_.set("checks", new string(boxes.Select(b => b.Checked ? '1' : '0').ToArray())));

@@ -102,13 +102,11 @@ namespace EVNENIA.Chart
         {
             // Moving from day 1 by whole months keeps the first-of-month date that Stat keys on.
             month_ = month_.AddMonths(-1);
-            Reset();
         }
 
         private void button1_Click(object sender, EventArgs e)
         {
             month_ = month_.AddMonths(1);
-            Reset();
         }
 
         #region Windows Form Designer generated code

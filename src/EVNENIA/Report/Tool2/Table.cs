@@ -303,18 +303,21 @@ namespace EVNENIA.Report.Tool2
         {
             if (Width <= 0)
                 Width = width;
-            foreach (Row r in Rows.Where(r => !r.Fixed))
+            for (int row = 0; row < Rows.Count; row++)
             {
+                Row r = Rows[row];
+                if (r.Fixed)
+                    continue;
                 float h = 0;
                 bool empty = true;
                 for (int c = 0; c < Columns.Count; c++)
                 {
-                    Cell cell = GetCell(c, r.Index);
+                    Cell cell = GetCell(c, row);
                     if (cell != null)
                     {
                         empty = false;
                         if (cell.RowSpan == 1)
-                            h = Math.Max(h, CellHeight(c, r.Index, g));
+                            h = Math.Max(h, CellHeight(c, row, g));
                     }
                 }
                 r.SetAuto(empty ? new Text("", "").Measure(g, 0).Height + 2 * margin : h);

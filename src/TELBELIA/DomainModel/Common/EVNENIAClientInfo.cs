@@ -61,6 +61,7 @@ namespace TELBELIA.DomainModel.Common
     public class EVNENIAClientInfo
     {
         Client client_;
+        List<EVNENIAClientOperation> activities_, operations_;
 
         public EVNENIAClientInfo(Client c)
         {
@@ -70,22 +71,34 @@ namespace TELBELIA.DomainModel.Common
                 Phone1 = c.getString("Phone1"), Phone2 = c.getString("Phone2"), Address = c.getString("r_address"),
                 Room = c.getString("r_room"), City = c.getString("r_city"), State = c.getString("r_state"), Zip = c.getString("r_zip")
             };
+        }
+
+        /// <summary>
+        /// The days the client became active or stopped being so, built at the first read.
+        /// </summary>
+        List<EVNENIAClientOperation> LoadActivities()
+        {
+            var list = new List<EVNENIAClientOperation>();
             bool? active = null;
-            foreach (ClientState s in c.States)
+            foreach (ClientState s in client_.States)
             {
                 if (active != s.IsActive)
-                    Activities.Add(new EVNENIAClientOperation { Date = s.From.Date, OperationId = s.IsActive ? EVNENIAOperationType.Present : EVNENIAOperationType.Leave });
+                    list.Add(new EVNENIAClientOperation { Date = s.From.Date, OperationId = s.IsActive ? EVNENIAOperationType.Present : EVNENIAOperationType.Leave });
                 active = s.IsActive;
             }
-            foreach (CMN.Operation o in c.Operations)
-                Operations.Add(new EVNENIAClientOperation
-                {
-                    Date = o.Date,
-                    ProgramId = o.ProgramId != 0 ? (int?)o.ProgramId : null,
-                    Schedule = o.Schedule == null ? null : new EVNENIAClientSchedule(o.Schedule),
-                    OperationId = o.Oper == CMN.Operation.Type.Enrolled ? EVNENIAOperationType.Present
-                        : o.Oper == CMN.Operation.Type.Discharged || o.Oper == CMN.Operation.Type.Death ? EVNENIAOperationType.Leave : (EVNENIAOperationType?)null
-                });
+            return list;
+        }
+
+        List<EVNENIAClientOperation> LoadOperations()
+        {
+            return client_.Operations.Select(o => new EVNENIAClientOperation
+            {
+                Date = o.Date,
+                ProgramId = o.ProgramId != 0 ? (int?)o.ProgramId : null,
+                Schedule = o.Schedule == null ? null : new EVNENIAClientSchedule(o.Schedule),
+                OperationId = o.Oper == CMN.Operation.Type.Enrolled ? EVNENIAOperationType.Present
+                    : o.Oper == CMN.Operation.Type.Discharged || o.Oper == CMN.Operation.Type.Death ? EVNENIAOperationType.Leave : (EVNENIAOperationType?)null
+            }).ToList();
         }
 
         public int ClientId { get { return (int)client_.Id; } }
@@ -95,11 +108,11 @@ namespace TELBELIA.DomainModel.Common
         public string FullName { get { return client_.FullName; } }
         public string FullNameFirst { get { return FirstMidName + " " + LastName; } }
         public uint GroupId { get { return client_.GroupId; } }
-        public string TransportationMemberId { get { return client_.getString("TransportationMemberId"); } }
+        public string TransportationMemberId { get { return client_.TransportationMemberId; } }
         public int TransportationId { get { return (int)client_.getUInt("transport"); } }
         public EVNENIAContactInfo ContactInfo { get; private set; }
-        public List<EVNENIAClientOperation> Activities { get; } = new List<EVNENIAClientOperation>();
-        public List<EVNENIAClientOperation> Operations { get; } = new List<EVNENIAClientOperation>();
+        public List<EVNENIAClientOperation> Activities { get { return activities_ ?? (activities_ = LoadActivities()); } }
+        public List<EVNENIAClientOperation> Operations { get { return operations_ ?? (operations_ = LoadOperations()); } }
 
         public bool IsActive(DateTime dt) { ClientState s = client_.GetState(dt); return s != null && s.IsActive; }
         public bool IsOnHold(DateTime dt) { ClientState s = client_.GetState(dt); return s != null && s.IsHold; }
