@@ -9,7 +9,7 @@ using Xunit;
 // The client forms as the main window opens them, on data put into MariaDB.
 public class CareFormsTests : IDisposable
 {
-    readonly string tag_ = "C" + Guid.NewGuid().ToString("N").Substring(0, 8);
+    readonly string tag_ = TestDb.Tag("C");
     readonly long id_;
     readonly EVNENIA.MainForm main_;
     readonly Client client_;
@@ -81,9 +81,9 @@ public class CareFormsTests : IDisposable
             note.Text = "Maintained well";
             f.Close(); // creates the changed note
         }
-        var rec = SqlMacros.QueryCommand("select concat(status, userrec = u.id) from care_items, users u where u.login = '" + tag_ + "' and client = " + id_, DBUtils.OpenConnection).ExecuteScalar();
+        var rec = TestDb.Scalar("select concat(status, userrec = u.id) from care_items, users u where u.login = @p0 and client = @p1", tag_, id_);
         Assert.Equal("R1", rec);
-        Assert.Equal("Maintained well", SqlMacros.QueryCommand("select comment from apr_monthly where month = 3 and client = " + id_, DBUtils.OpenConnection).ExecuteScalar());
+        Assert.Equal("Maintained well", TestDb.Scalar("select comment from apr_monthly where month = 3 and client = @p0", id_));
     }
 
     [Fact]
@@ -102,7 +102,7 @@ public class CareFormsTests : IDisposable
             tbl.CaptureText(smi);
             SaveAndClose(f, Find<Button>(f, "btnSave"));
         }
-        Assert.Equal("New smi|*|mobility", SqlMacros.QueryCommand("select concat(p.smi, '|', s.schedule, '|', r.text) from client_sp p join care_schedule s on s.plan = p.id join client_sp_records r on r.owner = p.id where p.id = " + plan, DBUtils.OpenConnection).ExecuteScalar());
+        Assert.Equal("New smi|*|mobility", TestDb.Scalar("select concat(p.smi, '|', s.schedule, '|', r.text) from client_sp p join care_schedule s on s.plan = p.id join client_sp_records r on r.owner = p.id where p.id = @p0", plan));
     }
 
     [Fact]
@@ -118,7 +118,7 @@ public class CareFormsTests : IDisposable
             Invoke(max, "OnLeave", EventArgs.Empty); // the box commits on leaving
             SaveAndClose(f, f.Controls.OfType<Button>().Single());
         }
-        Assert.Equal(3L, Convert.ToInt64(SqlMacros.QueryCommand("select weekDaysMax from schedule_daycare_week w join operations o on o.id = w.operation where o.client = " + id_, DBUtils.OpenConnection).ExecuteScalar()));
+        Assert.Equal(3L, Convert.ToInt64(TestDb.Scalar("select weekDaysMax from schedule_daycare_week w join operations o on o.id = w.operation where o.client = @p0", id_)));
     }
 
     [Fact]
@@ -134,6 +134,6 @@ public class CareFormsTests : IDisposable
             rows.First(r => (string)r["text"] == tag_)["gr"] = 7;
             f.Close();
         }
-        Assert.Equal(7, Convert.ToInt32(SqlMacros.QueryCommand("select gr from comments where text = '" + tag_ + "'", DBUtils.OpenConnection).ExecuteScalar()));
+        Assert.Equal(7, Convert.ToInt32(TestDb.Scalar("select gr from comments where text = @p0", tag_)));
     }
 }

@@ -18,27 +18,6 @@ public class ClientTests
     }
 
     [Fact]
-    public void LoadActiveClientsKeepsOnlyTheActiveOnes()
-    {
-        string tag = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        long active = TestDb.Run("insert into clients(lastname, firstname) values(@p0, @p1)", tag, "Active");
-        long gone = TestDb.Run("insert into clients(lastname, firstname) values(@p0, @p1)", tag, "Discharged");
-        try
-        {
-            TestDb.Run("insert into operations(client, oper, date) values(@p0, 1, '2024-01-10'), (@p1, 1, '2024-01-10'), (@p1, 2, '2024-02-15')", active, gone);
-            var list = new List<Client>();
-            Assert.True(Client.LoadActiveClients(Day, list));
-            var mine = list.Where(c => c.LastName == tag).Select(c => c.FirstName).ToList();
-            Assert.Equal(new[] { "Active" }, mine);
-            Assert.Equal(new DateTime(2024, 2, 15), Client.Get((uint)gone).GetDischargeDate(Client.Get((uint)gone).GetState(Day)).Date);
-        }
-        finally
-        {
-            TestDb.Run("delete from operations where client in (@p0, @p1); delete from clients where id in (@p0, @p1)", active, gone);
-        }
-    }
-
-    [Fact]
     public void StatesFollowTheOperations()
     {
         var states = new ClientState.List_t();

@@ -33,11 +33,6 @@ public class DayCareFormsTests : IDisposable
         return (uint)TestDb.Run(sql, args);
     }
 
-    static object Value(string sql, uint id)
-    {
-        return TestDb.Command(sql, id).ExecuteScalar();
-    }
-
     Client Client()
     {
         Client c = new Client(id_);
@@ -66,7 +61,7 @@ public class DayCareFormsTests : IDisposable
             Assert.True(Find<RadioButton>(f, r => (string)r.Tag == "1_F").Checked);
             Find<RadioButton>(f, r => (string)r.Tag == "0_N").Checked = true;
         }
-        Assert.Equal("NF           ", Value("select admission from clients where id = @p0", id_));
+        Assert.Equal("NF           ", TestDb.Scalar("select admission from clients where id = @p0", id_));
     }
 
     [Fact]
@@ -80,7 +75,7 @@ public class DayCareFormsTests : IDisposable
             Assert.Equal("Mobility", f.Controls.Find("a1", true)[0].Text);
             ((CheckBox)f.Controls.Find("checks:A", true)[0]).Checked = true;
         }
-        Assert.Equal("BA", Value("select checks from client_ccp where client = @p0", id_));
+        Assert.Equal("BA", TestDb.Scalar("select checks from client_ccp where client = @p0", id_));
     }
 
     [Fact]
@@ -116,7 +111,7 @@ public class DayCareFormsTests : IDisposable
         }
         string err = "";
         Assert.True(EVNENIA.MainForm.SaveSVVisit(v, ref err), err);
-        Assert.Equal(2L, Convert.ToInt64(Value("select count(*) from sv_visits_d where visit = @p0 and value = 1 and member in ('diet_1', 'c13_mental')", visit)));
+        Assert.Equal(2L, Convert.ToInt64(TestDb.Scalar("select count(*) from sv_visits_d where visit = @p0 and value = 1 and member in ('diet_1', 'c13_mental')", visit)));
     }
 
     [Fact]
@@ -132,7 +127,7 @@ public class DayCareFormsTests : IDisposable
             Assert.Equal("98.6", f.Controls.Find("n1_tt", true)[0].Text);
             ComboBox user = (ComboBox)f.Controls.Find("n2_user", true)[0];
             user.SelectedIndex = 0;
-            Assert.Equal(user.SelectedItem.GetType().GetProperty("Id").GetValue(user.SelectedItem), Convert.ToUInt32(Value("select user from msrf where client = @p0 and code = 'n2' and year = 2024 and month = 3", id_)));
+            Assert.Equal(user.SelectedItem.GetType().GetProperty("Id").GetValue(user.SelectedItem), Convert.ToUInt32(TestDb.Scalar("select user from msrf where client = @p0 and code = 'n2' and year = 2024 and month = 3", id_)));
         }
     }
 }

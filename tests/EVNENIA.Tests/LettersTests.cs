@@ -53,7 +53,8 @@ public class LettersTests
     [Fact]
     public void PrintingACCNFRecordsItButAPreviewDoesNot()
     {
-        User.Current ??= new User();
+        string err = "";
+        Assert.True(EVNENIA.Program.Start(TestDb.Connection, "admin", ref err), err);
         uint client = (uint)new Random().Next(1 << 30, int.MaxValue);
         long id = TestDb.Run("insert into ccnf(client, date, type, sTo) values(@p0, '2024-02-01', 1, 'Case manager')", client);
         try
@@ -62,9 +63,9 @@ public class LettersTests
             Assert.True(CCNF.LoadFullList(DBUtils.OpenConnection, null, client, ccnfs));
             var report = new CCNFReport(ccnfs);
             report.Behavior.RenderPages(50);
-            Assert.Equal(0L, TestDb.Run("select count(*) from print_records where type = 'CCNF' and printId = @p0", id));
+            Assert.Equal(0L, TestDb.Scalar("select count(*) from print_records where type = 'CCNF' and printId = @p0", id));
             PrintWithoutPrinter(report.Behavior.Document);
-            Assert.Equal(1L, TestDb.Run("select count(*) from print_records where type = 'CCNF' and printId = @p0", id));
+            Assert.Equal(1L, TestDb.Scalar("select count(*) from print_records where type = 'CCNF' and printId = @p0", id));
         }
         finally
         {

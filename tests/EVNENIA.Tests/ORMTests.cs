@@ -12,15 +12,14 @@ public class ORMTests
 {
     public ORMTests()
     {
-        DBUtils.ConnectionString = TestDb.Connection;
-        SqlMacros.QueryCommand("create table if not exists orm_probe (id int unsigned auto_increment primary key, " +
-            "name varchar(50), qty int unsigned, day date null)", DBUtils.OpenConnection).ExecuteNonQuery();
+        TestDb.Command("create table if not exists orm_probe (id int unsigned auto_increment primary key, " +
+            "name varchar(50), qty int unsigned, day date null)").ExecuteNonQuery();
     }
 
     static OrmProbe Load(uint id)
     {
         var p = new OrmProbe();
-        Sql.Sql.LoadOne(SqlMacros.QueryCommand("select * from orm_probe where id = " + id, DBUtils.OpenConnection), p, false);
+        Sql.Sql.LoadOne(TestDb.Command("select * from orm_probe where id = @p0", id), p, false);
         return p;
     }
 
@@ -50,7 +49,7 @@ public class ORMTests
         uint id = q.Id;
         Assert.True(q.DBDelete(conn, null, ref err), err);
         Assert.Equal(0u, q.Id);
-        Assert.Equal(0, Sql.Sql.DeleteRows(SqlMacros.QueryCommand("delete from orm_probe where id = " + id, conn), ref err));
+        Assert.Equal(0, Sql.Sql.DeleteRows(TestDb.Command("delete from orm_probe where id = @p0", id), ref err));
     }
 
     [Fact]

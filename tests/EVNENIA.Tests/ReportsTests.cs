@@ -13,22 +13,20 @@ using Xunit;
 /// </summary>
 public class ReportsData : IDisposable
 {
-    public readonly string Tag = "R" + Guid.NewGuid().ToString("N").Substring(0, 8);
+    public readonly string Tag = TestDb.Tag("R");
     public Client Client;
-    List<string> cleanup_ = new List<string>();
+    List<Action> cleanup_ = new List<Action>();
 
     public long Insert(string table, string columns, params object[] values)
     {
         long id = TestDb.Run("insert into " + table + "(" + columns + ") values(" +
             string.Join(",", values.Select((v, i) => "@p" + i)) + ")", values);
-        cleanup_.Add("delete from " + table + " where id = " + id);
+        cleanup_.Add(() => TestDb.Run("delete from " + table + " where id = @p0", id));
         return id;
     }
 
     public ReportsData()
     {
-        DBUtils.ConnectionString = TestDb.Connection;
-        IDbConnection conn = DBUtils.OpenConnection;
         DateTime today = DateTime.Today, start = today.AddMonths(-2);
         long client = Insert("clients", "lastname, firstname, Phone1, r_address, r_city, DBirth, Doctor, location, GroupId",
             Tag, "Ann", "555-0199", "1 Test St", "Testville", new DateTime(1950, today.Month, 1),
@@ -38,22 +36,17 @@ public class ReportsData : IDisposable
             Insert("operations", "client, oper, date, sort", client, 14, start, 1), 5, " 11111 ", "       ");
         Insert("client_visits", "client, date, shift, status", client, today, "1", 1);
         Insert("transport_letters", "client, date, confirmation1, leg", client, today, "C1", "A");
-        // The lookup lists and the user the start loads.
-        CancelReason.LoadList(conn, null);
-        TransportCancelReason.LoadList(conn, null);
-        Nurse.LoadList(conn, null);
-        CaseManager.LoadCaseManagers(conn, null);
-        ICDCode.LoadCodes(conn, null);
-        Group.LoadList(conn, null);
+        // The lookup lists and the user, as the program starts.
+        string err = "";
+        Assert.True(EVNENIA.Program.Start(TestDb.Connection, "admin", ref err), err);
         Client.LoadActiveClients(today, new List<Client>());
-        CMN.User.Current = CMN.User.Current ?? new CMN.User();
         Client = Client.Get((uint)client);
     }
 
     public void Dispose()
     {
-        foreach (string sql in cleanup_)
-            SqlMacros.QueryCommand(sql, DBUtils.OpenConnection).ExecuteNonQuery();
+        foreach (Action delete in cleanup_)
+            delete();
     }
 }
 

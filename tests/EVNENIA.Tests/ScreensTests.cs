@@ -24,7 +24,7 @@ public class ScreensTests
         return list.Select(r => r.getString("s")).ToArray();
     }
 
-    static string Tag { get { return "T" + Guid.NewGuid().ToString("N").Substring(0, 8); } }
+    static string Tag { get { return TestDb.Tag("T"); } }
 
     static T Find<T>(Form f, string name) where T : Control
     {
@@ -43,11 +43,12 @@ public class ScreensTests
             Run("insert into client_visits(client, date, shift, status, cancelComment) values(@p0, '2031-05-03', '1', 1, null), " +
                 "(@p0, '2031-05-04', 'S', 2, 'sick'), (@p1, '2031-05-03', '1', 1, null), (@p0, '2031-06-01', '1', 0, null)", a, b);
             Client.LoadActiveClients(new DateTime(2031, 5, 1), new System.Collections.Generic.List<Client>());
-            var closer = new Timer { Interval = 300 };
-            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
-            closer.Start();
-            SendToTransport.Send("test", new DateTime(2031, 5, 1), new DateTime(2031, 5, 31), false);
-            closer.Stop();
+            using (var closer = new Timer { Interval = 300 })
+            {
+                closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
+                closer.Start();
+                SendToTransport.Send("test", new DateTime(2031, 5, 1), new DateTime(2031, 5, 31), false);
+            }
 
             var pack = JObject.Parse(File.ReadAllText(Path.Combine(ConfigurationManager.AppSettings["TransportPackageFolder"], "transport", "adhvisits_test.json")));
             Assert.Equal(new[] { "A" }, pack["clients"].Where(c => (string)c["lastname"] == tag).Select(c => (string)c["firstname"]));

@@ -19,11 +19,24 @@ static class TestDb
         return cmd;
     }
 
+    public static object Scalar(string sql, params object[] args)
+    {
+        return Command(sql, args).ExecuteScalar();
+    }
+
     /// <summary>
     /// Runs the statements and returns the last insert id.
     /// </summary>
     public static long Run(string sql, params object[] args)
     {
-        return Convert.ToInt64(Command(sql + "; select last_insert_id();", args).ExecuteScalar());
+        return Convert.ToInt64(Scalar(sql + "; select last_insert_id();", args));
+    }
+
+    /// <summary>
+    /// A name no other test run uses, for the rows a test puts in.
+    /// </summary>
+    public static string Tag(string prefix)
+    {
+        return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
     }
 }
