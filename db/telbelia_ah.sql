@@ -335,6 +335,18 @@ create table if not exists hospital (
   name varchar(255)
 );
 
+-- stubs/CloudServices.cs: the stand-in's data for the cloud client services. The hospitals a client
+-- prefers (n 1 and 2, hospital = hospital.id) and the emergency contacts after the one in clients (n 2)
+create table if not exists client_hospitals (
+  id int unsigned auto_increment primary key,
+  client int unsigned, n int unsigned, hospital int unsigned
+);
+create table if not exists client_contacts (
+  id int unsigned auto_increment primary key,
+  client int unsigned, n int unsigned, name varchar(255), homephone varchar(32), workphone varchar(32),
+  address varchar(255), relation varchar(255)
+);
+
 -- Company.cs (County, via LocalCloud.BCS.SelectQuery("county"))
 create table if not exists county (
   id int unsigned auto_increment primary key,

@@ -1,8 +1,10 @@
 // Stand-in for the cloud client services (TELBELIA.Persistence.Facade.Common.Services and the
 // cloud client types they return), which can't be had here. Only what ClientListEmergencyInformation
-// calls. Each answer is read from the client's local row and lists; what the local row does not
-// hold (a second contact, contact relations and addresses, hospitals) comes back empty.
+// calls. Each answer is read from the client's local row and lists; the hospitals the client
+// prefers and the contacts after the first are read from the stand-in's tables client_hospitals and
+// client_contacts; the first contact's relation and address come back empty.
 using System;
+using System.Data;
 
 namespace TELBELIA.DomainModel.Cloud.Common
 {
@@ -35,6 +37,14 @@ namespace TELBELIA.Persistence.Facade.Common
         {
             LookupYesNo v;
             return Enum.TryParse(value, true, out v) ? v : (LookupYesNo?)null;
+        }
+
+        static IDbCommand ClientQuery(string sql, Client c, int n)
+        {
+            var cmd = SqlMacros.QueryCommand(sql, DBUtils.OpenConnection);
+            Global.AddParameter(cmd, "@client", c.Id);
+            Global.AddParameter(cmd, "@n", n);
+            return cmd;
         }
 
         public static class ClientAddressService
@@ -76,7 +86,11 @@ namespace TELBELIA.Persistence.Facade.Common
 
         public static class HospitalService
         {
-            public static string GetName(Client c, int n) { return ""; }
+            public static string GetName(Client c, int n)
+            {
+                object id = ClientQuery("select hospital from client_hospitals where client = @client and n = @n", c, n).ExecuteScalar();
+                return DataModel.DictItem.FindItem(Convert.ToUInt32(id), global::Hospital.Items)?.Name ?? "";
+            }
         }
 
         public static class AllergyService
@@ -88,7 +102,11 @@ namespace TELBELIA.Persistence.Facade.Common
         {
             public static ClientContact Get(Client c, int n)
             {
-                return n != 1 ? null : new ClientContact { Name = c.getString("EmName1"), HomePhone = c.getString("EmPhone1H"), WorkPhone = c.getString("EmPhone1C") };
+                if (n == 1)
+                    return new ClientContact { Name = c.getString("EmName1"), HomePhone = c.getString("EmPhone1H"), WorkPhone = c.getString("EmPhone1C") };
+                using (IDataReader r = ClientQuery("select * from client_contacts where client = @client and n = @n", c, n).ExecuteReader())
+                    return !r.Read() ? null : new ClientContact { Name = r["name"] as string, HomePhone = r["homephone"] as string,
+                        WorkPhone = r["workphone"] as string, FullAddress = r["address"] as string, Relation = r["relation"] as string };
             }
         }
     }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using EVNENIA;
@@ -107,6 +109,24 @@ public class ReportsTests : IClassFixture<ReportsData>
             Assert.Equal(Exact[title], pages);
         else
             Assert.True(pages > 0);
+    }
+
+    // The sheet changes when the client gets a preferred hospital, and again with a second contact.
+    [Fact]
+    public void EmergencySheetShowsHospitalsAndSecondContact()
+    {
+        IDbConnection conn = DBUtils.OpenConnection;
+        var job = ReportRunner.Entries.First(e => e.Title == "Client emergency information").Create(conn, data_.Client);
+        Assert.True(job.Prepare(conn));
+        Func<List<string>> render = () => ((EVNENIA.Report.EVNENIAReportEngine)job.Report).Behavior.RenderPages(30)
+            .Select(p => { var m = new MemoryStream(); p.Save(m, ImageFormat.Png); return Convert.ToBase64String(m.ToArray()); }).ToList();
+        var empty = render();
+        data_.Insert("client_hospitals", "client, n, hospital", data_.Client.Id, 1, data_.Insert("hospital", "name", data_.Tag));
+        Hospital.LoadList(conn, null);
+        var hospital = render();
+        Assert.False(empty.SequenceEqual(hospital), "no preferred hospital on the sheet");
+        data_.Insert("client_contacts", "client, n, name, relation", data_.Client.Id, 2, data_.Tag, "Son");
+        Assert.False(hospital.SequenceEqual(render()), "no second contact on the sheet");
     }
 
     [Fact]
