@@ -216,6 +216,8 @@ namespace Reports
 
 
             Table t = main.AddObjectRow(0, main.Rows.Count, new object[] { begin, styleBold, l.Value, style }, g);
+            // The cells are sized to their texts, so they keep no margin.
+            t.margin = 0;
             t.Columns[0].Width = leftWidth;
             t.Columns[1].Width = rightWidth;
             // The first row is fixed to the bold text's one-line height, so the right cell must

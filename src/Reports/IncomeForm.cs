@@ -124,26 +124,27 @@ namespace Reports
             for (int i = 0; i < datas.Length; i++)
             {
                 int ind = texts.Count - 1;
+                texts.ForEach(t => t.Value = datas[i]);
                 if (maxh[i] > 0)
                 {
                     // Stops at index 0, so text still too large is drawn in the smallest 6 point
                     // font.
-                    while( ind>0 && e.Graphics.MeasureString(datas[i], texts[ind].Style.Font).Height > maxh[i])
+                    while( ind>0 && texts[ind].Measure(e.Graphics, 0).Height > maxh[i])
                     {
                         ind--;
                     }
                 }
                 if (maxw[i] > 0)
                 {
-                    while (ind > 0 && e.Graphics.MeasureString(datas[i], texts[ind].Style.Font).Width > maxw[i])
+                    while (ind > 0 && texts[ind].Measure(e.Graphics, 0).Width > maxw[i])
                     {
                         ind--;
                     }
                 }
-                SizeF size = e.Graphics.MeasureString(datas[i], texts[ind].Style.Font);
+                SizeF size = texts[ind].Measure(e.Graphics, 0);
                 // Fixed correction in inches so the text lines up with the fields on the scanned
                 // form.
-                e.Graphics.DrawString(datas[i], texts[ind].Style.Font, Brushes.Black, vXY[i * 2] - 0.18f, vXY[i * 2 + 1] - size.Height - 0.51f);
+                texts[ind].Draw(e.Graphics, new RectangleF(vXY[i * 2] - 0.18f, vXY[i * 2 + 1] - size.Height - 0.51f, size.Width, size.Height));
                 e.Graphics.Flush();
             }
 

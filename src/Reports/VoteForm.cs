@@ -112,10 +112,11 @@ namespace Reports
             for (int i = 0; i < datas.Length; i++)
             {
                 int ind = texts.Count - 1;
-                SizeF size = e.Graphics.MeasureString(datas[i], texts[ind].Style.Font);
+                texts[ind].Value = datas[i];
+                SizeF size = texts[ind].Measure(e.Graphics, 0);
                 // Y is given as the text baseline line, so the measured height is subtracted to
                 // place the text above that line.
-                e.Graphics.DrawString(datas[i], texts[ind].Style.Font, Brushes.Black, vXY[i * 2] + delta[0], vXY[i * 2 + 1] - size.Height + delta[1]);
+                texts[ind].Draw(e.Graphics, new RectangleF(vXY[i * 2] + delta[0], vXY[i * 2 + 1] - size.Height + delta[1], size.Width, size.Height));
                 e.Graphics.Flush();
             }
 

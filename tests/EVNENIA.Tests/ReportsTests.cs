@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using EVNENIA;
@@ -67,6 +68,15 @@ public class ReportsTests : IClassFixture<ReportsData>
         { "Authorization for release of information", 1 }, { "SOF report", 1 }, { "Trip cancellation", 1 }
     };
 
+    // Page 1 areas (pixels at 100 dpi) that must have ink: the client's data 1 to 3 inches down
+    // the forms drawn over a scan; the consent's bold lead-ins "I", left of the cell margin that
+    // the other texts above the signature lines keep.
+    static readonly Dictionary<string, Rectangle> Inked = new Dictionary<string, Rectangle>
+    {
+        { "Income form", new Rectangle(0, 100, 850, 200) }, { "Vote form", new Rectangle(0, 100, 850, 200) },
+        { "Consent to treatment", new Rectangle(50, 0, 2, 700) }
+    };
+
     // The broker file report opens a file dialog; it is left to the user.
     public static IEnumerable<object[]> Reports
     {
@@ -107,6 +117,12 @@ public class ReportsTests : IClassFixture<ReportsData>
             Assert.Equal(Exact[title], pages);
         else
             Assert.True(pages > 0);
+        Rectangle r;
+        if (Inked.TryGetValue(title, out r))
+        {
+            Bitmap page = ((EVNENIA.Report.EVNENIAReportEngine)job.Report).Behavior.RenderPages(100)[0];
+            Assert.Contains(Enumerable.Range(r.Top, r.Height).SelectMany(y => Enumerable.Range(r.Left, r.Width).Select(x => page.GetPixel(x, y))), c => c.R < 128);
+        }
     }
 
     [Fact]
