@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CMN;
+using CMN.Letters;
 using Xunit;
 
 public class LettersTests
@@ -27,6 +28,20 @@ public class LettersTests
         {
             TestDb.Run("delete from mif where client in (@p0, @p1); delete from ccnf where client = @p0; delete from clients where id = @p0", client, client + 1);
         }
+    }
+
+    [Fact]
+    public void TheLetterFormsScrollToTheirLastField()
+    {
+        foreach (Form f in new Form[] { new MIFForm(new MIF()), new CCNFForm(new CCNF()) })
+            using (f)
+            {
+                f.Show();
+                var area = (ScrollableControl)f.Controls[0];
+                var tbl = area.Controls.OfType<TableLayoutPanel>().Single();
+                Assert.True(area.VerticalScroll.Visible);
+                Assert.InRange(tbl.Top + tbl.GetControlFromPosition(1, tbl.RowCount - 1).Bottom, 0, area.DisplayRectangle.Bottom);
+            }
     }
 
     /// <summary>

@@ -26,6 +26,9 @@ public class ScreensTests
 
     static string Tag { get { return TestDb.Tag("T"); } }
 
+    // Where the build of src/EVNENIA.csproj puts the exe (the folder the program runs in).
+    static string ExeDir { get { return AppDomain.CurrentDomain.BaseDirectory.Replace(Path.Combine("tests", "EVNENIA.Tests"), "src"); } }
+
     static T Find<T>(Form f, string name) where T : Control
     {
         return (T)f.Controls.Find(name, true)[0];
@@ -67,6 +70,7 @@ public class ScreensTests
     public void ScannedDocsListsTheFilesOfItsFolder()
     {
         string dir = ConfigurationManager.AppSettings["ScannedDocsFolder"];
+        Assert.True(Directory.Exists(Path.Combine(ExeDir, dir)));
         if (Directory.Exists(dir)) Directory.Delete(dir, true);
         Directory.CreateDirectory(Path.Combine(dir, "old"));
         File.WriteAllText(Path.Combine(dir, "b.pdf"), "");
@@ -83,6 +87,7 @@ public class ScreensTests
     public void TransportScansFormListsTheScanFolderByFileName()
     {
         string dir = TransportImport.ScanFolder;
+        Assert.True(Directory.Exists(Path.Combine(ExeDir, dir)));
         if (Directory.Exists(dir)) Directory.Delete(dir, true);
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "trip.tif"), "");

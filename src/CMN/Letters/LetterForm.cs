@@ -20,8 +20,10 @@ namespace CMN.Letters
             letter_ = letter;
             Text = title;
             Size = new System.Drawing.Size(640, 720);
-            tbl.Dock = DockStyle.Fill;
-            tbl.AutoScroll = true;
+            Panel scroll = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
+            tbl.Dock = DockStyle.Top;
+            tbl.AutoSize = true;
+            scroll.Controls.Add(tbl);
             tbl.ColumnCount = 2;
             tbl.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 200));
             tbl.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
@@ -42,7 +44,7 @@ namespace CMN.Letters
             buttons.Controls.AddRange(new Control[] { btnCancel, btnPrint, btnSave });
             CancelButton = btnCancel;
 
-            Controls.Add(tbl);
+            Controls.Add(scroll);
             Controls.Add(buttons);
         }
 
