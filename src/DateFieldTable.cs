@@ -174,7 +174,7 @@ public class DateFieldTable
                 rb.AutoSize = true;
                 rb.AutoCheck = false;
                 rb.Enabled = !ro;
-                rb.Click += delegate { if (!rb.Checked && f.Bound) SetValue(f, OnValue(c)); };
+                rb.Click += delegate { if (!IsOn(f) && f.Bound) SetValue(f, OnValue(c)); };
                 ctl = rb;
                 break;
             case "button":

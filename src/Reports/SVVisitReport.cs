@@ -472,7 +472,7 @@ namespace Reports
                       }, e.Graphics);
                     askTable.Columns[0].AdjustWidthByCell(0, e.Graphics);
                     // The comment column takes 40% of the row width.
-                    askTable.Columns[5].Width = askTable.Width * 40 /100;
+                    askTable.Columns[5].Width = table.Width * 40 /100;
                     tables.Add(askTable);
                 }
                 else
@@ -489,7 +489,7 @@ namespace Reports
                     askTable.Columns[0].AdjustWidthByCell(0, e.Graphics);
                     askTable.Columns[1].AdjustWidthByCell(0, e.Graphics);
                     askTable.Columns[2].AdjustWidthByCell(0, e.Graphics);
-                    askTable.Columns[4].Width = askTable.Width * 40 /100;
+                    askTable.Columns[4].Width = table.Width * 40 /100;
                 }
             }
             // The first column of every Yes/No row is set to the width from the second such row,

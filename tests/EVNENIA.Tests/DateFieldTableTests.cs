@@ -11,6 +11,7 @@ public class DateFieldTableTests
     const string Layout = @"<TABLE>
   <ROW><CELL text='Name'/><CELL type='text' member='name' name='teName'/></ROW>
   <ROW><CELL type='checkbox' member='checks:A'/><CELL type='button' member='pick'/></ROW>
+  <ROW><CELL type='radio' member='yn' items='1' name='rbYes'/><CELL type='radio' member='yn' items='2' name='rbNo'/></ROW>
   <ROW><CELL type='table' name='tblInner' colspan='2'><TABLE><ROW><CELL type='date' member='d'/></ROW></TABLE></CELL></ROW>
 </TABLE>";
 
@@ -93,6 +94,9 @@ public class DateFieldTableTests
         Assert.Equal(new[] { "pick:x", "d:" }, clicks);
         Assert.Equal(new[] { "pick=y", "d=7" }, sets_);
         Assert.Equal("05/07/2024", tbl.MemberIndex["d"].Text);
+        (tbl.get("rbNo") as RadioButton).PerformClick();
+        Assert.Equal(new[] { "pick=y", "d=7", "yn=2" }, sets_);
+        Assert.True((tbl.get("rbNo") as RadioButton).Checked);
         form.Close();
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using CMN;
@@ -112,6 +114,19 @@ public class DayCareFormsTests : IDisposable
         string err = "";
         Assert.True(EVNENIA.MainForm.SaveSVVisit(v, ref err), err);
         Assert.Equal(2L, Convert.ToInt64(TestDb.Scalar("select count(*) from sv_visits_d where visit = @p0 and value = 1 and member in ('diet_1', 'c13_mental')", visit)));
+        // The comments of items 15 to 19 print: a Yes/No item's comment and item 18's reason each change the page.
+        Func<string> page = () =>
+        {
+            var s = new MemoryStream();
+            new Reports.SVVisitReport(c, v).Behavior.RenderPages(50)[0].Save(s, ImageFormat.Png);
+            return Convert.ToBase64String(s.ToArray());
+        };
+        string blank = page();
+        v.SetSField("c14_c", "Tripped");
+        string fall = page();
+        v.SetSField("c17_c", "Checkup");
+        Assert.NotEqual(blank, fall);
+        Assert.NotEqual(fall, page());
     }
 
     [Fact]
