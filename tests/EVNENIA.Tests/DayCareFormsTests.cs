@@ -127,6 +127,9 @@ public class DayCareFormsTests : IDisposable
         v.SetSField("c17_c", "Checkup");
         Assert.NotEqual(blank, fall);
         Assert.NotEqual(fall, page());
+        // A PSS visit prints under the PSS company's header.
+        v.IsPSS = true;
+        page();
     }
 
     [Fact]
