@@ -41,7 +41,6 @@ public class DictionaryForm : Form
         TableLayout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
         Grid = new DataGridView();
         Grid.Dock = DockStyle.Fill;
-        Grid.DefaultValuesNeeded += delegate (object s, DataGridViewRowEventArgs e) { InitValues(e.Row.Index); };
         Button save = new Button();
         save.Text = "Save";
         save.Click += delegate { Save(); };
@@ -73,7 +72,8 @@ public class DictionaryForm : Form
     }
 
     /// <summary>
-    /// Called for each new grid row to give it default values.
+    /// Called on saving for each new grid row, not left blank, to give it default values (Mono's grid
+    /// raises no DefaultValuesNeeded).
     /// </summary>
     public virtual void InitValues(int row)
     {
@@ -85,6 +85,10 @@ public class DictionaryForm : Form
             return;
         Grid.EndEdit();
         BindingContext[data_].EndCurrentEdit();
+        foreach (DataRow r in data_.Select("", "", DataViewRowState.Added))
+            if (Array.TrueForAll(r.ItemArray, v => v is DBNull)) r.Delete();
+        for (int i = 0; i < data_.DefaultView.Count; i++)
+            if (data_.DefaultView[i].Row.RowState == DataRowState.Added) InitValues(i);
         adapter_.Update(data_);
     }
 }

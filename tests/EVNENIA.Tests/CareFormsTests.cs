@@ -41,7 +41,7 @@ public class CareFormsTests : IDisposable
             + "delete s from care_schedule s join client_sp p on p.id = s.plan where p.client = @p1;"
             + "delete from client_sp where client = @p1; delete from care_items where client = @p1; delete from apr_monthly where client = @p1;"
             + "delete from client_visits where client = @p1; delete from operations where client = @p1; delete from clients where id = @p1;"
-            + "delete from users where login = @p0; delete from comments where text = @p0", id_);
+            + "delete from users where login = @p0; delete from comments where text like concat(@p0, '%')", id_);
     }
 
     static T Find<T>(Control parent, string name) where T : Control
@@ -132,8 +132,14 @@ public class CareFormsTests : IDisposable
             var rows = ((DataTable)f.Grid.DataSource).Rows.Cast<DataRow>().ToList();
             Assert.All(rows, r => Assert.Equal(3, Convert.ToInt32(r["type"])));
             rows.First(r => (string)r["text"] == tag_)["gr"] = 7;
+            // New rows as Mono's grid leaves them: one typed, without the type (no DefaultValuesNeeded), one blank.
+            var t = (DataTable)f.Grid.DataSource;
+            t.Rows.Add(t.NewRow());
+            t.Rows.Add(null, tag_ + "new");
             f.Close();
         }
         Assert.Equal(7, Convert.ToInt32(TestDb.Scalar("select gr from comments where text = @p0", tag_)));
+        Assert.Equal("3", TestDb.Scalar("select group_concat(type) from comments where text = @p0", tag_ + "new").ToString());
+        Assert.Equal(0L, Convert.ToInt64(TestDb.Scalar("select count(*) from comments where text is null and id > (select id from comments where text = @p0)", tag_)));
     }
 }

@@ -61,6 +61,8 @@ namespace EVNENIA.Chart
                 DateTime d = month_.AddMonths(i);
                 gv.Columns["cMonth" + i].HeaderText = d.ToString("MMMM, yyyy");
             }
+            // Mono repaints no header for a HeaderText change.
+            gv.Invalidate();
             chart_ = new ClientChart(month_, month_.AddMonths(11), cl_);
             // On a failed load the cells keep their old counts while the headers already show the
             // new months.
