@@ -312,9 +312,8 @@ namespace Reports
 						MSRF.Note n = msrf_.Notes.ContainsKey(noteKey) ? msrf_.Notes[noteKey] : new MSRF.Note();
 
 
-						// Unlike the page-layout version, the date is printed even for a default
-						// note.
-						EVNENIA.Report.Tool2.Table _table = noteTable.AddObjectRow(0,i, new object[] { DTime.ToMMddyyyy(n.Date, "/"),styleData }, g);
+						// A note without a date (or no note) prints an empty date.
+						EVNENIA.Report.Tool2.Table _table = noteTable.AddObjectRow(0,i, new object[] { n.Date == DateTime.MinValue ? "" : DTime.ToMMddyyyy(n.Date, "/"),styleData }, g);
 
 						_table.outerBorderWidth=0.01f;
 						_table.Rows[0].Height=h2;

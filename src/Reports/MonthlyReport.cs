@@ -129,10 +129,10 @@ namespace Reports
           // Key 0 is added once per client, so the total in row 7 counts clients, not states.
           if (!activeProgs.Contains(0))
             activeProgs.Add(0);
-          ClientState cs = cl.GetState(from_);
-          // The loop walks every state from the one in force on the first day through the last one
-          // starting on or before month end. A client who changes program mid-month is therefore
-          // counted under each program.
+          ClientState cs = cl.GetState(from_) ?? cl.States.FirstOrDefault();
+          // The loop walks every state from the one in force on the first day (the first state, for
+          // a client enrolled during the month) through the last one starting on or before month
+          // end. A client who changes program mid-month is therefore counted under each program.
           for (; cs != null && cs.From.Date <= to; cs = cl.NextState(cs))
           {
             if (cs.IsActive && cs.Program != null)

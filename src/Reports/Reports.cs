@@ -321,19 +321,18 @@ namespace Reports
             t.margin = 0;
             RectangleF re = new RectangleF();
 
-            // Uses 90% of the page height in row heights, halved because every client takes two
-            // rows.
-            int maxOnPage = (int)(PageBounds.Height * 9.0f / 10.0f / rowHeight) / 2;
+            // Clients are added while their rows, each as tall as its longest address, take less
+            // than 90% of the page height.
+            float used = 0;
             int start = currentClient;
             string[] dayname = new string[] { "Sun", "Mon", "Tue", "Wed", "Thu", "Fri", "Sat" };
             // The loop leaves currentClient on the first client that has not been printed, and the
             // next page starts there.
-            for (currentClient = start; currentClient < start + maxOnPage && currentClient < clients_.Count; ++currentClient)
+            for (currentClient = start; used < PageBounds.Height * 9.0f / 10.0f && currentClient < clients_.Count; ++currentClient)
             {
                 Client c = clients_[currentClient];
                 ClientState cs = c.GetState(dt_);
-                // A client with no state on dt_ prints nothing but still uses up one place in this
-                // page's count.
+                // A client with no state on dt_ prints nothing.
                 if (cs == null) continue;
                 // A client with no schedule gets an empty one, so no attendance days.
                 DayCareWeekSchedule dcsh = cs.Schedule ?? new DayCareWeekSchedule();
@@ -366,16 +365,19 @@ namespace Reports
                     c.FullName, style, 
                     days, style, address, style, 
                     dcphone, style}, e.Graphics);
-                t1.Rows[0].Height = rowHeight;
                 t1.outerBorderWidth = 0.01f;
                 t1.innerBorderWidth = 0.01f;
                 t1 = t.AddObjectRow(0, t.Rows.Count, new object[] {
                     c.FullName, style, 
                     days, style, dcphone, style, 
                     address, style}, e.Graphics);
-                t1.Rows[0].Height = rowHeight;
                 t1.outerBorderWidth = 0.01f;
                 t1.innerBorderWidth = 0.01f;
+                for (int r = t.Rows.Count - 2; r < t.Rows.Count; ++r)
+                {
+                    t.Rows[r].AdjustHeightByCell(0, e.Graphics);
+                    used += t.Rows[r].Height;
+                }
             }
             t.outerBorderWidth = 0.01f;
             t.innerBorderWidth = 0.01f;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using EVNENIA;
@@ -107,6 +108,71 @@ public class ReportsTests : IClassFixture<ReportsData>
             Assert.Equal(Exact[title], pages);
         else
             Assert.True(pages > 0);
+    }
+
+    static IEnumerable<Point> Pixels(Bitmap b)
+    {
+        return from y in Enumerable.Range(0, b.Height) from x in Enumerable.Range(0, b.Width) select new Point(x, y);
+    }
+
+    static bool Dark(Bitmap b, Point p)
+    {
+        return b.GetPixel(p.X, p.Y).GetBrightness() < 0.8f;
+    }
+
+    static List<Point> Changed(Bitmap a, Bitmap b)
+    {
+        return Pixels(a).Where(p => a.GetPixel(p.X, p.Y).ToArgb() != b.GetPixel(p.X, p.Y).ToArgb()).ToList();
+    }
+
+    [Fact]
+    public void TransportRowsAreAsTallAsTheirAddresses()
+    {
+        var report = new global::Reports.TransportReport(new Client.List_t { data_.Client }, DateTime.Today);
+        Bitmap page = report.Behavior.RenderPages(100)[0];
+        var ink = Pixels(page).Where(p => Dark(page, p)).ToList();
+        // The centre's address takes two lines in a quarter of the page, so the client's two rows
+        // are more than three lines tall (two, when each row is cut to one line).
+        Assert.True(ink.Max(p => p.Y) - ink.Min(p => p.Y) > 3 * new Font("Arial", 10).GetHeight(100));
+    }
+
+    [Fact]
+    public void MonthlyReportCountsAClientEnrolledMidMonthUnderItsProgram()
+    {
+        DateTime month = new DateTime(2001, 3, 1);
+        long op = data_.Insert("operations", "client, oper, date, program", data_.Insert("clients", "lastname", data_.Tag + "M"), 1, month, 2);
+        Func<Bitmap> page = () =>
+        {
+            Client.LoadActiveClients(month, new List<Client>());
+            var report = new global::Reports.MonthlyReport();
+            var programs = new ProgramsReportFilter { AllItems = Billing.MedicaidProvider.All.Values.ToList() };
+            programs.SelectedItems = programs.AllItems;
+            report.SetFilters(new MonthFilter(month), programs);
+            Assert.True(report.PreloadData(DBUtils.OpenConnection));
+            return report.Behavior.RenderPages(50)[0];
+        };
+        Bitmap fromFirst = page();
+        TestDb.Run("update operations set date = @p0 where id = @p1", month.AddDays(14), op);
+        // Enrolled on the 15th instead of the 1st, the client is counted the same.
+        Assert.Empty(Changed(fromFirst, page()));
+    }
+
+    [Fact]
+    public void MSRFNoteWithoutADatePrintsNoDate()
+    {
+        long note = data_.Insert("msrf", "client, year, month, code, tt", data_.Client.Id, 2001, 3, "n1", "98.6");
+        Func<Bitmap> notesPage = () =>
+        {
+            var msrf = new MSRF(3, 2001, data_.Client.Id);
+            Assert.True(msrf.Load(DBUtils.OpenConnection, null));
+            return new global::Reports.MSRFReport(data_.Client, msrf, new List<Visit>()).Behavior.RenderPages(50)[1];
+        };
+        Bitmap undated = notesPage();
+        TestDb.Run("update msrf set date = '2001-03-05' where id = @p0", note);
+        // The pages differ only where the date is printed; there the undated note shows nothing.
+        List<Point> date = Changed(undated, notesPage());
+        Rectangle cell = Rectangle.FromLTRB(date.Min(p => p.X), date.Min(p => p.Y), date.Max(p => p.X) + 1, date.Max(p => p.Y) + 1);
+        Assert.DoesNotContain(Pixels(undated).Where(cell.Contains), p => Dark(undated, p));
     }
 
     [Fact]
