@@ -14,7 +14,9 @@ public class TableFormat
 /// <summary>
 /// Grid editor of one table. Row 0 of TableLayout is left free (for a filter), the grid is row 1 and
 /// a Save button row 2. Rows load when the form opens (RefreshDictionary, through LoadQuery); edits
-/// are written back by Save, before a reload and on closing.
+/// are written back by Save, before a reload (the Save button reloads too, so new rows get their ids)
+/// and on closing. New rows are typed into a blank table row kept last (another is added once it is
+/// edited), as Mono's grid breaks on its own new row when bound; Save drops it.
 /// </summary>
 public class DictionaryForm : Form
 {
@@ -41,9 +43,17 @@ public class DictionaryForm : Form
         TableLayout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
         Grid = new DataGridView();
         Grid.Dock = DockStyle.Fill;
+        Grid.AllowUserToAddRows = false;
+        Grid.CellEndEdit += delegate(object s, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex != Grid.Rows.Count - 1)
+                return;
+            InitValues(e.RowIndex);
+            data_.Rows.Add();
+        };
         Button save = new Button();
         save.Text = "Save";
-        save.Click += delegate { Save(); };
+        save.Click += delegate { RefreshDictionary(); };
         TableLayout.Controls.Add(Grid, 0, 1);
         TableLayout.Controls.Add(save, 0, 2);
         Controls.Add(TableLayout);
@@ -63,6 +73,7 @@ public class DictionaryForm : Form
         new MySqlCommandBuilder(adapter_);
         data_ = new DataTable();
         adapter_.Fill(data_);
+        data_.Rows.Add();
         Grid.DataSource = data_;
     }
 
@@ -72,8 +83,7 @@ public class DictionaryForm : Form
     }
 
     /// <summary>
-    /// Called on saving for each new grid row, not left blank, to give it default values (Mono's grid
-    /// raises no DefaultValuesNeeded).
+    /// Called when the blank last row is first edited, to give the new row its default values.
     /// </summary>
     public virtual void InitValues(int row)
     {
@@ -87,8 +97,6 @@ public class DictionaryForm : Form
         BindingContext[data_].EndCurrentEdit();
         foreach (DataRow r in data_.Select("", "", DataViewRowState.Added))
             if (Array.TrueForAll(r.ItemArray, v => v is DBNull)) r.Delete();
-        for (int i = 0; i < data_.DefaultView.Count; i++)
-            if (data_.DefaultView[i].Row.RowState == DataRowState.Added) InitValues(i);
         adapter_.Update(data_);
     }
 }

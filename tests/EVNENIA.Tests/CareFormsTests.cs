@@ -124,18 +124,21 @@ public class CareFormsTests : IDisposable
     [Fact]
     public void CommentsFormListsTheChosenTypeAndSavesEdits()
     {
-        Run("insert into comments(text, type) values(@p0, 3), ('other', 2)");
+        Run("insert into comments(text, type) values(@p0, 3), (concat(@p0, 'b'), 3), ('other', 2)");
         using (var f = new UI.CommentsForm(new TableFormat { Name = "comments" }))
         {
             f.Show();
-            ((ComboBox)f.TableLayout.GetControlFromPosition(0, 0)).SelectedIndex = 2; // APR
-            var rows = ((DataTable)f.Grid.DataSource).Rows.Cast<DataRow>().ToList();
+            var types = (ComboBox)f.TableLayout.GetControlFromPosition(0, 0);
+            types.SelectedIndex = 2; // APR
+            var rows = ((DataTable)f.Grid.DataSource).Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Unchanged).ToList();
             Assert.All(rows, r => Assert.Equal(3, Convert.ToInt32(r["type"])));
             rows.First(r => (string)r["text"] == tag_)["gr"] = 7;
-            // New rows as Mono's grid leaves them: one typed, without the type (no DefaultValuesNeeded), one blank.
-            var t = (DataTable)f.Grid.DataSource;
-            t.Rows.Add(t.NewRow());
-            t.Rows.Add(null, tag_ + "new");
+            // A comment typed into the last row under two listed ones and left by Tab (Mono's own new row ended the program here).
+            f.Grid.CurrentCell = f.Grid.Rows[f.Grid.Rows.Count - 1].Cells["text"];
+            f.Grid.BeginEdit(true);
+            f.Grid.EditingControl.Text = tag_ + "new";
+            Invoke(f.Grid, "ProcessTabKey", Keys.Tab);
+            types.SelectedIndex = 1; // saves it as APR, then lists Progress Notes
             f.Close();
         }
         Assert.Equal(7, Convert.ToInt32(TestDb.Scalar("select gr from comments where text = @p0", tag_)));
