@@ -183,7 +183,10 @@ namespace EVNENIA
             f.FormClosed += (s, e) =>
             {
                 f.Controls.Remove(table); // the factory keeps the panel for the next form
-                if (f.DialogResult == DialogResult.OK && !sched.Save(DBUtils.OpenConnection, null, ref err)) MessageBox.Show(err);
+                if (f.DialogResult != DialogResult.OK) return;
+                if (!sched.Save(DBUtils.OpenConnection, null, ref err)) MessageBox.Show(err);
+                // Rereads the list, so that it and Client.Get hold the same clients with the saved schedule.
+                ShowClients(Date);
             };
             return f;
         }

@@ -316,6 +316,8 @@ namespace Reports
 						EVNENIA.Report.Tool2.Table _table = noteTable.AddObjectRow(0,i, new object[] { n.Date == DateTime.MinValue ? "" : DTime.ToMMddyyyy(n.Date, "/"),styleData }, g);
 
 						_table.outerBorderWidth=0.01f;
+						// The date fills its one-line cell, so it keeps no margin.
+						_table.margin=0;
 						_table.Rows[0].Height=h2;
 
 						_table = noteTable.AddObjectRow(1,i, new object[] { n.Comment,styleData }, g);

@@ -108,6 +108,7 @@ public class CareFormsTests : IDisposable
     [Fact]
     public void WeeklySchedulePanelShowsAndSavesTheSchedule()
     {
+        Client.LoadActiveClients(main_.Date, new System.Collections.Generic.List<Client>()); // as a report does
         using (Form f = main_.ScheduleForm(client_))
         {
             f.Show();
@@ -119,6 +120,8 @@ public class CareFormsTests : IDisposable
             SaveAndClose(f, f.Controls.OfType<Button>().Single());
         }
         Assert.Equal(3L, Convert.ToInt64(TestDb.Scalar("select weekDaysMax from schedule_daycare_week w join operations o on o.id = w.operation where o.client = @p0", id_)));
+        // The service plan reads the client through Client.Get, which shows the saved schedule.
+        Assert.Equal(3u, Client.Get((uint)id_).GetState(main_.Date).Schedule.DaysMax);
     }
 
     [Fact]

@@ -200,14 +200,21 @@ public class ReportsTests : IClassFixture<ReportsData>
         {
             var msrf = new MSRF(3, 2001, data_.Client.Id);
             Assert.True(msrf.Load(DBUtils.OpenConnection, null));
-            return new global::Reports.MSRFReport(data_.Client, msrf, new List<Visit>()).Behavior.RenderPages(50)[1];
+            return new global::Reports.MSRFReport(data_.Client, msrf, new List<Visit>()).Behavior.RenderPages(150)[1];
         };
+        // At the PDF's 150 dpi.
         Bitmap undated = notesPage();
         TestDb.Run("update msrf set date = '2001-03-05' where id = @p0", note);
         // The pages differ only where the date is printed; there the undated note shows nothing.
-        List<Point> date = Changed(undated, notesPage());
+        Bitmap dated = notesPage();
+        List<Point> date = Changed(undated, dated);
         Rectangle cell = Rectangle.FromLTRB(date.Min(p => p.X), date.Min(p => p.Y), date.Max(p => p.X) + 1, date.Max(p => p.Y) + 1);
         Assert.DoesNotContain(Pixels(undated).Where(cell.Contains), p => Dark(undated, p));
+        // The date prints whole: the year's last digit shows in full, not wrapped below the
+        // one-line row.
+        TestDb.Run("update msrf set date = '2002-03-05' where id = @p0", note);
+        List<Point> digit = Changed(dated, notesPage());
+        Assert.True(digit.Max(p => p.Y) - digit.Min(p => p.Y) > new Font("Arial", 10).GetHeight(150) / 2);
     }
 
     [Fact]
