@@ -185,8 +185,10 @@ namespace EVNENIA
                 f.Controls.Remove(table); // the factory keeps the panel for the next form
                 if (f.DialogResult != DialogResult.OK) return;
                 if (!sched.Save(DBUtils.OpenConnection, null, ref err)) MessageBox.Show(err);
-                // Rereads the list, so that it and Client.Get hold the same clients with the saved schedule.
+                // Rereads the list, so that it and Client.Get hold the same clients with the saved
+                // schedule, and selects the client again.
                 ShowClients(Date);
+                foreach (ListViewItem i in clients_.Items) i.Selected = ((Client)i.Tag).Id == c.Id;
             };
             return f;
         }
