@@ -708,9 +708,9 @@ namespace Care
         {
             if (mode_ == Mode.APR)
             {
-                // This runs only in APR mode and assumes aprM_ was loaded. Printing is refused
-                // while the note is empty.
-                if (aprM_.Comment.Length == 0)
+                // This runs only in APR mode. Printing is refused while the monthly record is
+                // missing or the note is empty.
+                if (aprM_ == null || aprM_.Comment.Length == 0)
                 {
                     MessageBox.Show("Monthly Note is Empty");
                 }
