@@ -170,7 +170,7 @@ namespace DayCare
                 else if (e.Member.StartsWith("checks:"))
                 {
                     string cm = e.Member.Substring(e.Member.IndexOf(":") + 1);
-                    string ss = ccp_.getString("checks");
+                    string ss = ccp_ == null ? null : ccp_.getString("checks");
                     // A ticked box is stored as one letter in the "checks" string; a key longer
                     // than one character always reads as unticked, so keys must be single letters.
                     e.Value = (ss != null && cm.Length == 1 && ss.Contains(cm));
@@ -196,7 +196,7 @@ namespace DayCare
                     else
                         e.Value = client_.get(cm);
                 }
-                else
+                else if (ccp_ != null)
                 {
                     e.Value = ccp_.get(e.Member);
                 }
