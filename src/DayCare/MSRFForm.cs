@@ -705,6 +705,7 @@ namespace DayCare
             // The fill runs after the previous-month dictionary is complete so the getter can mark
             // suggestions, and while blockSignals_ is set so that filling does not write back to
             // the database.
+            blockSignals_ = true;
             tbl.FillMembers();      
             blockSignals_ = false;
         }
