@@ -290,8 +290,10 @@ namespace DayCare {
                askdate.Date = new DTime(DateTime.Now.Date);
             if (askdate.ShowDialog() == DialogResult.OK) {
                // The button shows the new date only after the visit accepts it.
-               if (svisit_.SetSField(b.Tag as string, DTime.ToMMddyyyy(askdate.Date, "/")))
+               if (svisit_.SetSField(b.Tag as string, DTime.ToMMddyyyy(askdate.Date, "/"))) {
                   b.Text = DTime.ToMMddyyyy(askdate.Date, "/");
+                  Changed = true;
+               }
             }
          }
       }
@@ -469,7 +471,10 @@ namespace DayCare {
       }
 
       void ICD10_Click(object sender, EventArgs e) {
-         ICD10Form d = new ICD10Form(client_.GetState(svisit_.Date).ICD10Codes, true);
+         ClientState s = client_.GetState(svisit_.Date);
+         if (s == null)
+            return;
+         ICD10Form d = new ICD10Form(s.ICD10Codes, true);
          var result = d.ShowDialog();
       }
       // Gets a GUI value (drawn from display member)
