@@ -77,12 +77,12 @@ namespace EVNENIA
             record["clients"] = clients.ToArray().PackTypeObjectList();
             record["visits"] = visits.ToArray().PackTypeObjectList();
             record["parttime"] = partTime.ToArray().PackTypeObjectList();
-            // The outcome is always shown in a message box, whatever the ui flag says.
+            // The outcome is shown in a message box only when the ui flag is set.
             if (FTPData.SendPackage("transport", "adhvisits_" + db, record, ref errBase, ui, 2))
             {
-                MessageBox.Show("Sent");
+                if (ui) MessageBox.Show("Sent");
             }
-            else
+            else if (ui)
             {
                 MessageBox.Show(errBase);
             }
