@@ -94,6 +94,8 @@ public partial class LettersListForm : Form {
         Cursor cur = this.Cursor;
         this.Cursor = Cursors.WaitCursor;
 
+        refreshing_ = true;
+        for (int k = tbl.Controls.Count - 1; k >= 0; k--) tbl.Controls[k].Dispose();
         tbl.Controls.Clear();
         tbl.RowStyles.Clear();
 
@@ -128,8 +130,8 @@ public partial class LettersListForm : Form {
         // Page index 2 with 23 letters and PageSize 10 shows indexes 20 to 22.
         for (int j = page_ * PageSize; j < (page_ + 1) * PageSize && j < letters_.Count; j++) {
             Letter m = letters_[j];
-            // Keeps the window painting while a page builds. It also lets queued clicks, including
-            // Prior and Next, run before this pass ends.
+            // Keeps the window painting while a page builds. Clicks on Prior, Next or Edit that
+            // arrive meanwhile are ignored while refreshing_ is set.
             Application.DoEvents();
             Label sep = new Label();
             sep.Dock = DockStyle.Fill;
@@ -256,6 +258,7 @@ public partial class LettersListForm : Form {
         tbl.RowStyles.Add(new RowStyle(SizeType.Absolute, 30));
 
         this.Cursor = cur;
+        refreshing_ = false;
     }
 
     /// <summary>
@@ -264,6 +267,7 @@ public partial class LettersListForm : Form {
     /// changes nothing shown.
     /// </summary>
     void LetterEdit_Click(object sender, EventArgs e) {
+        if (refreshing_) return;
         Button b = sender as Button;
         if (b != null) {
             Letter l = b.Tag as Letter;
@@ -290,10 +294,12 @@ public partial class LettersListForm : Form {
     }
 
     private void btnPrior_Click(object sender, EventArgs e) {
+        if (refreshing_) return;
         this.CurrentPage--;
     }
 
     private void btnNext_Click(object sender, EventArgs e) {
+        if (refreshing_) return;
         this.CurrentPage++;
     }
 
@@ -320,7 +326,13 @@ public partial class LettersListForm : Form {
         // CCNFs are loaded only when the MIF load succeeded.
         loaded = loaded ? CCNF.LoadFullList(conn, null, client, ccnfs) : loaded;
         Client c = new Client(client);
-        loaded = c.Load(conn, null);
+        loaded = loaded && c.Load(conn, null);
+        if (!loaded) {
+            forms_.Remove(client);
+            frm.Dispose();
+            MessageBox.Show("Could not load the letters for this client.");
+            return;
+        }
 
         frm.Text = c.FullName;
         // Must be set before any letter is added, so MIFs and CCNFs merge into one newest-first
@@ -358,5 +370,6 @@ public partial class LettersListForm : Form {
     public bool SortByDate = false;
     public int PageSize = 10;
     int page_ = 0;
+    bool refreshing_ = false;
     List<Letter> letters_ = new List<Letter>();
 }
