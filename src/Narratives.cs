@@ -183,6 +183,7 @@ public class APRMonthly : Sql.IdObject<APRMonthly>
   private IDbCommand CreateCommand(IDbConnection conn, IDbTransaction tran)
   {
     IDbCommand cmd = conn.CreateCommand();
+    cmd.Transaction = tran;
     cmd.CommandType = CommandType.StoredProcedure;
     cmd.CommandText = "apr_monthly_createnew";
     Global.AddParameter(cmd, "client", client_);
@@ -200,6 +201,7 @@ public class APRMonthly : Sql.IdObject<APRMonthly>
   private IDbCommand UpdateCommand(IDbConnection conn, IDbTransaction tran)
   {
     IDbCommand cmd = conn.CreateCommand();
+    cmd.Transaction = tran;
     cmd.CommandType = CommandType.StoredProcedure;
     cmd.CommandText = "apr_monthly_update";
     Global.AddParameter(cmd, "comment", comment_);
