@@ -16,8 +16,8 @@ namespace Reports {
 		private List<string> texts_ = new List<string>();
 		private List<List<string>> clients_ = new List<List<string>>();
         /// <summary>
-        /// Maps each normalized "name dose" string to the clients having it. It is never cleared,
-        /// so a second preload adds the same clients again under each key.
+        /// Maps each normalized "name dose" string to the clients having it. It is cleared at the
+        /// start of each preload.
         /// </summary>
         private Dictionary<string, Client.List_t> filtered = new Dictionary<string, Client.List_t>();
 
@@ -37,6 +37,7 @@ namespace Reports {
 		public override bool PreloadData(System.Data.IDbConnection conn) {
 			clients_.Clear();
 			texts_.Clear();
+			filtered.Clear();
 			dt_ = DateFilter.GetDate;
             Client.List_t clients = new Client.List_t();
             Client.LoadActiveClients(dt_, clients);
