@@ -33,7 +33,7 @@ namespace Reports {
         private Dictionary<string, CALSAVIA.Eligibility> eligibilities_ = new Dictionary<string, CALSAVIA.Eligibility>();
 		public override bool PreloadData(System.Data.IDbConnection conn) {
             dt_ = DateFilter.GetDate;
-            // LoadActiveClients fills clients_ without clearing it here, so preloading again can
+            // LoadActiveClients clears clients_ before it fills it, so preloading again does not
             // repeat clients. Eligibility is loaded only when the client load succeeds.
             bool ok = Client.LoadActiveClients(dt_, clients_);
             eligibilities_.Clear();
@@ -83,7 +83,7 @@ namespace Reports {
             // With no clients, rows is 0 and only the header prints.
             if (rows > clients_.Count - currentClient) rows = clients_.Count - currentClient;
 
-            EVNENIA.Report.Tool2.Table tbl = table.AddTable(0, 6, rows);
+            EVNENIA.Report.Tool2.Table tbl = table.AddTable(0, 7, rows);
             tbl.Width = table.Width;
             tbl.Add(0, 0, "", styleBold);
             tbl.Add(1, 0, "Last Name", styleBold);
@@ -151,11 +151,12 @@ namespace Reports {
 
 		public AllergiesReport() : base("Allergies") { }
 		/// <summary>
-		/// clients_ is never cleared, so each preload appends to it. The filter date is ignored and
+		/// clients_ is cleared on each preload before it is filled. The filter date is ignored and
 		/// today is used instead.
 		/// </summary>
 		public override bool PreloadData(System.Data.IDbConnection conn) {
 			Client.List_t list = new Client.List_t();
+			clients_.Clear();
             DateTime date = DateTime.Now.Date;
             foreach (var client in Client.AllClients()) {
                 if (client.IsActive(date, date)) {
@@ -249,10 +250,11 @@ namespace Reports {
 
 		public EVNENIALevel2Report() : base("EVNENIA Level - 2") { }
 		/// <summary>
-		/// clients_ is never cleared, so calling preload again repeats the clients.
+		/// clients_ is cleared first, so calling preload again does not repeat the clients.
 		/// </summary>
 		public override bool PreloadData(System.Data.IDbConnection conn) {
 			Client.List_t list = new Client.List_t();
+			clients_.Clear();
             DateTime date = DateTime.Now.Date;
             foreach (var client in Client.AllClients()) {
                 if (client.IsActive(date, date)) {
