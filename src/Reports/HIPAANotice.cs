@@ -143,7 +143,7 @@ namespace Reports
             main.Add(0, " ", "");
             // Signature grid of the same layout as the other forms: entry columns 0, 2 and 4, and
             // caption rows under each value row.
-            t = main.AddTable(0, main.Rows.Count, 5, 4);
+            t = main.AddTable(0, main.Rows.Count, 5, 6);
             t.Width = main.Width;
 
             t.Add(0, 0, c.FullName, styleData + ";fontStyle:bold");
