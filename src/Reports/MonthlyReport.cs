@@ -178,7 +178,7 @@ namespace Reports
             if (o.Oper == Operation.Type.Enrolled)
             {
               ClientState cs = cl.GetState(o.Date);
-              if (cs.Program != null)
+              if (cs != null && cs.Program != null)
                 c[0][cs.Program.DBId]++;
               c[0][0]++;
             }
@@ -186,7 +186,7 @@ namespace Reports
             if (o.Oper == Operation.Type.Discharged)
             {
               ClientState cs = cl.GetState(o.Date);
-              if (cs.Program != null)
+              if (cs != null && cs.Program != null)
                 c[1][cs.Program.DBId]++;
               c[1][0]++;
             }
@@ -194,7 +194,7 @@ namespace Reports
             if (o.Oper == Operation.Type.Refused)
             {
               ClientState cs = cl.GetState(o.Date);
-              if (cs.Program != null)
+              if (cs != null && cs.Program != null)
                 c[4][cs.Program.DBId]++;
               c[4][0]++;
             }
@@ -202,7 +202,7 @@ namespace Reports
             if (o.Oper == Operation.Type.AcuteCare)
             {
               ClientState cs = cl.GetState(o.Date);
-              if (cs.Program != null)
+              if (cs != null && cs.Program != null)
                 c[5][cs.Program.DBId]++;
               c[5][0]++;
             }
@@ -210,7 +210,7 @@ namespace Reports
             if (o.Oper == Operation.Type.Death)
             {
               ClientState cs = cl.GetState(o.Date);
-              if (cs.Program != null)
+              if (cs != null && cs.Program != null)
                 c[6][cs.Program.DBId]++;
               c[6][0]++;
             }

@@ -190,6 +190,9 @@ public class ReportsTests : IClassFixture<ReportsData>
         TestDb.Run("update operations set date = @p0 where id = @p1", month.AddDays(14), op);
         // Enrolled on the 15th instead of the 1st, the client is counted the same.
         Assert.Empty(Changed(fromFirst, page()));
+        // A discharge with no enrolment before it gives its client no state; it counts in the total only.
+        data_.Insert("operations", "client, oper, date", data_.Insert("clients", "lastname", data_.Tag + "D"), 2, month.AddDays(2));
+        Assert.NotEmpty(Changed(fromFirst, page()));
     }
 
     [Fact]
