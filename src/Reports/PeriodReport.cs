@@ -207,9 +207,9 @@ namespace Reports
       if (on_page > operations.Count)
         on_page = operations.Count;
 
-      // There are 10 columns: each of the six fields takes an even-numbered column, followed by a
+      // There are 12 columns: each of the six fields takes an even-numbered column, followed by a
       // blank spacer column.
-      Table o_table = tab.AddTable(0, 10, on_page);
+      Table o_table = tab.AddTable(0, 12, on_page);
       o_table.Width = tab.Width;
       for (int i = 0; i < on_page; i++)
       {
