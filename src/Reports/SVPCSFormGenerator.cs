@@ -214,9 +214,9 @@ namespace Reports
 					column.AdjustWidthByCell(0, e.Graphics);
 				}
 				table.AddObjectRow(0, 4, new object[] { "OBSERVATION / ASSESSMENT:     (*) New problem     (+) Continuous problem     (±) Periodic problem", styleBold }, e.Graphics);
-				// The grid has 8 columns and 21 rows, arranged as four pairs of text column and
-				// narrow mark column. Titles fill it top to bottom, one pair at a time.
-				Table tOAssessment = table.AddTable(0, 5, 8, 21);
+				// The grid has 8 columns and enough rows for every title, arranged as four pairs of text
+				// column and narrow mark column. Titles fill it top to bottom, one pair at a time.
+				Table tOAssessment = table.AddTable(0, 5, 8, (Titles.Count + 3) / 4);
 				tOAssessment.Width = table.Width;
 				tOAssessment.outerBorderWidth = 0.01f;
 				tOAssessment.innerBorderWidth = 0.01f;
@@ -397,7 +397,7 @@ namespace Reports
 				string[] keyfuncs = new string[] { "- mental status?", "- functional status", "- medical condition?", "- treatment regimen?", "- medication regimen?", "- skin integrity?", "- level of mobility?" };
 				// These keys must stay index-aligned with the question texts above.
 				string[] keys = new string[] { "mental", "func", "med", "t_reg", "m_reg", "skin", "lmob" };
-				Table tc13 = table.AddTable(0, 11, 6, 5);
+				Table tc13 = table.AddTable(0, 11, 6, keyfuncs.Length);
 				tc13.Width = table.Width;
 				for (int i = 0; i < 7; i++)
 				{
