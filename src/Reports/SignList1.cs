@@ -89,7 +89,7 @@ namespace Reports
          // With no clients only the header prints.
          if (rowsPerPage > clients_.Count - currentClient)
             rowsPerPage = clients_.Count - currentClient;
-         Table table1 = table.AddTable(0, 10, rowsPerPage);
+         Table table1 = table.AddTable(0, 11, rowsPerPage);
          table1.Width = table.Width;
          table1.Add(0, 0, "", styleBold);
          table1.Add(1, 0, "Client's Name", styleBold);
