@@ -18,7 +18,7 @@ public class SPlan : CMN.DBItem<SPlan>, Profile.IDateUniqueItem, Profile.IDateIt
             // Member names such as "care_12" carry a care schedule id after the five-character
             // prefix, here 12.
             var id = Convert.ToUInt32(member.Substring(5));
-            if (typedCareitems_.ContainsKey(id)) return typedCareitems_[id].Schedule;
+            if (TypedCareItems.ContainsKey(id)) return typedCareitems_[id].Schedule;
             return "";
         }
 
@@ -34,7 +34,7 @@ public class SPlan : CMN.DBItem<SPlan>, Profile.IDateUniqueItem, Profile.IDateIt
             // times per day, days per week, durations per day, durations per week
             case "l5": {
                     var state = Client.Get(ClientId).GetState(Date.Date);
-                    var sched = state.Schedule;
+                    var sched = (state == null) ? null : state.Schedule;
                     // When the client state on the plan date has no schedule, the field is filled
                     // with an empty string instead of a number.
                     ret = (sched == null) ? (object)"" : sched.TimesPerDay(state);
@@ -42,19 +42,19 @@ public class SPlan : CMN.DBItem<SPlan>, Profile.IDateUniqueItem, Profile.IDateIt
                 }
             case "l6": {
                     var state = Client.Get(ClientId).GetState(Date.Date);
-                    var sched = state.Schedule;
+                    var sched = (state == null) ? null : state.Schedule;
                     ret = (sched == null) ? (object)"" : sched.DaysPerWeek;
                     break;
                 }
             case "l7": {
                     var state = Client.Get(ClientId).GetState(Date.Date);
-                    var sched = state.Schedule;
+                    var sched = (state == null) ? null : state.Schedule;
                     ret = (sched == null) ? (object)"" : sched.DurationsPerDay(state);
                     break;
                 }
             case "l8": {
                     var state = Client.Get(ClientId).GetState(Date.Date);
-                    var sched = state.Schedule;
+                    var sched = (state == null) ? null : state.Schedule;
                     ret = (sched == null) ? (object)"" : sched.DurationsPerWeek(state, true);
                     break;
                 }
