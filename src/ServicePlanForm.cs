@@ -288,7 +288,7 @@ public partial class ServicePlanForm : System.Windows.Forms.Form
         string memb = e.Member;
         // pcp, smi and symp are plain plan values; all other members go through SetRecord, and
         // their text joins the item lists offered later.
-        if (memb == "pcp")
+        if (memb == "pcp" || memb == "s_pcp")
         {
             ccp_.set("pcp", e.NewValue);
         }
