@@ -244,6 +244,7 @@ public class ServicePlan : DBObject
     object value = null;
     if (member.StartsWith("care_"))
     {
+      InitRecords();
       uint id = Convert.ToUInt32(member.Substring(5));
       return  typedCareitems_.ContainsKey(id) ? typedCareitems_[id].Schedule : "";
     }
@@ -258,14 +259,14 @@ public class ServicePlan : DBObject
       case "l5":
       {
 	  ClientState cs = Client.Get(Owner).GetState(Date.Date);
-	  DayCareWeekSchedule weekSched = cs.Schedule;
+	  DayCareWeekSchedule weekSched = cs == null ? null : cs.Schedule;
 	  value = weekSched == null ? "" : weekSched.TimesPerDay(cs);
 	  break;
       }
       case "l6":
       {
 	  ClientState cs = Client.Get(Owner).GetState(Date.Date);
-	  DayCareWeekSchedule weekSched = cs.Schedule;
+	  DayCareWeekSchedule weekSched = cs == null ? null : cs.Schedule;
 	  if (weekSched != null)
 	  {
 		value = weekSched.DaysPerWeek;
@@ -290,14 +291,14 @@ public class ServicePlan : DBObject
       case "l7":
       {
 	  ClientState cs = Client.Get(Owner).GetState(Date.Date);
-	  DayCareWeekSchedule weekSched = cs.Schedule;
+	  DayCareWeekSchedule weekSched = cs == null ? null : cs.Schedule;
           value = weekSched == null ? "" : weekSched.DurationsPerDay(cs);
 	  break;
       }
       case "l8":
       {
 	  ClientState cs = Client.Get(Owner).GetState(Date.Date);
-	  DayCareWeekSchedule weekSched = cs.Schedule;
+	  DayCareWeekSchedule weekSched = cs == null ? null : cs.Schedule;
           value = weekSched == null ? "" : weekSched.DurationsPerWeek(cs, true);
 	  break;
       }
@@ -409,7 +410,7 @@ public ServicePlan Copy(bool withID)
   public static void AdjustDateTo(ServicePlan[] plans)
   {
     SortedList<System.DateTime, ServicePlan> sl = new SortedList<System.DateTime, ServicePlan>();
-    foreach (ServicePlan sp in plans) sl.Add(sp.Date.Value, sp);
+    foreach (ServicePlan sp in plans) if (!sl.ContainsKey(sp.Date.Value)) sl.Add(sp.Date.Value, sp);
     for (int i = 0; i < sl.Count; i++)
     {
       System.DateTime date = sl.Keys[i];
