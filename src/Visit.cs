@@ -995,15 +995,14 @@ public class Visit : Sql.IdObject<Visit>
     }
 
     /// <summary>
-    /// The body is the same as DeleteAPRRecord, so this removes the record rather than updating it.
+    /// Writes a record that is already in this visit's list; the list keeps the same object.
     /// </summary>
     public bool UpdateAPRRecord(APRRecord rec, IDbConnection conn, IDbTransaction tran, ref string err)
     {
         if (aprRecords_.Contains(rec))
         {
-            if (APRRecord.Delete(rec.Id, conn, tran, ref err))
+            if (rec.DBUpdate(conn, tran, ref err))
             {
-                aprRecords_.Remove(rec);
                 return true;
             }
         }
