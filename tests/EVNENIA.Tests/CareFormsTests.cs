@@ -89,7 +89,8 @@ public class CareFormsTests : IDisposable
     [Fact]
     public void ServicePlanShowsTheStoredPlanAndTheCallerSavesItsEdits()
     {
-        long plan = Run("insert into client_sp(client, date, smi) values(@p1, '2024-03-01', 'Stored smi')", id_);
+        // Dated before the admission on 01/10, the plan has no client state on its date.
+        long plan = Run("insert into client_sp(client, date, smi) values(@p1, '2024-01-02', 'Stored smi')", id_);
         Run("insert into care_schedule(plan, type, schedule) values(@p1, 823, '*'); insert into client_sp_records(owner, code, text) values(@p1, 's20_aa', 'mobility')", plan);
         using (var f = main_.ServicePlanFormFor(client_))
         {
@@ -100,9 +101,14 @@ public class CareFormsTests : IDisposable
             Assert.Equal("*", ((DateFieldTable)Find<TabControl>(f, "tab").TabPages[2].Tag).MemberIndex["care_823"].Text);
             smi.Text = "New smi";
             tbl.CaptureText(smi);
+            var general = (DateFieldTable)Find<TabControl>(f, "tab").TabPages[0].Tag;
+            Assert.Equal("", general.MemberIndex["l6"].Text);
+            var pcp = (TextBox)general.MemberIndex["s_pcp"];
+            pcp.Text = "Dr Lee";
+            general.CaptureText(pcp);
             SaveAndClose(f, Find<Button>(f, "btnSave"));
         }
-        Assert.Equal("New smi|*|mobility", TestDb.Scalar("select concat(p.smi, '|', s.schedule, '|', r.text) from client_sp p join care_schedule s on s.plan = p.id join client_sp_records r on r.owner = p.id where p.id = @p0", plan));
+        Assert.Equal("New smi|Dr Lee|*|mobility", TestDb.Scalar("select concat(p.smi, '|', p.pcp, '|', s.schedule, '|', r.text) from client_sp p join care_schedule s on s.plan = p.id join client_sp_records r on r.owner = p.id where p.id = @p0", plan));
     }
 
     [Fact]
