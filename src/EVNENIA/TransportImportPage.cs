@@ -20,8 +20,7 @@ namespace EVNENIA
         public string Text {
             get
             {
-                string ret = File.Name;
-                return ret;
+                return File.Name;
 
             }
         

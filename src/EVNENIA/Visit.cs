@@ -56,8 +56,7 @@ namespace EVNENIA
 		{
             var qTxt = "select * from client_visits where date >= {0} and date <= {1}";
             qTxt = string.Format(qTxt, from.Date.SqlValue(), to.Date.SqlValue());
-            var cmd = qTxt.QueryCommand(conn, tran);
-            return LoadList(cmd, results);
+            return LoadList(qTxt.QueryCommand(conn, tran), results);
 		}
 		/// <summary>
 		/// Visits are merged into results, so visits that share a client and date with an earlier

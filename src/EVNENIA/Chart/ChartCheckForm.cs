@@ -66,8 +66,7 @@ namespace EVNENIA.Chart
             chart_ = new ClientChart(month_, month_.AddMonths(11), cl_);
             // On a failed load the cells keep their old counts while the headers already show the
             // new months.
-            bool lr = chart_.LoadStatistic(DBUtils.OpenConnection);
-            if (lr)
+            if (chart_.LoadStatistic(DBUtils.OpenConnection))
             {
                 foreach (DataGridViewRow r in gv.Rows)
                 {

@@ -68,9 +68,8 @@ namespace EVNENIA.Report
                 var half1 = state != null && state.EVNENIALevel == 1 && state.IsPartDay;
                 var full2 = state != null && state.EVNENIALevel == 2 && !state.IsPartDay;
                 var half2 = state != null && state.EVNENIALevel == 2 && state.IsPartDay;
-                var nurse = nurseName;
 
-                AddData(companyName, companyAddress, companyPhones, name, medicaid, refDate, contactDate, admDate, daysPerWeek, time, days, timePlan, full1, half1, full2, half2, nurse);
+                AddData(companyName, companyAddress, companyPhones, name, medicaid, refDate, contactDate, admDate, daysPerWeek, time, days, timePlan, full1, half1, full2, half2, nurseName);
             }
             return true;
         }
