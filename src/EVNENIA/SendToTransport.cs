@@ -72,19 +72,19 @@ namespace EVNENIA
                 }
             }
 
-            var errBase = "";
+            var err = "";
             // The three lists are always sent, even when empty, so the receiver gets every key.
             record["clients"] = clients.ToArray().PackTypeObjectList();
             record["visits"] = visits.ToArray().PackTypeObjectList();
             record["parttime"] = partTime.ToArray().PackTypeObjectList();
             // The outcome is shown in a message box only when the ui flag is set.
-            if (FTPData.SendPackage("transport", "adhvisits_" + db, record, ref errBase, ui, 2))
+            if (FTPData.SendPackage("transport", "adhvisits_" + db, record, ref err, ui, 2))
             {
                 if (ui) MessageBox.Show("Sent");
             }
             else if (ui)
             {
-                MessageBox.Show(errBase);
+                MessageBox.Show(err);
             }
         }
     }

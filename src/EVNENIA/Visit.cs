@@ -84,14 +84,14 @@ namespace EVNENIA
         uint ChangedStatus(uint driver)
         {
             var newStatus = (uint)Status;
-            var sheduleShifts = new System.Collections.Generic.List<string>(Versions.Current.AllShifts());
+            var scheduleShifts = new System.Collections.Generic.List<string>(Versions.Current.AllShifts());
             if (Shift == "" || Shift == null)
             {
                 newStatus = (uint)Statuses.Planned;
             }
             else if (driver == 0)
             {
-                if (sheduleShifts.Contains(Shift))
+                if (scheduleShifts.Contains(Shift))
                     newStatus = (uint)Statuses.Planned;
                 else
                     newStatus = (uint)Statuses.Cancelled;

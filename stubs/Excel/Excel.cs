@@ -72,9 +72,9 @@ namespace Microsoft.Office.Interop.Excel
             var lines = new List<string>();
             for (int r = 1; r <= cells_.Keys.Last(); r++)
             {
-                var row_ = cells_.ContainsKey(r) ? cells_[r] : new SortedDictionary<int, string>();
-                int n = row_.Any() ? row_.Keys.Last() : 0;
-                lines.Add(string.Join(",", Enumerable.Range(1, n).Select(c => Csv(row_.ContainsKey(c) ? row_[c] : ""))));
+                var row = cells_.ContainsKey(r) ? cells_[r] : new SortedDictionary<int, string>();
+                int n = row.Any() ? row.Keys.Last() : 0;
+                lines.Add(string.Join(",", Enumerable.Range(1, n).Select(c => Csv(row.ContainsKey(c) ? row[c] : ""))));
             }
             File.WriteAllLines(path_, lines);
         }
