@@ -76,7 +76,8 @@ namespace EVNENIA.Chart
                     for (int i = 1; i <= 12; i++)
                     {
                         // Column i counts month i - 1 after the first of month_ (a day picked in
-                        // the picker is not the 1st), matching the from/to range of ClientChart.
+                        // the picker need not be the 1st), matching the from/to range of
+                        // ClientChart.
                         int cnt = chart_.Stat.Count(chart_.From.Date.AddMonths(i - 1), ct.Id);
                         r.Cells[i].Value = cnt == 0 ? "" : cnt.ToString();
                     }

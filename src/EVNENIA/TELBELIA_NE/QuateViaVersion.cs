@@ -3,8 +3,8 @@ using System;
 namespace EVNENIA.TELBELIA_NE
 {
     /// <summary>
-    /// Site settings for this center. The values are the same as ChineseVersion, so a change to one
-    /// does not carry over to the other.
+    /// Site settings for this center. The values are the same as ChineseVersion, but each class
+    /// holds its own copy, so a change to one does not carry over to the other.
     /// </summary>
     public class QuateViaVersion : Versions
     {

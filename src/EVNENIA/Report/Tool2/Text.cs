@@ -9,8 +9,8 @@ namespace EVNENIA.Report.Tool2
     /// <summary>
     /// A style string such as "fontFamily:Arial;fontSize:10;fontStyle:bold,italic;align:center".
     /// Keys: fontFamily or fontName, fontSize (points), fontStyle, align (left, center, right or
-    /// far), valign or vertical-align (center or middle), fontColor, cellBackColor, and clrNAME for
-    /// a text colour. Empty and unknown parts are skipped; missing keys give Arial 10.
+    /// far), valign or vertical-align (center, middle or bottom), fontColor, cellBackColor, and
+    /// clrNAME for a text colour. Empty and unknown parts are skipped; missing keys give Arial 10.
     /// </summary>
     public class Style
     {
