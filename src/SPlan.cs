@@ -149,25 +149,25 @@ public class SPlan : CMN.DBItem<SPlan>, Profile.IDateUniqueItem, Profile.IDateIt
     public static void AdjustDateTo(Client c) {
         // Plans are keyed by start day, so two plans starting on the same day collapse into one
         // and only the last one listed gets an end date.
-        var dt2spi= new Dictionary<DateTime, SPlan>();
-        foreach (SPlan spi in c.Storage.Get(typeof(SPlan)).Items) {
-            dt2spi[spi.Date.Date] = spi;
+        var plansByDate= new Dictionary<DateTime, SPlan>();
+        foreach (SPlan plan in c.Storage.Get(typeof(SPlan)).Items) {
+            plansByDate[plan.Date.Date] = plan;
         }
-        var lst2 = dt2spi.Keys.ToList();
-        lst2.Sort();
+        var startDates = plansByDate.Keys.ToList();
+        startDates.Sort();
 
-        for (int i = 0; i < lst2.Count; i++) {
-            DateTime sfi = lst2[i];
-            if (i < lst2.Count - 1) {
+        for (int i = 0; i < startDates.Count; i++) {
+            DateTime start = startDates[i];
+            if (i < startDates.Count - 1) {
                 // Each plan ends the day before the next one starts; for example, a plan starting
                 // on March 1 followed by one starting on June 1 ends on May 31.
-                dt2spi[sfi].DateTo = new DTime(lst2[i + 1].AddDays(-1));
+                plansByDate[start].DateTo = new DTime(startDates[i + 1].AddDays(-1));
             }
             else {
                 // The latest plan keeps any end date it already has; otherwise it runs twelve
                 // months from its start.
-                if (dt2spi[sfi].DateTo == null) {
-                    dt2spi[sfi].DateTo = new DTime(sfi.AddMonths(12));
+                if (plansByDate[start].DateTo == null) {
+                    plansByDate[start].DateTo = new DTime(start.AddMonths(12));
                 }
             }
         }
