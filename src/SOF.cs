@@ -34,8 +34,8 @@ public class SOF
                 plan = plan.Trim();
                 // Only single-character plans with visit times count as shifts; blank, longer or
                 // unknown entries are skipped, so those days get no transport.
-                TimeSpan[] appondret = plan.Length == 1 ? Versions.Current.VisitTimes(plan, state) : null;
-                if (appondret != null)
+                TimeSpan[] visitTimes = plan.Length == 1 ? Versions.Current.VisitTimes(plan, state) : null;
+                if (visitTimes != null)
                 {
                     ShiftInfo si;
                     // The first day seen for a shift sets its visit times; later days with the
@@ -47,10 +47,10 @@ public class SOF
                         // Breakfast is flagged when arrival is at or before 10 o'clock, and supper
                         // when return is at 17 o'clock or later. Only whole hours are compared, so
                         // 10:59 still counts as breakfast.
-                        si.Breakfast = appondret[0].Hours <= 10;
-                        si.Supper = appondret[1].Hours >= 17;
-                        si.Apointment = DTime.ToPM_AM_Time(appondret[0]);
-                        si.Return = DTime.ToPM_AM_Time(appondret[1]);
+                        si.Breakfast = visitTimes[0].Hours <= 10;
+                        si.Supper = visitTimes[1].Hours >= 17;
+                        si.Apointment = DTime.ToPM_AM_Time(visitTimes[0]);
+                        si.Return = DTime.ToPM_AM_Time(visitTimes[1]);
                         sof.Shifts.Add(plan, si);
                     }
                     si = sof.Shifts[plan];

@@ -272,13 +272,13 @@ public class SVVisit : DBItem<SVVisit>
     public static bool Load(IDbConnection conn, List<SVVisit> visits, uint client = 0) 
     {
         visits.Clear();
-        SVVisit.List_t appondret = new SVVisit.List_t();
+        SVVisit.List_t loaded = new SVVisit.List_t();
         string sql = "select * from " + DBTable;
         if (client != 0) sql += " where client = " + client;
-        bool result = LoadList(Sql.SqlMacros.QueryCommand(sql, conn, null), appondret);
+        bool result = LoadList(Sql.SqlMacros.QueryCommand(sql, conn, null), loaded);
         if (result)
         {
-            visits.AddRange(appondret);
+            visits.AddRange(loaded);
         }
         return result;
     }
@@ -286,11 +286,11 @@ public class SVVisit : DBItem<SVVisit>
     // Load last PSS visit from client
     public SVVisit LoadLastPSSVisit(IDbConnection conn, uint client, DateTime dt)
     {
-        SVVisit.List_t appondret = new SVVisit.List_t();
+        SVVisit.List_t loaded = new SVVisit.List_t();
         string sql = String.Format("select * from {0} where client = {1} and isPSS = 1 and date <= {2} order by date desc limit 1",
             DBTable, client, SqlMacros.SqlValue(dt));
-        bool result = LoadList(SqlMacros.QueryCommand(sql, conn, null), appondret);
-        return appondret.FirstOrDefault();
+        bool result = LoadList(SqlMacros.QueryCommand(sql, conn, null), loaded);
+        return loaded.FirstOrDefault();
     }
 
     # region Base fields
