@@ -374,7 +374,7 @@ public class Visit : Sql.IdObject<Visit>
                 var from = new DateTime(year, month, 1);
                 // The last day of the month; for a 30-day month that is day 30.
                 var to = from.AddMonths(1).AddDays(-1);
-                var dict = visits.Where(x => x.ClientId == client.ClientId).ToList();
+                var clientVisits = visits.Where(x => x.ClientId == client.ClientId).ToList();
                 for (DateTime dt = from; dt <= to; dt = dt.AddDays(1))
                 {
                     if (customVisitDict.ContainsKey(client.ClientId) && customVisitDict[client.ClientId].ContainsKey(dt))
@@ -385,7 +385,7 @@ public class Visit : Sql.IdObject<Visit>
                     var active = client.IsActive(dt);
                     var onhold = client.IsOnHold(dt);
                     // Assumes at most one visit per client and date; any extra rows are ignored.
-                    var v = dict.FirstOrDefault(x => x.Date == dt);
+                    var v = clientVisits.FirstOrDefault(x => x.Date == dt);
                     string shift = null;
                     // A shift is planned only when the client has a schedule and is active that
                     // day.
