@@ -475,10 +475,10 @@ namespace DayCare
                  ((Button)tbl.@get("btnDate")).Text = DTime.ToMMddyyyy(dt_, "/");
 
                  ClientState s = client_.GetState(dt_);
-                 string evnenia = s != null ? s.LevelName : "";
-                 string pr = s != null ? s.ProgramName : "";
+                 string level = s != null ? s.LevelName : "";
+                 string program = s != null ? s.ProgramName : "";
 
-                 ((TextBox)tbl.@get("teLOC")).Text = pr + " " + evnenia;
+                 ((TextBox)tbl.@get("teLOC")).Text = program + " " + level;
 
              }                          
         }
@@ -636,7 +636,7 @@ namespace DayCare
         /// <summary>
         /// Vital-sign member keys copied from last month as suggestions.
         /// </summary>
-        string[] bb = new string[]{"tt","bp","rr","hr","bg","psox","bw"};
+        string[] vitalMembers = new string[]{"tt","bp","rr","hr","bg","psox","bw"};
 
         // load table layout format
         private bool LoadTableFormat()
@@ -682,8 +682,8 @@ namespace DayCare
             bool        previousExist = previousMSRF.Load(cnn, null);
 
             // Suggestions are keyed "n1_comment", "n1_tt" and so on for codes n1 to n9 and the
-            // vital-sign members in bb; a missing note stores empty strings, which the getter
-            // treats as no suggestion.
+            // vital-sign members in vitalMembers; a missing note stores empty strings, which the
+            // getter treats as no suggestion.
             if (previousExist)
             {
                 for (int i = 1; i <= 9; ++i)
@@ -694,7 +694,7 @@ namespace DayCare
 
                     this.previous[code + "_comment"] = previous == null ? "" : previous.Comment;
 
-                    foreach (string member in bb)
+                    foreach (string member in vitalMembers)
                     {
                         this.previous[code + "_" + member] = 
                             previous == null ? "" : previous.getString(member);
