@@ -283,7 +283,7 @@ namespace DayCare
             string code = NoteCode(e.Member);
             if (MSRF.Codes.Contains(code))
             {
-                MSRF.Note note = msrf_.Notes.ContainsKey(code) ? (MSRF.Note)msrf_.Notes[code] : null;
+                MSRF.Note note = msrf_.Notes.ContainsKey(code) ? msrf_.Notes[code] : null;
 
                 // A member is suggested from last month only when a non-empty previous value
                 // exists and the current note lacks that field; the blue fore color marks the text
@@ -366,7 +366,7 @@ namespace DayCare
         {
             string code = NoteCode(e.Member);
             if (MSRF.Codes.Contains(code) && e.Member.EndsWith("_date")){
-                MSRF.Note note = msrf_.Notes.ContainsKey(code)? (MSRF.Note)msrf_.Notes[code] : null;
+                MSRF.Note note = msrf_.Notes.ContainsKey(code)? msrf_.Notes[code] : null;
                 TextBox text = null;
                 // A comment box is remembered only for a new note with comment text; appending a
                 // space and moving focus away makes the table capture that text once the date
@@ -550,7 +550,7 @@ namespace DayCare
                 string code = NoteCode(e.Member);
                 if (MSRF.Codes.Contains(code))
                 {
-                    MSRF.Note note = msrf_.Notes.ContainsKey(code)? (MSRF.Note)msrf_.Notes[code]:null;
+                    MSRF.Note note = msrf_.Notes.ContainsKey(code)? msrf_.Notes[code]:null;
                     e.date = note == null ? null : note.@get(MemberKey(e.Member)) as DTime;                    
                 }
             }
@@ -690,7 +690,7 @@ namespace DayCare
                 {
                     string      code = "n" + i;
 
-                    MSRF.Note   previous = previousMSRF.Notes.ContainsKey(code) ? (MSRF.Note)previousMSRF.Notes[code] : null;
+                    MSRF.Note   previous = previousMSRF.Notes.ContainsKey(code) ? previousMSRF.Notes[code] : null;
 
                     this.previous[code + "_comment"] = previous == null ? "" : previous.Comment;
 
