@@ -143,7 +143,7 @@ public class MSRFSpec
             return true;
         else if (ct.Id == Versions.Current.PsOxCareItem() && PsOxDates.Contains(dt))
             return true;
-        else if (ct.Id == 1001 || ct.Id == 1002)
+        else if (ct.Id == (uint)Care.CareType.IDs.MealsOnSite || ct.Id == (uint)Care.CareType.IDs.MealsSnack)
             return true;
         else if (DietDates.ContainsKey(dt) && DietDates[dt].Contains(ct.Id))
             return true;

@@ -726,7 +726,7 @@ public class Visit : Sql.IdObject<Visit>
         List<string> shifts = new List<string>(Versions.Current.AllShifts());
 
         if (Shift == "" || Shift == null)        
-            status = 0;
+            status = (uint)Statuses.Planned;
         else if (driver == 0)
         {
             if(shifts.Contains(Shift))
@@ -740,7 +740,7 @@ public class Visit : Sql.IdObject<Visit>
         }
         else if (driver > 0 && Status == Statuses.Planned)
         {
-            status = 1;
+            status = (uint)Statuses.Visited;
         }
         return status;
     }

@@ -250,18 +250,18 @@ namespace Care
             {
                 // Parent 900 groups the change notifications, and it is shown only when some
                 // change was found this month. Its children are filtered one by one below.
-                if (parent.Id == 900u && !notification) continue;
+                if (parent.Id == (uint)CareType.IDs.StaffNotification && !notification) continue;
                 var list = new BaseObject<CareType>.List_t();
                 foreach (CareType ct in CareType.ChildrenOf(parent.Id))
                 {
-                    if (parent.Id == 900u)
+                    if (parent.Id == (uint)CareType.IDs.StaffNotification)
                     {
                         if (ct.SV == "c13_skin" && skin == null) continue;
                         // The m_reg row is kept when the nurse reported a change or the profile changed.
                         if (ct.SV == "c13_m_reg" && m_reg == null && medchanges.Length == 0) continue;
                         if (ct.SV == "diag" && diagnosis == null) continue;
                     }
-                    else if (parent.Id == 1000)
+                    else if (parent.Id == (uint)CareType.IDs.Meals)
                     {
                         // This branch covers the children of 1000 (meals). Only diet rows
                         // with a change this month are kept. The diets dictionary holds only
