@@ -112,8 +112,8 @@ public class DayCareWeekSchedule : Sql.IdObject<DayCareWeekSchedule>
     }
 
     /// <summary>
-    /// Counts weekdays with a non-blank plan code, e.g. "  1 1  " gives "2 day(s) per week (Tu,Th)"
-    /// if WeekDayNames3 starts at Sunday; an empty plan gives "".
+    /// Counts weekdays with a non-blank plan code, e.g. "  1 1  " gives "2 day(s) per week (Tue,Thu)";
+    /// an empty plan gives "".
     /// </summary>
     public string DaysPerWeek
     {
@@ -222,7 +222,7 @@ public class DayCareWeekSchedule : Sql.IdObject<DayCareWeekSchedule>
     }
 
     /// <summary>
-    /// Lists each scheduled day's visit length, e.g. "Mo - 5hr ; We - 5hr"; each list holds one
+    /// Lists each scheduled day's visit length, e.g. "Mon - 5hr ; Wed - 5hr"; each list holds one
     /// entry because each day has one code.
     /// </summary>
     public string DurationsPerDay(ClientState cs)
