@@ -76,8 +76,7 @@ public class CCNFReport : EVNENIA.PrintReportWithFilter
                         // Each record gets its own transaction. A failure rolls back and reports
                         // only that one notice, and the loop goes on with the rest.
                         var trans = DBUtils.BeginTransaction(conn);
-                        bool bo = pr.Create(conn, trans, ref error);
-                        if (bo)
+                        if (pr.Create(conn, trans, ref error))
                         {
                             trans.Commit();
                         }

@@ -75,8 +75,7 @@ public class APRSpec
     ServicePlan sp = splans_.ContainsKey(dt) ? splans_[dt] : null;
     // Other items count as marked only if a plan covers the day, lists the item, and has the
     // schedule "*".
-    bool bStat = null != sp && sp.TypedCareItems.ContainsKey(ct.Id) && sp.TypedCareItems[ct.Id].Schedule == "*";
-    return bStat;
+    return null != sp && sp.TypedCareItems.ContainsKey(ct.Id) && sp.TypedCareItems[ct.Id].Schedule == "*";
   }
 
 

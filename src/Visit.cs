@@ -314,8 +314,7 @@ public class Visit : Sql.IdObject<Visit>
             msg += "Apply changes?";
             if (MessageBox.Show(msg, "Attendance was changed", MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
-                var r = BulkSave(addVisits.Union(chgVisits).ToList(), remVisits, ref err);
-                if (r)
+                if (BulkSave(addVisits.Union(chgVisits).ToList(), remVisits, ref err))
                 {
                     // The in-memory list is updated only after the transaction commits; changed
                     // visits were already edited in place.
