@@ -29,18 +29,18 @@ public class History
     /// <summary>
     /// Built lazily on first access from the enum values, e.g. 4 maps to "PSSVisit".
     /// </summary>
-    static Dictionary<uint, string> nd = null;
+    static Dictionary<uint, string> nameDict_ = null;
     public static Dictionary<uint, string> NameDict
     {
         get
         {
-            if (nd == null)
+            if (nameDict_ == null)
             {
-                nd = new Dictionary<uint, string>();
+                nameDict_ = new Dictionary<uint, string>();
                 foreach (Types t in Enum.GetValues(typeof(Types)))
-                    nd.Add((uint)t, t.ToString());
+                    nameDict_.Add((uint)t, t.ToString());
             }
-            return nd;
+            return nameDict_;
         }
     }
 }

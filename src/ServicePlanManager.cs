@@ -270,20 +270,20 @@ public class ServicePlan : DBObject
 	  if (weekSched != null)
 	  {
 		value = weekSched.DaysPerWeek;
-		string snd = "";
+		string weekendInfo = "";
 		if (weekSched.SundaysInfo.Length > 0) 
 			{
-				snd += "Sundays:" + weekSched.SundaysInfo;
+				weekendInfo += "Sundays:" + weekSched.SundaysInfo;
 			}
 		if (weekSched.SaturdaysInfo.Length > 0) 
 			{
-				snd += ", Saturdays:" + weekSched.SaturdaysInfo;
+				weekendInfo += ", Saturdays:" + weekSched.SaturdaysInfo;
 			}
 		
-		snd = snd.Trim('\n',' ',',',':');
-		if (snd.Length>0)
+		weekendInfo = weekendInfo.Trim('\n',' ',',',':');
+		if (weekendInfo.Length>0)
 		{
-			value += ", "+snd;
+			value += ", "+weekendInfo;
 		}
 	  }	
 	  break;
