@@ -522,7 +522,7 @@ namespace Reports
 
             nurseN = Nurse.FindName(svisit_.NurseId);
 
-            // The footer is added at row 6, which sits after the comments in the layout.
+            // The footer is a 6-column, 3-row table added as the next row, after the comments.
             var fTable = table.AddTable(0, 6, 3);
             fTable.Width=table.Width;
             fTable.Add(0, 0, "Nurse's Name:", style);
