@@ -54,7 +54,7 @@ namespace Reports {
 
                     Billing.MedicaidProvider prov = (o == null ? null : Billing.MedicaidProvider.FindByDBId((uint)o.ProgramId));
 
-                    bool XXX = v.Shift == "B" || v.Shift == "D";
+                    bool keepWhenInactive = v.Shift == "B" || v.Shift == "D";
 
                     // The program filter only applies when a provider with a nonzero DBId is given
                     // and the client has a program on that date. Visits with no program on their
@@ -62,7 +62,7 @@ namespace Reports {
                     if (p != null && p.DBId != 0 && o != null && prov != p) continue;
                     // Shifts "B" and "D" are kept even on days the client is not active. Every
                     // other shift needs an active client on the visit date.
-                    if (!XXX && !active) continue;
+                    if (!keepWhenInactive && !active) continue;
 
                     clientVisits.Add(v);
                 }
@@ -101,12 +101,12 @@ namespace Reports {
                     // selects those visits.
                     uint p = (prov == null ? 0 : prov.DBId);
 
-                    bool XXX = v.Shift == "B" || v.Shift == "D";
+                    bool keepWhenInactive = v.Shift == "B" || v.Shift == "D";
 
                     // A null or empty programIds list means no program filter. As with the
                     // provider constructor, visits with no program on their date always pass.
                     if (programIds != null && programIds.Any() && o != null && !programIds.Contains(p)) continue;
-                    if (!XXX && !active) continue;
+                    if (!keepWhenInactive && !active) continue;
 
                     clientVisits.Add(v);
                 }

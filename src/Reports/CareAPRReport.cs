@@ -40,7 +40,7 @@ namespace Reports {
         /// </summary>
         CareRecord.TypedDateDict_t usedRecords_ = new CareRecord.TypedDateDict_t();
 
-        bool instead=false;
+        bool printOwnInitials=false;
 
         /// <summary>
         /// Styles
@@ -114,7 +114,7 @@ namespace Reports {
             // later only for that single day, where the staff initials replace the driver's.
             if(apr_.Date.DayOfWeek == DayOfWeek.Sunday) {
                 if (MessageBox.Show("Would you like print your initials instead drivers?", "", MessageBoxButtons.YesNo) == DialogResult.Yes) {
-                    this.instead = true;
+                    this.printOwnInitials = true;
                 }
             }
         }
@@ -261,11 +261,11 @@ namespace Reports {
                     CMN.User signer = null;
 
                     // Sunday only, driver, not instead.
-                    bool insteadNow = this.instead && v.Date == this.apr_.Date;
+                    bool ownInitialsToday = this.printOwnInitials && v.Date == this.apr_.Date;
 
                     // Only at the "telbelia" facility, on a Sunday, and for a visit that has a
                     // driver, do the driver's initials show in place of the staff signer.
-                    if(v.Date.DayOfWeek == DayOfWeek.Sunday && Company.Current.Facility=="telbelia" && v.Driver > 0 && !insteadNow) {
+                    if(v.Date.DayOfWeek == DayOfWeek.Sunday && Company.Current.Facility=="telbelia" && v.Driver > 0 && !ownInitialsToday) {
                         // It is Driver's day, print his initials instead.
                         initials = Driver.Find(v.Driver).Initials;
                         // Driver keys carry the "dr_" prefix, so a driver id and a user id with

@@ -71,8 +71,8 @@ namespace Reports
       {
         Client cc = clients_[currentClient];
 
-        Table itogT = t.AddTable(0, 2, 4);
-        itogT.Width = t.Width;
+        Table block = t.AddTable(0, 2, 4);
+        block.Width = t.Width;
 
         string[] elements1 = new string[] { "CLIENT'S NAME:", "CM'S NAME:", "CM'S PHONE NUMBER:", "CM'S FAX NUMBER:" };
 
@@ -89,53 +89,53 @@ namespace Reports
           cm_phone, 
           cm_fax };
         for (int i = 0; i < elements1.Length; i++) {
-          itogT.Add(0, i, elements1[i], styleBold);
-          itogT.Add(1, i, elements2[i], styleData);
-          itogT.GetCell(1, i).bottomBorderWidth = 0.01f;
-          itogT.Columns[0].AdjustWidthByCell(i, e.Graphics);
-          itogT.Rows[i].Height = 0.3f;
+          block.Add(0, i, elements1[i], styleBold);
+          block.Add(1, i, elements2[i], styleData);
+          block.GetCell(1, i).bottomBorderWidth = 0.01f;
+          block.Columns[0].AdjustWidthByCell(i, e.Graphics);
+          block.Rows[i].Height = 0.3f;
         }
 
         t.Add(0, " ", "");
         t.Add(0, " ", "");
         // Heights of one capital letter in the 48pt and 18pt bold styles, used to centre the 18pt
         // label against the large number.
-        float z1_929 = EVNENIAReportTool1.GetSize(e, "A", styleT48).Height;
-        float z19_36 = EVNENIAReportTool1.GetSize(e, "A", styleT18).Height;
+        float capHeight48 = EVNENIAReportTool1.GetSize(e, "A", styleT48).Height;
+        float capHeight18 = EVNENIAReportTool1.GetSize(e, "A", styleT18).Height;
 
-        itogT = t.AddTable(0, 2, 2);
-        itogT.Width = t.Width;
-        itogT.Add(1, 0, "911", styleT48 + ";align:right");
+        block = t.AddTable(0, 2, 2);
+        block.Width = t.Width;
+        block.Add(1, 0, "911", styleT48 + ";align:right");
         // The large number spans both rows so row 0 can act as a spacer.
-        itogT.GetCell(1, 0).RowSpan = 2;
-        itogT.Add(0, 0, " ", "");
+        block.GetCell(1, 0).RowSpan = 2;
+        block.Add(0, 0, " ", "");
         // Half the height difference pushes the label down to the vertical middle of the large
         // number; if the 48pt glyph is 0.67 and the 18pt is 0.25, the spacer is 0.21.
-        itogT.Rows[0].Height = (z1_929 - z19_36) / 2f;
+        block.Rows[0].Height = (capHeight48 - capHeight18) / 2f;
 
-        itogT.Add(0, 1, "EMERGENCY PHONE#:", styleT18);
-        itogT.Columns[1].AdjustWidthByCell(0, e.Graphics);
-
-
-        itogT = t.AddTable(0, 2, 2);
-        itogT.Width = t.Width;
-        itogT.Add(1, 0, Company.Current.Phone, styleT48 + ";align:right");
-        itogT.GetCell(1, 0).RowSpan = 2;
-        itogT.Add(0, 0, " ", "");
-        itogT.Rows[0].Height = (z1_929 - z19_36) / 2f;
-
-        itogT.Add(0, 1, "EVNENIA CENTER PHONE#:", styleT18);
-        itogT.Columns[0].AdjustWidthByCell(1, e.Graphics);
-        itogT.Columns[1].AdjustWidthByCell(0, e.Graphics);
+        block.Add(0, 1, "EMERGENCY PHONE#:", styleT18);
+        block.Columns[1].AdjustWidthByCell(0, e.Graphics);
 
 
-        itogT = t.AddObjectRow(0, t.Rows.Count, new object[] { " ", "" }, e.Graphics);
-        itogT.Rows[0].Height = 0.5f;
+        block = t.AddTable(0, 2, 2);
+        block.Width = t.Width;
+        block.Add(1, 0, Company.Current.Phone, styleT48 + ";align:right");
+        block.GetCell(1, 0).RowSpan = 2;
+        block.Add(0, 0, " ", "");
+        block.Rows[0].Height = (capHeight48 - capHeight18) / 2f;
 
-        itogT = t.AddObjectRow(0, t.Rows.Count, new object[] { "SCHEDULE:", styleT18 + ";align:center" }, e.Graphics);
+        block.Add(0, 1, "EVNENIA CENTER PHONE#:", styleT18);
+        block.Columns[0].AdjustWidthByCell(1, e.Graphics);
+        block.Columns[1].AdjustWidthByCell(0, e.Graphics);
 
-        itogT = t.AddTable(0, 4, 13);
-        itogT.Width = t.Width;
+
+        block = t.AddObjectRow(0, t.Rows.Count, new object[] { " ", "" }, e.Graphics);
+        block.Rows[0].Height = 0.5f;
+
+        block = t.AddObjectRow(0, t.Rows.Count, new object[] { "SCHEDULE:", styleT18 + ";align:center" }, e.Graphics);
+
+        block = t.AddTable(0, 4, 13);
+        block.Width = t.Width;
 
         // Schedule in effect on dt_; a null state leaves visits, week days and visit time blank.
         ClientState cs = cc.GetState(dt_);
@@ -153,50 +153,50 @@ namespace Reports
           Visits = Visits.Trim(new char[] { '-', ' ' });
         } 
 
-        itogT.Add(0, 0, "NUMBER OF VISITS PER WEEK", styleBold);
-        itogT.Add(1, 0, " ", "");
-        itogT.Add(2, 0, Visits, styleT18 + ";align:center");
-        itogT.GetCell(2, 0).bottomBorderWidth = 0.01f;
-        itogT.Add(3, 0, "x Week", styleT18);
+        block.Add(0, 0, "NUMBER OF VISITS PER WEEK", styleBold);
+        block.Add(1, 0, " ", "");
+        block.Add(2, 0, Visits, styleT18 + ";align:center");
+        block.GetCell(2, 0).bottomBorderWidth = 0.01f;
+        block.Add(3, 0, "x Week", styleT18);
 
-        itogT.Add(0, 1, " ", "");
-        itogT.GetCell(0,1).ColSpan = 4;
+        block.Add(0, 1, " ", "");
+        block.GetCell(0,1).ColSpan = 4;
 
         string[] weekday = new string[] { "Sunday", "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday" };
         // Index i follows the weekday array order, so WeekPlan(0) is the Sunday entry.
         for (int i = 0; i < 7; i++)
         {
-          itogT.Add(0, i + 2, (i == 0) ? "DAYS OF VISITS:" : "", styleBold);
-          itogT.Add(1, i + 2, " ", "");
-          itogT.Add(2, i + 2, (sc == null)?" ":sc.WeekPlan(i).Trim(), styleT18 + ";align:center");
+          block.Add(0, i + 2, (i == 0) ? "DAYS OF VISITS:" : "", styleBold);
+          block.Add(1, i + 2, " ", "");
+          block.Add(2, i + 2, (sc == null)?" ":sc.WeekPlan(i).Trim(), styleT18 + ";align:center");
 
-          itogT.GetCell(2, i + 2).bottomBorderWidth = 0.01f;
-          itogT.Add(3, i + 2, weekday[i], styleT18);
+          block.GetCell(2, i + 2).bottomBorderWidth = 0.01f;
+          block.Add(3, i + 2, weekday[i], styleT18);
         }
 
-        itogT.Add(0, 9, " ", "");
-        itogT.Rows[9].Height = 0.4f;
+        block.Add(0, 9, " ", "");
+        block.Rows[9].Height = 0.4f;
 
-        itogT.Add(0, 10, "TIME OF VISIT:", styleBold);
+        block.Add(0, 10, "TIME OF VISIT:", styleBold);
 
         string text = "";
         // Part or full day is shown only when a state exists; otherwise the cell stays empty.
         if (cs != null && cs.IsPartDay) text = "Part day";
         if (cs != null && !cs.IsPartDay) text = "Full day";
-        itogT.Add(2, 10, text, styleT18 + ";align:center");
-        itogT.GetCell(2, 10).bottomBorderWidth = 0.01f;
+        block.Add(2, 10, text, styleT18 + ";align:center");
+        block.GetCell(2, 10).bottomBorderWidth = 0.01f;
 
-        itogT.Add(0, 11, " ", "");
-        itogT.GetCell(0, 11).ColSpan = 4;
+        block.Add(0, 11, " ", "");
+        block.GetCell(0, 11).ColSpan = 4;
 
-        itogT.Add(0, 12, "ADMISSION DAY:", styleBold);
+        block.Add(0, 12, "ADMISSION DAY:", styleBold);
         DTime dtAdmission = cc.GetAdmissionDate(cs);
-        itogT.Add(2, 12, DTime.ToMMddyyyy(dtAdmission, "/"), styleT18 + ";align:center");
-        itogT.GetCell(2, 12).bottomBorderWidth = 0.01f;
+        block.Add(2, 12, DTime.ToMMddyyyy(dtAdmission, "/"), styleT18 + ";align:center");
+        block.GetCell(2, 12).bottomBorderWidth = 0.01f;
 
-        for (int i = 0; i < itogT.Rows.Count; i++)
+        for (int i = 0; i < block.Rows.Count; i++)
         {
-          itogT.Columns[0].AdjustWidthByCell(i, e.Graphics);
+          block.Columns[0].AdjustWidthByCell(i, e.Graphics);
         }
 
         t.Print(e.Graphics, ref printArea);
