@@ -65,13 +65,13 @@ namespace Reports {
 
         public override void PrintPage(PrintPageEventArgs e)
         {
-            float totalHeight = (float) PageBounds.Top;
+            float totalHeight = PageBounds.Top;
             // The company header moves totalHeight down, so the report starts below it.
             PrintPlainHeader(e, ref totalHeight, Company.Current.Info, null);
             
             Table report = new Table();
             report.Location = new PointF(PageBounds.Left, totalHeight + 0.1f);          
-            report.Width = (float)PageBounds.Width;
+            report.Width = PageBounds.Width;
             report.margin = 0;            
                        
             //

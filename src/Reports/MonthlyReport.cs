@@ -107,7 +107,7 @@ namespace Reports
         // programs, and a program with no activity prints 0.
         for (int k = 1; k <= plist.Count; k++)
         {
-          c[j - 1][(uint)plist[k - 1].DBId] = 0;
+          c[j - 1][plist[k - 1].DBId] = 0;
         }
         c[j - 1][0] = 0;
         c[j - 1][100] = 0;
@@ -232,9 +232,9 @@ namespace Reports
       for (int j = 1; j <= 10; j++)
       {
         for (int i = 1; i <= plist_.Count; i++)
-          if (c[j - 1].ContainsKey((uint)plist_[i - 1].DBId))
+          if (c[j - 1].ContainsKey(plist_[i - 1].DBId))
           {
-            t.Add(i + 1, j, c[j - 1][(uint)plist_[i - 1].DBId].ToString(), styleBold + ";align:center");
+            t.Add(i + 1, j, c[j - 1][plist_[i - 1].DBId].ToString(), styleBold + ";align:center");
             t.GetCell(i + 1, j).outerBorderWidth = 0.01f;
           }
         if (c[j - 1].ContainsKey(0) && plist_.Count > 1)

@@ -49,11 +49,11 @@ namespace Reports
             //
             // Print header
             //
-            float totalHeight = (float)PageBounds.Top;
+            float totalHeight = PageBounds.Top;
 
             Table report = new Table();
             report.Location = new PointF(PageBounds.Left, totalHeight + 0.1f);
-            report.Width = (float)PageBounds.Width;
+            report.Width = PageBounds.Width;
             report.margin = 0;
 
             // The company header is part of the same table, so it is printed on every letter page.

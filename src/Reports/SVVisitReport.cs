@@ -286,7 +286,7 @@ namespace Reports
                     else if (title.Key.StartsWith("d"))
                     {
                         string key = title.Key;
-                        uint val= (uint)( svisit_.DFields.ContainsKey(key) ? svisit_.DFields[key].Value : 0);
+                        uint val= svisit_.DFields.ContainsKey(key) ? svisit_.DFields[key].Value : 0;
                         string str = "";
                         switch (val)
                         {

@@ -264,13 +264,13 @@ namespace Reports
             for (int i = 0; i < headers.Length; i += 2)
             {
                 //cell
-                checkboxes.Add(i, 0, (i == 0 ? (object)RNSignature1.InitialsPlace("________________", 0.05f) : (i == 2 ? (object)RNSignature1.SignPlace("________________", 0.5f, -0.1f) : (i == 4 ? (object)RNSignature1.NamePlace("________________", 0.05f) : " "))), "");
+                checkboxes.Add(i, 0, (i == 0 ? RNSignature1.InitialsPlace("________________", 0.05f) : (i == 2 ? RNSignature1.SignPlace("________________", 0.5f, -0.1f) : (i == 4 ? RNSignature1.NamePlace("________________", 0.05f) : " "))), "");
                 checkboxes.Add(i, 1, headers[i], styleSimple);
 
                 checkboxes.Add(i, 2, "\n\n\n\n" , "");
 
                 //cell
-                checkboxes.Add(i, 3, (i == 0 ? (object)RNSignature2.InitialsPlace("________________", 0.05f) : (i == 2 ? (object)RNSignature2.SignPlace("________________", 0.5f, -0.1f) : (i == 4 ? (object)RNSignature2.NamePlace("________________", 0.05f) : " "))), "");
+                checkboxes.Add(i, 3, (i == 0 ? RNSignature2.InitialsPlace("________________", 0.05f) : (i == 2 ? RNSignature2.SignPlace("________________", 0.5f, -0.1f) : (i == 4 ? RNSignature2.NamePlace("________________", 0.05f) : " "))), "");
                 checkboxes.Add(i, 4, headers[i], styleSimple);
             }
         }
