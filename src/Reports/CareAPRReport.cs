@@ -191,8 +191,7 @@ namespace Reports {
                 Style s = date.DayOfWeek == DayOfWeek.Sunday || date.DayOfWeek == DayOfWeek.Saturday ?  style.BackColor(Color.Pink) : style;
                 t.Add(i, 0, i.ToString(), s.Center);
                 Style sb = date.DayOfWeek == DayOfWeek.Sunday || date.DayOfWeek == DayOfWeek.Saturday ? styleBold.BackColor(Color.Pink) : styleBold;
-                string value = visitedDays[i];
-                t.Add(i, 1, value, sb.Center);
+                t.Add(i, 1, visitedDays[i], sb.Center);
             }
 
             // Task rows start below the two heading rows, so rowIndex begins at the current row

@@ -437,8 +437,7 @@ namespace Reports {
                     // that axis.
                     if (rep.Pages[CurrentPage - 1].DefaultBounds.Y > 0) rep.Pages[CurrentPage - 1].Bounds.Y = rep.Pages[CurrentPage - 1].DefaultBounds.Y;
                     if (rep.Pages[CurrentPage - 1].DefaultBounds.X > 0) rep.Pages[CurrentPage - 1].Bounds.X = rep.Pages[CurrentPage - 1].DefaultBounds.X;
-                    var pg = rep.Pages[CurrentPage - 1].PrintPage(e.Graphics);
-                    pg.Print(e.Graphics);
+                    rep.Pages[CurrentPage - 1].PrintPage(e.Graphics).Print(e.Graphics);
                     e.HasMorePages = CurrentPage < rep.Pages.Count;
                 }
             }

@@ -184,8 +184,7 @@ namespace Reports
         t.Columns[2].AdjustWidthByCell(0, e.Graphics);
         for (int i = 1; i <= 9; i++)
         {
-          string dat = all_list[i - 1].ToString();
-          t.Add(2, i, dat, styleBold + ";align:center");
+          t.Add(2, i, all_list[i - 1].ToString(), styleBold + ";align:center");
           t.GetCell(2, i).outerBorderWidth = 0.01f;
           t.Columns[2].AdjustWidthByCell(i, e.Graphics);
         }

@@ -93,8 +93,7 @@ namespace Reports
             if (CurrentPage-1 < pdoc_.Pages.Count)
             {
                 pdoc_.Pages[CurrentPage - 1].Bounds = new RectangleF(PageBounds.Location, new SizeF(PageBounds.Width, PageBounds.Height));
-                var p = pdoc_.Pages[CurrentPage - 1].PrintPage(e.Graphics);
-                p.Print(e.Graphics);
+                pdoc_.Pages[CurrentPage - 1].PrintPage(e.Graphics).Print(e.Graphics);
                 // More pages are asked for only while this is not the last built page. With no
                 // case managers, page one prints blank.
                 if (CurrentPage -1 < pdoc_.Pages.Count - 1)
@@ -199,8 +198,7 @@ namespace Reports
             if (CurrentPage - 1 < pdoc_.Pages.Count)
             {
                 pdoc_.Pages[CurrentPage - 1].Bounds = new RectangleF(PageBounds.Location, new SizeF(PageBounds.Width, PageBounds.Height));
-                var p = pdoc_.Pages[CurrentPage - 1].PrintPage(e.Graphics);
-                p.Print(e.Graphics);
+                pdoc_.Pages[CurrentPage - 1].PrintPage(e.Graphics).Print(e.Graphics);
                 if (CurrentPage - 1 < pdoc_.Pages.Count - 1)
                 {
                     e.HasMorePages = true;
@@ -495,8 +493,7 @@ namespace Reports
                 row.Add(c.getString("r_city"));
                 row.Add(c.getString("Phone1"));
                 // In the all-clients list the shift cell holds one space.
-                String shift = all_?" ":vd[c.Id][dt_].Shift;
-                row.Add(shift);
+                row.Add(all_?" ":vd[c.Id][dt_].Shift);
                 records_.Add(row);
             }
 

@@ -39,8 +39,7 @@ public class SOFReport : Common.Report.Tool3.Document
 		for (int i = 0; i < soflist_.Count; i++)
 			for (int j = 0; j < soflist_[i].sof.Shifts.Count; j++)
 			{
-				Common.Report.Tool3.Page page = AddPage();
-				PrintShift(page, soflist_[i], j, serviceLocation_);
+				PrintShift(AddPage(), soflist_[i], j, serviceLocation_);
 			}
 	}
 
@@ -146,8 +145,7 @@ public class SOFReport : Common.Report.Tool3.Document
 					pdoc_.Pages[CurrentPage - 1].Bounds.Y = pdoc_.Pages[CurrentPage - 1].DefaultBounds.Y;
 				if (pdoc_.Pages[CurrentPage - 1].DefaultBounds.X > 0.0)
 					pdoc_.Pages[CurrentPage - 1].Bounds.X = pdoc_.Pages[CurrentPage - 1].DefaultBounds.X;
-				var p = pdoc_.Pages[CurrentPage - 1].PrintPage(e.Graphics);
-				p.Print(e.Graphics);
+				pdoc_.Pages[CurrentPage - 1].PrintPage(e.Graphics).Print(e.Graphics);
 				// Printing continues until the last built page has been drawn.
 				e.HasMorePages = CurrentPage < pdoc_.Pages.Count;
 			}
