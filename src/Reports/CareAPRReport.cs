@@ -200,11 +200,11 @@ namespace Reports {
             foreach(CareType type in types) {
                 // Type 500 first gets an extra "CARE TASKS" heading row spanning 33 columns, and
                 // then its own task row below it.
-                if(type.Id == 500) {
+                if(type.Id == (uint)CareType.IDs.Nutrition) {
                     t.Add(0, rowIndex++, "CARE TASKS", styleBold.Center, 33);
                 }
                 // Type 1200 becomes only a spanning heading row, with no day cells.
-                if(type.Id == 1200) {
+                if(type.Id == (uint)CareType.IDs.Activities) {
                     t.Add(0, rowIndex++, type.Name, styleBold.Center, 33);
                     continue;
                 }
@@ -329,7 +329,7 @@ namespace Reports {
             bool isOld = date < new DateTime(2010, 11, 1) && Company.Current.Facility == "telbelia";
 
             foreach(CareType type in usedTypes_) {
-                if(isOld && type.Id != 1200 && type.ParentId != 1200)
+                if(isOld && type.Id != (uint)CareType.IDs.Activities && type.ParentId != (uint)CareType.IDs.Activities)
                     continue;
                 // Page 1 takes the types whose own id or parent id is in TypesFirstPage. Page 2
                 // takes exactly the rest.
@@ -364,7 +364,7 @@ namespace Reports {
                 DateTime date = new DateTime((int)apr_.Year, (int)apr_.Month, 1);
                 if(Company.Current.Facility == "telbelia") {
                     bool isOld = date < new DateTime(2010, 11, 1);
-                    if(isOld && type.Id != 1200 && type.ParentId != 1200)
+                    if(isOld && type.Id != (uint)CareType.IDs.Activities && type.ParentId != (uint)CareType.IDs.Activities)
                         continue;
                 }
                 // This is the reverse of the page-1 filter, so each used type appears on exactly

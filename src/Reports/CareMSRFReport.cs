@@ -224,7 +224,7 @@ namespace Reports
 					{
 						// Types 1001 and 1002 are always marked on attended days, whatever the
 						// spec says.
-						if (type.Id == 1001u || type.Id == 1002u || spec_.Marked(type, date))
+						if (type.Id == (uint)CareType.IDs.MealsOnSite || type.Id == (uint)CareType.IDs.MealsSnack || spec_.Marked(type, date))
 						{
 							markValue = "X";
 							totals[count]++;

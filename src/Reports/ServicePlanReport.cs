@@ -574,7 +574,7 @@ namespace Reports
                         // frequency is added.
                         if (state_level != 0) name += " (" + state_level + " x week)";
                     }
-                    else if (t.Id == 700)
+                    else if (t.Id == (uint)Care.CareType.IDs.HouseKeeping)
                     {
                         DataRecord rHomeCareCompany = ccp_.Record("s_homecompany");
                         if (rHomeCareCompany != null && rHomeCareCompany.Value != null && rHomeCareCompany.Value.Length > 0)
