@@ -438,9 +438,9 @@ namespace Reports
                 
                 main.Add(0, main.Rows.Count, " ", styleData);
 
-                // A grid of 4 columns by 6 rows. Statements sit in even rows 0, 2 and 4, and odd
-                // rows 1, 3 and 5 are 0.4 high for spacing. Column 0 holds the number, column 2
-                // holds the statement and column 3 holds the initials line with its caption.
+                // A grid of 4 columns by 6 rows. Column 0 is a narrow indent and column 1 holds the
+                // number. Statements sit in column 2 of even rows 0, 2 and 4; each odd row below,
+                // 0.4 high, holds the initials line in column 2 and its caption in column 3.
                 var check = main.AddTable(0, 4, 6);
                 check.Width = main.Width;
                 check.Columns[0].Width = .2f;
