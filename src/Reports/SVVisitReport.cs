@@ -410,7 +410,7 @@ namespace Reports
             table.AddObjectRow(0, 11, new object[] {
 "14. HEALTH MONITORING (check if any changes from previous SV):", styleBold
 }, e.Graphics, true);
-            string[] askestions = new string[]{
+            string[] questions = new string[]{
 "- mental status?",
 "- functional status",
 "- medical condition?",
@@ -429,25 +429,25 @@ namespace Reports
             {
                 // The keys are built as "c13_" plus the short key, and the comment keys as
                 // "c13_c_" plus the short key. askkeys must line up index for index with
-                // askestions.
+                // questions.
                 string key = "c13_" + askkeys[i],
                     comment = "c13_c_" + askkeys[i];
                 // A value of 1 means Yes and 2 means No. Any other value leaves both boxes
                 // unchecked.
                 uint val = svisit_.DValue(key);
                 string cmt = svisit_.SValue(comment);
-                int coll = i % 4;
-                int roww = i < 4 ? 0 : 6;
-                askTable.Add(roww, coll, "    " + askestions[i], style);
-                askTable.Add(roww + 1, coll, val == 1, styleCheck);
-                askTable.Add(roww + 2, coll, " Yes", style);
-                askTable.Add(roww + 3, coll, val == 2, styleCheck);
-                askTable.Add(roww + 4, coll, " No", style);
-                askTable.Add(roww + 5, coll, cmt, styleSmall);
+                int row = i % 4;
+                int col = i < 4 ? 0 : 6;
+                askTable.Add(col, row, "    " + questions[i], style);
+                askTable.Add(col + 1, row, val == 1, styleCheck);
+                askTable.Add(col + 2, row, " Yes", style);
+                askTable.Add(col + 3, row, val == 2, styleCheck);
+                askTable.Add(col + 4, row, " No", style);
+                askTable.Add(col + 5, row, cmt, styleSmall);
                 for (int j = 0; j < 5; j++)
-                    askTable.Columns[roww + j].AdjustWidthByCell(coll, e.Graphics);
+                    askTable.Columns[col + j].AdjustWidthByCell(row, e.Graphics);
             }
-            askestions = new string[] {
+            questions = new string[] {
 "15. Any  recent  falls?",
 "16. Any  recent  hospitalizations  or  ER  visits?",
 "17. Any teachings / instructions provided?",
@@ -465,7 +465,7 @@ namespace Reports
                 {
                     askTable = table.AddObjectRow(0, i-1,
                       new object[] {
-                 askestions[i - 14],styleBold,
+                 questions[i - 14],styleBold,
                           valA == 1,styleCheck," Yes",style,
                           valA == 2,styleCheck," No",style,
                           cmt,style
@@ -480,7 +480,7 @@ namespace Reports
                     var dateA = DTime.ToMMddyyyy(svisit_.get("datePCP") as DTime, "/");
                     askTable = table.AddObjectRow(0, i-1,
                   new object[] {
-                 askestions[i - 14],styleBold,
+                 questions[i - 14],styleBold,
                       "Date:",style,
                       dateA,styleData,
                       "      Reason:",style,
