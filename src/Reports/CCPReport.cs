@@ -263,10 +263,9 @@ namespace Reports
                 tableR.GetCell( 0 , t ).bottomBorderWidth = 0.01f;
             }
 
-            // The grid for the monitoring check boxes is made 4 columns by 7 rows and grows to 7
-            // columns as cells are added; only rows 0 to 3 are filled. Columns 0 and 6 are 0.1
-            // padding, columns 1 and 4 hold the boxes, and columns 2 and 5 hold their labels.
-            Table trA = tableR.AddTable( 0 , tableR.Rows.Count , 4 , 7 );
+            // This is a 7-column, 4-row grid for the monitoring check boxes. Columns 0 and 6 are
+            // 0.1 padding, columns 1 and 4 hold the boxes, and columns 2 and 5 hold their labels.
+            Table trA = tableR.AddTable( 0 , tableR.Rows.Count , 7 , 4 );
             trA.Width = 1.9f;
             trA.Add( 0 , 0 , "Medical monitoring:" , styleSmallSimple );
             // The caption spans all 7 columns so it sits above both pairs of boxes.
