@@ -185,7 +185,7 @@ namespace Reports
             };
 
             Table table;
-            table = main.AddTable(0, 3, data1.Length / 2);
+            table = main.AddTable(0, 3, data1.Length / 3);
             table.Width = main.Width;
             // One row per triple, e.g. 18 triples give rows 0 to 17.
             for (int i = 0; i < data1.Length / 3; i++)
