@@ -244,9 +244,8 @@ public class ServicePlan : DBObject
     object value = null;
     if (member.StartsWith("care_"))
     {
-      InitRecords();
       uint id = Convert.ToUInt32(member.Substring(5));
-      return  typedCareitems_.ContainsKey(id) ? typedCareitems_[id].Schedule : "";
+      return  TypedCareItems.ContainsKey(id) ? typedCareitems_[id].Schedule : "";
     }
     
     switch (member)
