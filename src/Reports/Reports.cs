@@ -292,7 +292,6 @@ namespace Reports
 
         System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Brushes.Black, 0.01f);
         int currentClient = 0;
-        float rowHeight = 0.2f;
         float sepWidth = 0.3f;
 
         public TransportReport()
