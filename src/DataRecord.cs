@@ -180,7 +180,7 @@ public class DataRecord : Sql.IdObject<DataRecord>
     {
         public string value_ = "text";
         public string sort_ = "sort";
-        public string owner_ = "owner ";
+        public string owner_ = "owner";
         public string code_ = "code";
         public string table_ = "";
         

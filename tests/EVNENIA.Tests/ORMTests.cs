@@ -72,3 +72,23 @@ public class ORMTests
         Assert.Null(list[0].getDate("day"));
     }
 }
+
+public class DataRecordManagerTests
+{
+    [Fact]
+    public void LoadGroupsEveryRowUnderItsOwner()
+    {
+        uint owner = (uint)new Random().Next(1000000, int.MaxValue);
+        TestDb.Run("insert into client_sp_records(owner, code, text, sort) values(@p0, 's1', 'a', 2), (@p0, 's2', 'b', 1)", owner);
+        try
+        {
+            var records = new System.Collections.Generic.Dictionary<uint, DataRecord.List_t>();
+            Assert.True(new DataRecord.Manager("client_sp_records").Load(DBUtils.OpenConnection, records));
+            Assert.Equal(new[] { "s2", "s1" }, records[owner].ConvertAll(r => r.Code));
+        }
+        finally
+        {
+            TestDb.Run("delete from client_sp_records where owner = @p0", owner);
+        }
+    }
+}
