@@ -95,7 +95,7 @@ namespace Care
         }
         public DateTime DateRecord
         {
-            get { return getDate("daterec").Date; }
+            get { return getDate("daterec").Value; }
         }
 
         public CMN.User User

@@ -153,7 +153,7 @@ namespace Reports {
                                     // The signer for the day is the user on the care record with
                                     // the latest DateRecord across all used types. Records with no
                                     // user are skipped, so the day can keep a null signer.
-                                    if(lastRecordedAt == null || lastRecordedAt.Date < cr.DateRecord) {
+                                    if(lastRecordedAt == null || lastRecordedAt.Value < cr.DateRecord) {
                                         dailySignatures[date] = cr.User;
                                         lastRecordedAt = new DTime(cr.DateRecord);
                                     }

@@ -86,6 +86,30 @@ public class CareFormsTests : IDisposable
         Assert.Equal("Maintained well", TestDb.Scalar("select comment from apr_monthly where month = 3 and client = @p0", id_));
     }
 
+    // An attended day is signed with the initials of the care record saved last that day.
+    [Fact]
+    public void AprReportSignsADayWithTheLastSavedRecord()
+    {
+        Run("insert into client_visits(client, date, shift, status) values(@p1, '2024-03-05', '1', 1)", id_);
+        Run("insert into apr_monthly(client, year, month, comment, user, date) values(@p1, 2024, 3, 'Note', 1, '2024-03-29')", id_);
+        string insert = "insert into care_items(client, type, date, status, ugroup, userrec, daterec) select @p1, @p2, '2024-03-05', 'A', 2, id, @p3 from users where login = ";
+        long first = Run(insert + "@p0", id_, 823, "2024-03-05 09:00");
+        Run(insert + "'admin'", id_, 1001, "2024-03-05 12:00");
+        foreach (string signer in new[] { "AD", "TT" })
+        {
+            using (var f = main_.AprForm(client_))
+            {
+                f.Show();
+                Func<string, object> field = name => f.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                var report = new Reports.CareAPRReport(client_, (APRMonthly)field("aprM_"), (System.Collections.Generic.List<Visit>)field("visitList_"),
+                    (Sql.BaseObject<Care.CareType>.List_t)field("usedTypes"), (Care.CareRecord.TypedDateDict_t)field("usedRecords"));
+                report.Create();
+                Assert.Equal(new[] { signer }, report.Pages.SelectMany(p => p.Table.GetItems()).Select(i => i.Value as string).Where(v => v == "AD" || v == "TT").Distinct());
+            }
+            Run("update care_items set daterec = '2024-03-05 15:00' where id = @p1", first);
+        }
+    }
+
     [Fact]
     public void ServicePlanShowsTheStoredPlanAndTheCallerSavesItsEdits()
     {
