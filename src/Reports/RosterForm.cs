@@ -107,14 +107,14 @@ namespace Reports
                     {
                         // determine enrollments durring the selected month
                         DTime b = null, end = null;
-                        // An interval is kept if it covers the fiscal-year start or the month end;
-                        // an interval that starts and ends between those two dates is not listed.
+                        // An interval is kept if it covers the fiscal-year start, or otherwise
+                        // overlaps the time from then to the month end.
                         if (interval[0].Date <= date && (interval[1] == null || interval[1].Date >= date))
                         {
                             b = interval[0];
                             end = interval[1];
                         }
-                        else if (interval[0].Date <= enddate && (interval[1] == null || interval[1].Date >= enddate))
+                        else if (interval[0].Date <= enddate && (interval[1] == null || interval[1].Date >= date))
                         {
                             b = interval[0];
                             end = interval[1];

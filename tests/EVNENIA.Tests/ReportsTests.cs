@@ -196,6 +196,25 @@ public class ReportsTests : IClassFixture<ReportsData>
     }
 
     [Fact]
+    public void RosterListsAClientEnrolledAndDischargedWithinTheMonth()
+    {
+        DateTime month = new DateTime(2002, 3, 1);
+        Func<Bitmap> page = () =>
+        {
+            Client.LoadActiveClients(month, new List<Client>());
+            var report = new global::Reports.RosterForm();
+            report.SetFilters(new MonthFilter(month));
+            Assert.True(report.PreloadData(DBUtils.OpenConnection));
+            return report.Behavior.RenderPages(50)[0];
+        };
+        Bitmap empty = page();
+        long client = data_.Insert("clients", "lastname", data_.Tag + "E");
+        data_.Insert("operations", "client, oper, date", client, 1, month.AddDays(2));
+        data_.Insert("operations", "client, oper, date", client, 2, month.AddDays(9));
+        Assert.NotEmpty(Changed(empty, page()));
+    }
+
+    [Fact]
     public void MSRFNoteWithoutADatePrintsNoDate()
     {
         long note = data_.Insert("msrf", "client, year, month, code, tt", data_.Client.Id, 2001, 3, "n1", "98.6");
