@@ -181,8 +181,8 @@ namespace Reports {
                 table.Columns[col].AdjustWidthByCell(row, g);
                 col++;
                 table.Add(col, row, " ", style);
-                // Each reason takes four cells (spacer, code, name, spacer). With 19 columns a row
-                // wraps after the fifth reason, when col reaches 18.
+                // Each reason takes four cells (spacer, code, name, spacer). The fifth reason's
+                // last spacer, at col 19, grows the 19 columns to 20, so the row wraps there.
                 if (col == table.Columns.Count - 1) {
                     col = 0;
                     row++;

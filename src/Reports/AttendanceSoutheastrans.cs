@@ -259,7 +259,8 @@ namespace Reports
 
             int i = 0, j = 0;
             // Each reason takes four columns (spacer, code, name, spacer). After the fourth, i
-            // lands on 3, 7, 11, 15 or 18; only 18 equals Columns.Count - 1 and starts a new row.
+            // lands on 3, 7, 11, 15 or 19; the spacer at 19 grows the 19 columns to 20, so 19
+            // equals Columns.Count - 1 and starts a new row.
             foreach (CancelReason cr in CancelReason.Items)
             {
                 t.Add(i, j, " ", style);
